@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Dramevio.PreSchool
+{
+    public class GiftIconController : MonoBehaviour
+    {
+
+        [SerializeField] private Animator _animator;
+    }
+}

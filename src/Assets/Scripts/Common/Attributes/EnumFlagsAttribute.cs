@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class EnumFlagsAttribute : PropertyAttribute
+{
+    public EnumFlagsAttribute()
+    { }
+}

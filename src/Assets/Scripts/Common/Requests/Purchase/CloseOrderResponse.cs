@@ -1,0 +1,14 @@
+using Newtonsoft.Json;
+using Dramevio.Common.Requests.Core;
+using Dramevio.Core;
+
+namespace Dramevio.Common.Requests.Purchase
+{
+    public class CloseOrderResponse : DataResponse
+    {
+        [JsonProperty("Result")]
+        public string result;
+        [JsonProperty("ErrorDescription")]
+        public string errorDescription;
+    }
+}

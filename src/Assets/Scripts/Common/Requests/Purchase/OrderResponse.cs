@@ -1,0 +1,9 @@
+using Newtonsoft.Json;
+
+namespace Dramevio.Common.Requests.Purchase
+{
+    public class OrderResponse
+    {
+        public string orderId;
+    }
+}

@@ -1,0 +1,8 @@
+using Dramevio.Common.Requests.Core;
+
+namespace Dramevio.Common.Requests.Remote
+{
+    public class AddProgressBlockerResponse : DataResponse
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Dramevio.PreSchool.AssetBundler
+{
+    [ExecuteInEditMode]
+    public class AssetNodeMiniGame : AssetNode
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace Dramevio.PreSchool
+{
+    public enum FanSelectionTypes
+    {
+        Alphabet,
+        Fox,
+        Games,
+        Dancing,
+        Jingles
+    }
+}

@@ -1,0 +1,8 @@
+namespace Dramevio.PreSchool{
+	public enum ParticleEffectStates{
+		None,
+		Unknown,
+		Accept,
+		Reject,
+	}
+}

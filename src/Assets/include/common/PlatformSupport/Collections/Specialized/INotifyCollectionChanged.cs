@@ -1,0 +1,7 @@
+namespace PlatformSupport.Collections.Specialized
+{
+    public interface INotifyCollectionChanged
+    {
+        event NotifyCollectionChangedEventHandler CollectionChanged;
+    }
+}

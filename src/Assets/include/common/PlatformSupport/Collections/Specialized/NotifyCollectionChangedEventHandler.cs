@@ -1,0 +1,5 @@
+namespace PlatformSupport.Collections.Specialized
+{
+    public delegate void NotifyCollectionChangedEventHandler(
+             object sender, NotifyCollectionChangedEventArgs e);
+}

@@ -1,0 +1,9 @@
+namespace DorneRen
+{
+    public enum ASRResult {
+	    POOR = 0,
+	    FAIR,
+	    GOOD,
+	    EXCELLENT
+    }
+}

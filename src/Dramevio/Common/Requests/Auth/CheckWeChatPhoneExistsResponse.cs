@@ -1,0 +1,9 @@
+using Dramevio.Common.Requests.Core;
+
+namespace Dramevio.Common.Requests.Auth
+{
+    public class CheckWeChatPhoneExistsResponse : DataResponse
+    {
+        public bool exists;
+    }
+}

@@ -1,0 +1,7 @@
+using Preschool.Zoomer;
+using UnityEngine;
+
+public class ZoomerContainer : Container<TransformInZoomer>
+{
+
+}

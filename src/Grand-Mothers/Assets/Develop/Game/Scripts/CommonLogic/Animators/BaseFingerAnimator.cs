@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Dramevio.Preschool.Widget.Finger
+{
+    [RequireComponent(typeof(RectTransform))]
+    public abstract class BaseFingerAnimator : MonoBehaviour
+    {
+        protected static float ZoomOutScale { get { return 0.8f; } }
+    }
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace Dramevio.PreSchool {
+    public class DialogMicFinger : LessonWidget {
+    }
+}

@@ -1,0 +1,105 @@
+using System;
+using Dramevio.Common.Caching;
+using Dramevio.Common.DataManagment.Receivers;
+using Dramevio.Common.Requests.Core;
+using Dramevio.Common.Requests.Remote;
+using Dramevio.Common.Utils;
+using Dramevio.Core;
+using Dramevio.PreSchool.Model;
+using UnityEngine;
+
+namespace Dramevio.PreSchool.Network
+{
+    public class AppDataModelReceiver : BaseReceiver
+    {
+        public static readonly string TOPICS_REQUEST_DATE_TIME_KEY = "topicsRequestDateTime";
+        private const float _UPDATE_INTERVAL_MINUTES = 60f;
+        private IAppDataRequest _syncRequest;
+        
+        public AppDataModelReceiver() : base(true)
+        {
+            var dateTimeStr = PlayerPrefs.GetString(TOPICS_REQUEST_DATE_TIME_KEY, string.Empty);
+            var dateTime = Timestamp.TimestampToTime(0L);
+            if (!string.IsNullOrEmpty(dateTimeStr))
+            {
+                dateTime = Json.DeserializeFromString<DateTime>(dateTimeStr);
+            }
+            else
+            {
+                dateTimeStr = Json.SerializeToString(dateTime);
+                PlayerPrefs.SetString(TOPICS_REQUEST_DATE_TIME_KEY, dateTimeStr);
+                PlayerPrefs.Save();
+            }
+            
+            if (App.Instance.MapModel != null && dateTime > DateTime.UtcNow - TimeSpan.FromMinutes(_UPDATE_INTERVAL_MINUTES))
+            {
+                _isReceivingSkipped = true;
+                Debug.Log("<color=blue>appdatamodel update not needed</color>");
+                return;
+            }
+            
+            App.Instance.MapModel = new MapModel();
+            
+            //Создание коллекциии TopicData 
+            TopicsResponse requestResult = ResponseCaching.LoadTopicsFromCache();
+            var topicPostData = new System.Collections.Generic.Dictionary<string, string>();
+            foreach (var topics in requestResult.topics)
+            {
+                topicPostData.Add(topics.Key, topics.Value.timestamp.ToString());
+            }
+
+
+            //Создание WordsTimestepsPostData
+            WordsIndependentResponse requestResult2 = ResponseCaching.LoadWordsFromCache();
+            var wordsPostData = new System.Collections.Generic.Dictionary<string, string>();
+            foreach (var words in requestResult2.localeIndependentWords)
+            {
+                wordsPostData.Add(words.Key, words.Value.timestamp.ToString());
+            }
+            
+            #region Пока пустой список но метод просит
+            var syncRequests = new System.Collections.Generic.List<ISyncRequest>();
+            #endregion
+            _syncRequest = SyncRequestHost.MergeOrCreate(App.Instance.ServerInfo.apiHost,
+            AppSettings.Instance.AuthSettings.UserID,
+            AppSettings.Instance.SPID,
+            AppSettings.Instance.API_VERSION,
+            AppSettings.Instance.CLOUDAPP_VERSION
+            , syncRequests.ToArray());
+            
+            _syncRequest.OnResponseSuccess += SyncRequest_OnResponseSuccess;
+            _syncRequest.OnResponseFailure += SyncRequest_OnResponseFailure;
+        }
+
+        protected override void ReceiveInternal()
+        {
+            _syncRequest.Execute();
+        }
+
+
+        private void SyncRequest_OnResponseSuccess(IAppDataRequest sender, object r)
+        {
+            var dateTimeStr = Json.SerializeToString(DateTime.UtcNow);
+            PlayerPrefs.SetString(TOPICS_REQUEST_DATE_TIME_KEY, dateTimeStr);
+            PlayerPrefs.Save();
+
+            var categories =
+                BaseReceiver.UpdateAndRetrieveFromCache<CategoriesResponse>();
+            var packages =
+                BaseReceiver.UpdateAndRetrieveFromCache<PackagesResponse>();
+            var topics = BaseReceiver.UpdateAndRetrieveFromCache<TopicsResponse>();           
+            var words = BaseReceiver.UpdateAndRetrieveFromCache<WordsIndependentResponse>();
+            App.Instance.MapModel.ParseCategoriesPackages(categories, packages);
+            App.Instance.MapModel.ParseTopics(topics);
+            App.Instance.MapModel.ParseWords(words);
+            
+            FireOnReceive(true, string.Empty);
+        }
+
+        private void SyncRequest_OnResponseFailure(IAppDataRequest sender, object response)
+        {
+            Debug.LogError("categoriesRequest failure: " + sender.Error);
+            FireOnReceive(false, sender.Error);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+namespace Dramevio.PreSchool.AR
+{
+    public class ARUIDimensionChecker : MonoBehaviour
+    {
+        private void OnRectTransformDimensionsChange()
+        {
+            Debug.Log("Device orientation = " + Screen.orientation);
+        }
+    }
+}

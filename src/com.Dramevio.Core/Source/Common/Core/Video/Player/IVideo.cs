@@ -1,0 +1,7 @@
+using Dramevio.Core.Common.Pool;
+using UnityEngine;
+
+namespace Dramevio.Core.Video
+{
+    public delegate void VideoFinishHandler(bool isSuccess, string error);
+}

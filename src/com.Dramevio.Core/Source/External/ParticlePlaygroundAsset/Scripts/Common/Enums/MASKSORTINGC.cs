@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace ParticlePlayground{
+	
+	public enum MASKSORTINGC{
+		Linear		=0,
+		Reversed	=1,
+		Scrambled	=2
+	}
+	
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace ParticlePlayground{
+	
+	public enum MINMAXVECTOR3METHOD{
+		Rectangular,
+		RectangularLinear,
+		Spherical,
+		SphericalLinear
+	}
+	
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace ParticlePlayground{
+	
+	public enum OVERFLOWMODEC {
+		SourceTransform =0,
+		World =1,
+		SourcePoint =2
+	}
+	
+}

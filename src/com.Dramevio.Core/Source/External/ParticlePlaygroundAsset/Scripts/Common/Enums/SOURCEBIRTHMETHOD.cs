@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace ParticlePlayground{
+	
+	public enum SOURCEBIRTHMETHOD{
+		BirthPositions		=0,
+		ParticlePositions	=1
+	}
+	
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace ParticlePlayground{
+	
+	public enum ScaleMethod{
+		Local,
+		Lossy
+	}
+	
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace ParticlePlayground{
+	
+	public enum ThreadMethod
+	{
+		NoThreads,
+		OnePerSystem,
+		OneForAll,
+		Automatic
+	}
+	
+}

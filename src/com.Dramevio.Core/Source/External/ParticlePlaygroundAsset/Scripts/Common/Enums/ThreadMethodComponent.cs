@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace ParticlePlayground{
+	
+	public enum ThreadMethodComponent
+	{
+		InsideParticleCalculation,
+		OnePerSystem,
+		OneForAll
+	}
+	
+}

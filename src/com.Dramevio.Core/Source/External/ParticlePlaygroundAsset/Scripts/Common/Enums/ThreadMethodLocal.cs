@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace ParticlePlayground{
+	
+	public enum ThreadMethodLocal
+	{
+		Inherit,
+		NoThreads,
+		OnePerSystem,
+		OneForAll
+	}
+	
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace ParticlePlayground{
+	
+	public enum TrackingMethod
+	{
+		ManipulatorId,
+		ParticleId
+	}
+	
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace ParticlePlayground{
+	
+	public enum TrailColorMode{
+		Lifetime,
+		PointArray
+	}
+	
+}

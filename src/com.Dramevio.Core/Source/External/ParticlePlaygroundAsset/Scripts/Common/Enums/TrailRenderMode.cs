@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace ParticlePlayground{
+	
+	public enum TrailRenderMode {
+		Billboard,
+		Horizontal,
+		Vertical,
+		CustomRenderScale
+	}
+	
+}
