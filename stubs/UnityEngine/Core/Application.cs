@@ -1,0 +1,100 @@
+// Stand-in for UnityEngine.Application (Unity engine): paths, platform (Linux player), log events, OpenURL/Quit logged.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+	public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+	public static class Application
+	{
+		public static event LogCallback logMessageReceived;
+		public static event LogCallback logMessageReceivedThreaded;
+		public static event Action quitting;
+		public static event Action<bool> focusChanged;
+
+		internal static bool s_QuitRequested;
+
+		internal static void RaiseLog(string condition, string stackTrace, LogType type)
+		{
+			LogCallback threaded = logMessageReceivedThreaded;
+			if (threaded != null) threaded(condition, stackTrace, type);
+			LogCallback main = logMessageReceived;
+			if (main != null) main(condition, stackTrace, type);
+		}
+
+		public static string persistentDataPath
+		{
+			get
+			{
+				string dir = Environment.GetEnvironmentVariable("DRAMEVIO_DATA");
+				if (string.IsNullOrEmpty(dir))
+					dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".dramevio");
+				Directory.CreateDirectory(dir);
+				return dir;
+			}
+		}
+
+		public static string temporaryCachePath
+		{
+			get
+			{
+				string dir = Path.Combine(persistentDataPath, "cache");
+				Directory.CreateDirectory(dir);
+				return dir;
+			}
+		}
+
+		public static string dataPath
+		{
+			get
+			{
+				string root = StandIn.Host.ProjectRoot();
+				return root != null ? Path.Combine(root, "src") : AppContext.BaseDirectory.TrimEnd('/', '\\');
+			}
+		}
+
+		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
+
+		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		public static bool isEditor { get { return false; } }
+		public static bool isPlaying { get { return true; } }
+		public static bool isFocused { get { return true; } }
+		public static bool isMobilePlatform { get { return false; } }
+		public static bool isConsolePlatform { get { return false; } }
+		public static string version { get; set; } = "1.0";
+		public static string unityVersion { get { return "2019.4.0f1"; } }
+		public static string identifier { get { return "com.dramevio.preschool"; } }
+		public static string bundleIdentifier { get { return identifier; } }
+		public static string productName { get { return "Dramevio PreSchool"; } }
+		public static string companyName { get { return "Dramevio"; } }
+		public static string cloudProjectId { get { return ""; } }
+		public static string installerName { get { return ""; } }
+		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+		public static int targetFrameRate { get; set; } = -1;
+		public static bool runInBackground { get; set; } = true;
+		public static int loadedLevel { get { return SceneManagement.SceneManager.GetActiveScene().buildIndex; } }
+		public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
+
+		public static void OpenURL(string url)
+		{
+			Debug.Log("Application.OpenURL: " + url);
+		}
+
+		public static void Quit() { Quit(0); }
+		public static void Quit(int exitCode)
+		{
+			if (s_QuitRequested) return;
+			Debug.Log("Application.Quit(" + exitCode + ")");
+			s_QuitRequested = true;
+			Action q = quitting;
+			if (q != null) q();
+			foreach (Object o in StandIn.Engine.FindObjects(typeof(MonoBehaviour), true))
+				StandIn.Lifecycle.CallMessage(o, "OnApplicationQuit");
+		}
+
+		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
+		public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
+	}
+}

@@ -1,0 +1,129 @@
+// Stand-in for Unity's scene deserialization of references: unset serialized references get blank objects.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine.StandIn
+{
+	internal static class BlankFiller
+	{
+		static readonly Dictionary<Type, Component> s_Shared = new Dictionary<Type, Component>();
+
+		public static void ResetScene() { s_Shared.Clear(); }
+
+		public static void Fill(GameObject root)
+		{
+			if (root == null) return;
+			Dictionary<Type, Component> shared = root.m_IsAsset ? new Dictionary<Type, Component>() : s_Shared;
+			FillTree(root, shared);
+		}
+
+		static void FillTree(GameObject root, Dictionary<Type, Component> shared)
+		{
+			foreach (Component c in root.GetComponentsInChildren<Component>(true))
+				if (!c.m_Destroyed && !SerializedFields.IsEngineType(c.GetType()))
+					FillObject(c, root, shared, 0);
+		}
+
+		internal static bool IsPlainSerializable(Type t)
+		{
+			return !t.IsPrimitive && !t.IsEnum && t != typeof(string) && t != typeof(decimal) && !typeof(Object).IsAssignableFrom(t)
+				&& !t.IsArray && !SerializedFields.IsList(t) && !SerializedFields.IsEngineType(t) && SerializedFields.IsSerializableType(t);
+		}
+
+		static void FillObject(object target, GameObject root, Dictionary<Type, Component> shared, int depth)
+		{
+			if (depth > 10) return;
+			foreach (FieldInfo f in SerializedFields.Get(target.GetType()))
+			{
+				Type ft = f.FieldType;
+				object v = f.GetValue(target);
+				if (typeof(Object).IsAssignableFrom(ft))
+				{
+					if ((object)v != null) continue;
+					Object blank = MakeBlank(ft, f.Name, root, shared);
+					if ((object)blank != null) f.SetValue(target, blank);
+				}
+				else if (ft == typeof(string))
+				{
+					if (v == null) f.SetValue(target, "");
+				}
+				else if (ft.IsArray || SerializedFields.IsList(ft))
+				{
+					Type et = SerializedFields.ElementType(ft);
+					if (v == null)
+						f.SetValue(target, ft.IsArray ? (object)Array.CreateInstance(et, 0) : Activator.CreateInstance(ft));
+					else if (IsPlainSerializable(et) && !et.IsValueType)
+						foreach (object e in (IEnumerable)v)
+							if (e != null) FillObject(e, root, shared, depth + 1);
+				}
+				else if (IsPlainSerializable(ft))
+				{
+					if (ft.IsValueType)
+					{
+						object boxed = v;
+						FillObject(boxed, root, shared, depth + 1);
+						f.SetValue(target, boxed);
+					}
+					else
+					{
+						if (v == null)
+						{
+							v = SerializedFields.NewInstance(ft);
+							f.SetValue(target, v);
+						}
+						FillObject(v, root, shared, depth + 1);
+					}
+				}
+			}
+		}
+
+		static Object MakeBlank(Type ft, string name, GameObject root, Dictionary<Type, Component> shared)
+		{
+			if (ft.IsAbstract || ft.IsInterface || ft == typeof(Object) || ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour) || ft.IsGenericTypeDefinition)
+				return null;
+			if (ft == typeof(GameObject))
+			{
+				GameObject g = NewBlankObject(name, root, false);
+				g.SetActive(true);
+				return g;
+			}
+			if (typeof(Component).IsAssignableFrom(ft))
+			{
+				bool project = SerializedFields.IsProjectType(ft);
+				if (project && shared.TryGetValue(ft, out Component existing) && existing != null)
+					return existing;
+				bool rect = ft == typeof(RectTransform) || root.m_Transform is RectTransform;
+				GameObject go = NewBlankObject(name, root, rect);
+				Component c;
+				if (ft == typeof(Transform) || ft == typeof(RectTransform)) c = go.m_Transform;
+				else c = Lifecycle.AddComponent(go, ft, false);
+				if (c == null) return null;
+				if (project) shared[ft] = c;
+				FillTree(go, shared);
+				go.SetActive(true);
+				return c;
+			}
+			if (typeof(ScriptableObject).IsAssignableFrom(ft))
+			{
+				ScriptableObject so = ScriptableObject.CreateUnawoken(ft);
+				so.m_Name = name;
+				FillObject(so, root, shared, 1);
+				ScriptableObject.Wake(so);
+				return so;
+			}
+			Object o = (Object)SerializedFields.NewInstance(ft);
+			o.m_Name = name;
+			return o;
+		}
+
+		static GameObject NewBlankObject(string name, GameObject root, bool rect)
+		{
+			GameObject go = new GameObject(name, root.m_IsAsset, rect);
+			go.m_ActiveSelf = false;
+			go.m_Transform.SetParentRaw(root.m_Transform);
+			return go;
+		}
+	}
+}

@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine.WaitUntil (Unity engine): coroutine wait until a predicate holds.
+using System;
+
+namespace UnityEngine
+{
+	public sealed class WaitUntil : CustomYieldInstruction
+	{
+		readonly Func<bool> m_Predicate;
+
+		public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
+
+		public override bool keepWaiting { get { return !m_Predicate(); } }
+	}
+}
