@@ -22,11 +22,16 @@ namespace UnityEngine
 			if (path == null) return null;
 			Type type = systemTypeInstance ?? typeof(Object);
 			path = path.Replace('\\', '/').Trim('/');
-			string key = path + "|" + type.FullName;
+			return LoadUncached(path, type);
+		}
+
+		// One asset object per file (or per path and type for placeholders), as Unity returns the same asset each time.
+		static Object Cached(string key, Func<Object> make)
+		{
 			if (s_Cache.TryGetValue(key, out Object cached) && cached != null) return cached;
-			Object result = LoadUncached(path, type);
-			if (result != null) s_Cache[key] = result;
-			return result;
+			Object o = make();
+			if (o != null) s_Cache[key] = o;
+			return o;
 		}
 
 		static string FindFile(string path, params string[] extensions)
@@ -76,7 +81,7 @@ namespace UnityEngine
 				string prefab = FindFile(path, ".prefab.json");
 				if (prefab != null)
 				{
-					GameObject go = PrefabLoader.LoadAsset(prefab, name);
+					GameObject go = (GameObject)Cached(prefab, () => PrefabLoader.LoadAsset(prefab, name));
 					if (go == null) return null;
 					if (type == typeof(Object) || type == typeof(GameObject)) return go;
 					return go.GetComponent(type);
@@ -87,12 +92,12 @@ namespace UnityEngine
 			{
 				string json = FindFile(path, ".json", ".asset");
 				if (json == null) return null;
-				return PrefabLoader.LoadScriptableObject(json, type, name);
+				return Cached(json + "|" + type.FullName, () => PrefabLoader.LoadScriptableObject(json, type, name));
 			}
 			if (type == typeof(Object) || typeof(TextAsset).IsAssignableFrom(type))
 			{
 				string text = FindFile(path, s_TextExtensions);
-				if (text != null) return new TextAsset(name, File.ReadAllBytes(text));
+				if (text != null) return Cached(text, () => new TextAsset(name, File.ReadAllBytes(text)));
 				if (type != typeof(Object)) return null;
 				string any = FindAnyFile(path);
 				if (any == null) return null;
@@ -100,9 +105,9 @@ namespace UnityEngine
 				Type art = null;
 				if (Array.IndexOf(s_ImageExtensions, ext) >= 0) art = TypeResolver.Find("UnityEngine.Texture2D");
 				else if (Array.IndexOf(s_AudioExtensions, ext) >= 0) art = TypeResolver.Find("UnityEngine.AudioClip");
-				return art == null ? null : Placeholder(art, name);
+				return art == null ? null : Cached(path + "|" + art.FullName, () => Placeholder(art, name));
 			}
-			if (IsArt(type)) return Placeholder(type, name);
+			if (IsArt(type)) return Cached(path + "|" + type.FullName, () => Placeholder(type, name));
 			return null;
 		}
 
