@@ -44,7 +44,7 @@ namespace UnityEngine
 		internal static void BeginFrame()
 		{
 			double now = s_Clock.Elapsed.TotalSeconds;
-			double elapsed = s_LastFrameReal < 0 ? 0.0 : now - s_LastFrameReal;
+			double elapsed = s_LastFrameReal < 0 ? 1.0 / 60.0 : now - s_LastFrameReal;
 			s_LastFrameReal = now;
 			float unscaled = (float)Math.Min(elapsed, maximumDeltaTime);
 			frameCount++;

@@ -81,23 +81,25 @@ namespace UnityEngine.StandIn
 		public static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
 		{
 			if (type == null) yield break;
-			bool all = type == typeof(Object) || type.IsInterface;
-			if (type == typeof(GameObject) || all)
+			bool gos = type.IsAssignableFrom(typeof(GameObject));
+			bool comps = type.IsInterface || type.IsAssignableFrom(typeof(Component)) || typeof(Component).IsAssignableFrom(type);
+			bool others = !typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject);
+			if (gos)
 				foreach (GameObject go in AllSceneObjects(includeInactive))
 					yield return go;
-			if (typeof(Component).IsAssignableFrom(type) || all)
+			if (comps)
 				foreach (GameObject go in AllSceneObjects(includeInactive))
 					foreach (Component c in go.m_Components.ToArray())
 						if (!c.m_Destroyed && type.IsInstanceOfType(c))
 							yield return c;
-			if (!typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
+			if (others)
 			{
-				List<Object> others = new List<Object>();
+				List<Object> found = new List<Object>();
 				lock (s_Others)
 					foreach (WeakReference<Object> w in s_Others)
 						if (w.TryGetTarget(out Object o) && !o.m_Destroyed && type.IsInstanceOfType(o))
-							others.Add(o);
-				foreach (Object o in others) yield return o;
+							found.Add(o);
+				foreach (Object o in found) yield return o;
 			}
 		}
 
