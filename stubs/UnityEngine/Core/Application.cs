@@ -39,7 +39,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				string dir = Path.Combine(persistentDataPath, "cache");
+				string dir = Path.Combine(Path.GetTempPath(), "dramevio-cache");
 				Directory.CreateDirectory(dir);
 				return dir;
 			}

@@ -293,7 +293,6 @@ namespace UnityEngine.StandIn
 				if (steps == 10 && Time.fixedTime + Time.fixedDeltaTime <= Time.time) Time.fixedTime = Time.time;
 				CallAll(s_Updatables, "Update");
 				Scheduler.Tick(false);
-				RunPendingStarts();
 				CallAll(s_Updatables, "LateUpdate");
 				Scheduler.Tick(true);
 				ProcessDestroys();
