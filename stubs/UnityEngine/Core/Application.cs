@@ -10,8 +10,6 @@ namespace UnityEngine
 	{
 		public static event LogCallback logMessageReceived;
 		public static event LogCallback logMessageReceivedThreaded;
-		public static event Action quitting;
-		public static event Action<bool> focusChanged;
 
 		internal static bool s_QuitRequested;
 
@@ -59,17 +57,11 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isFocused { get { return true; } }
 		public static bool isMobilePlatform { get { return false; } }
-		public static bool isConsolePlatform { get { return false; } }
 		public static string version { get; set; } = "1.0";
-		public static string unityVersion { get { return "2019.4.0f1"; } }
 		public static string identifier { get { return "com.dramevio.preschool"; } }
-		public static string bundleIdentifier { get { return identifier; } }
 		public static string productName { get { return "Dramevio PreSchool"; } }
 		public static string companyName { get { return "Dramevio"; } }
-		public static string cloudProjectId { get { return ""; } }
-		public static string installerName { get { return ""; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static int targetFrameRate { get; set; } = -1;
@@ -88,13 +80,9 @@ namespace UnityEngine
 			if (s_QuitRequested) return;
 			Debug.Log("Application.Quit(" + exitCode + ")");
 			s_QuitRequested = true;
-			Action q = quitting;
-			if (q != null) q();
 			foreach (Object o in StandIn.Engine.FindObjects(typeof(MonoBehaviour), true))
 				StandIn.Lifecycle.CallMessage(o, "OnApplicationQuit");
 		}
 
-		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
-		public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
 	}
 }

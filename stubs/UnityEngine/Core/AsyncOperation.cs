@@ -13,7 +13,6 @@ namespace UnityEngine
 
 		public bool isDone { get { return IsDoneCore(); } }
 		public float progress { get { return isDone ? 1f : ProgressCore(); } }
-		public int priority { get; set; }
 		public bool allowSceneActivation { get; set; } = true;
 
 		internal virtual bool IsDoneCore() { return m_IsDone; }

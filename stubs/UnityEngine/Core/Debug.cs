@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Debug (Unity engine): log to standard output and raise Application.logMessageReceived*.
 using System;
-using System.Diagnostics;
 
 namespace UnityEngine
 {
@@ -8,8 +7,6 @@ namespace UnityEngine
 	{
 		static readonly object s_Lock = new object();
 
-		public static bool isDebugBuild { get { return true; } }
-		public static bool developerConsoleVisible { get; set; }
 
 		internal static void Write(LogType type, string message, string stackTrace)
 		{
@@ -52,7 +49,6 @@ namespace UnityEngine
 			Console.Out.WriteLine(exception.StackTrace);
 		}
 
-		public static void LogAssertion(object message) { Write(LogType.Assert, Str(message), null); }
 
 		public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", null); }
 		public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, Str(message), null); }
@@ -63,11 +59,5 @@ namespace UnityEngine
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
-		public static void Break() { Write(LogType.Log, "Debug.Break()", null); }
-		public static void ClearDeveloperConsole() { }
 	}
 }

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.GameObject (Unity engine): components, tag, layer, active state with lifecycle cascade, Find*.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -65,12 +64,10 @@ namespace UnityEngine
 			get { return m_Layer; }
 			set { m_Layer = value; }
 		}
-		public bool isStatic { get; set; }
 
 		public bool CompareTag(string tag) { return m_Tag == tag; }
 
 		public bool activeSelf { get { return m_ActiveSelf; } }
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		public bool activeInHierarchy
 		{
@@ -89,8 +86,6 @@ namespace UnityEngine
 			m_ActiveSelf = value;
 			Lifecycle.SyncTree(this);
 		}
-
-		public Scene scene { get { return m_DontDestroyOnLoad ? new Scene("DontDestroyOnLoad", -1) : SceneManager.GetActiveScene(); } }
 
 		// ---- components ----
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -111,11 +106,6 @@ namespace UnityEngine
 			foreach (Component c in m_Components)
 				if (!c.m_Destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
 			return null;
-		}
-		public bool TryGetComponent<T>(out T component)
-		{
-			component = GetComponent<T>();
-			return component != null;
 		}
 
 		public T[] GetComponents<T>()
@@ -227,39 +217,6 @@ namespace UnityEngine
 					if (!c.m_Destroyed && type.IsInstanceOfType(c)) list.Add(c);
 			}
 			return list.ToArray();
-		}
-
-		// ---- messages ----
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			bool received = Lifecycle.SendMessage(this, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool received = false;
-			foreach (Transform t in m_Transform.EnumerateSelfAndDescendants())
-				if (t.m_GameObject.activeInHierarchy)
-					received |= Lifecycle.SendMessage(t.m_GameObject, methodName, parameter);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-				received |= Lifecycle.SendMessage(t.m_GameObject, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
 		}
 
 		// ---- static find ----

@@ -8,7 +8,6 @@ namespace UnityEngine
 {
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; } = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -42,7 +41,6 @@ namespace UnityEngine
 			return Scheduler.Start(this, e, methodName);
 		}
 
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 
 		public void StopCoroutine(IEnumerator routine) { if (routine != null) Scheduler.Stop(this, routine); }
 		public void StopCoroutine(Coroutine routine) { if (routine != null) Scheduler.Stop(this, routine); }

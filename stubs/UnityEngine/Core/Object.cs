@@ -12,7 +12,6 @@ namespace UnityEngine
 		[NonSerialized] internal int m_InstanceID;
 		[NonSerialized] internal bool m_Destroyed;
 		[NonSerialized] internal string m_Name;
-		[NonSerialized] HideFlags m_HideFlags;
 
 		public Object()
 		{
@@ -28,12 +27,6 @@ namespace UnityEngine
 
 		internal virtual string GetNameInternal() { return m_Name ?? ""; }
 		internal virtual void SetNameInternal(string value) { m_Name = value; }
-
-		public HideFlags hideFlags
-		{
-			get { return m_HideFlags; }
-			set { m_HideFlags = value; }
-		}
 
 		public int GetInstanceID()
 		{
@@ -86,8 +79,6 @@ namespace UnityEngine
 			if (!IsNativeObjectAlive(obj)) return;
 			Engine.DestroyNow(obj);
 		}
-		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 
 		public static void DontDestroyOnLoad(Object target) { Engine.DontDestroyOnLoad(target); }
 

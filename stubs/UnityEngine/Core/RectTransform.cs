@@ -8,8 +8,6 @@ namespace UnityEngine
 		public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
 		public enum Axis { Horizontal = 0, Vertical = 1 }
 
-		public delegate void ReapplyDrivenProperties(RectTransform driven);
-		public static event ReapplyDrivenProperties reapplyDrivenProperties;
 
 		// Size of a root RectTransform (a screen-space canvas): the screen.
 		internal const float ScreenWidth = 1920f;
@@ -158,6 +156,5 @@ namespace UnityEngine
 			m_AnchoredPosition = ap;
 		}
 
-		public void ForceUpdateRectTransforms() { }
 	}
 }

@@ -157,7 +157,6 @@ namespace UnityEngine
 		}
 
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(true); }
-		public static void UnloadAsset(Object assetToUnload) { }
 
 		internal static void ClearCache() { s_Cache.Clear(); }
 	}

@@ -15,21 +15,13 @@ namespace UnityEngine
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float smoothDeltaTime { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
 		public static float fixedTime { get; internal set; }
-		public static float fixedUnscaledTime { get { return fixedTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float maximumDeltaTime { get; set; } = 1f / 3f;
-		public static float maximumParticleDeltaTime { get; set; } = 0.03f;
 		public static int frameCount { get; private set; }
-		public static int renderedFrameCount { get { return frameCount; } }
-		public static float captureFramerate { get; set; }
-		public static bool inFixedTimeStep { get { return false; } }
 
-		static float s_LevelLoadTime;
 
 		public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
-		public static double realtimeSinceStartupAsDouble { get { return s_Clock.Elapsed.TotalSeconds; } }
 
 		public static float timeScale
 		{
@@ -55,7 +47,6 @@ namespace UnityEngine
 			smoothDeltaTime = frameCount <= 1 ? deltaTime : smoothDeltaTime * 0.8f + deltaTime * 0.2f;
 		}
 
-		internal static void OnLevelLoaded() { s_LevelLoadTime = time; }
 
 		internal static void Reset()
 		{
@@ -68,7 +59,6 @@ namespace UnityEngine
 			smoothDeltaTime = 0f;
 			fixedTime = 0f;
 			frameCount = 0;
-			s_LevelLoadTime = 0f;
 			fixedDeltaTime = 0.02f;
 			maximumDeltaTime = 1f / 3f;
 		}

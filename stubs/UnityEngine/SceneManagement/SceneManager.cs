@@ -11,16 +11,9 @@ namespace UnityEngine.SceneManagement
 		static readonly List<string> s_Names = new List<string>();
 
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
-		public static event Action<Scene> sceneUnloaded;
-		public static event Action<Scene, Scene> activeSceneChanged;
 
-		public static int sceneCount { get { return 1; } }
-		public static int sceneCountInBuildSettings { get { return s_Names.Count; } }
 
 		public static Scene GetActiveScene() { return s_Active; }
-		public static bool SetActiveScene(Scene scene) { return scene == s_Active; }
-		public static Scene GetSceneAt(int index) { return s_Active; }
-		public static Scene GetSceneByName(string name) { return name == s_Active.name ? s_Active : default(Scene); }
 
 		static int IndexOf(string name)
 		{
@@ -52,10 +45,7 @@ namespace UnityEngine.SceneManagement
 			{
 				Engine.DestroyScene(false);
 				Host.ResetBlanks();
-				if (old.IsValid() && sceneUnloaded != null) sceneUnloaded(old);
 				s_Active = new Scene(sceneName, IndexOf(sceneName));
-				Time.OnLevelLoaded();
-				if (activeSceneChanged != null) activeSceneChanged(old, s_Active);
 			}
 			Action<string> builder = Host.SceneBuilder;
 			if (builder != null) builder(sceneName);
@@ -76,7 +66,6 @@ namespace UnityEngine.SceneManagement
 			return new AsyncOperation(true);
 		}
 
-		public static AsyncOperation UnloadSceneAsync(string sceneName) { return new AsyncOperation(true); }
 
 		internal static void Reset()
 		{

@@ -69,7 +69,6 @@ namespace UnityEngine.StandIn
 			go.m_ActiveSelf = src.m_ActiveSelf;
 			go.m_Tag = src.m_Tag;
 			go.m_Layer = src.m_Layer;
-			go.hideFlags = src.hideFlags;
 			map[src] = go;
 			foreach (Component c in src.m_Components)
 			{
