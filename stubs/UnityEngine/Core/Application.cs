@@ -13,12 +13,27 @@ namespace UnityEngine
 
 		internal static bool s_QuitRequested;
 
+		[ThreadStatic] static bool t_InLogHandler;
+
 		internal static void RaiseLog(string condition, string stackTrace, LogType type)
 		{
-			LogCallback threaded = logMessageReceivedThreaded;
-			if (threaded != null) threaded(condition, stackTrace, type);
-			LogCallback main = logMessageReceived;
-			if (main != null) main(condition, stackTrace, type);
+			if (t_InLogHandler) return;
+			t_InLogHandler = true;
+			try
+			{
+				LogCallback threaded = logMessageReceivedThreaded;
+				if (threaded != null) threaded(condition, stackTrace, type);
+				LogCallback main = logMessageReceived;
+				if (main != null) main(condition, stackTrace, type);
+			}
+			catch (Exception e)
+			{
+				Console.Out.WriteLine("Exception in a log handler: " + e);
+			}
+			finally
+			{
+				t_InLogHandler = false;
+			}
 		}
 
 		public static string persistentDataPath
