@@ -1,0 +1,25 @@
+// Stand-in for UnityEngine.Event and UnityEngine.EventType (Unity engine): the immediate-mode GUI event; the stand-in
+// runs no GUI passes, so the current event is a Layout event with no key.
+namespace UnityEngine
+{
+	public sealed class Event
+	{
+		private static readonly Event _current = new Event();
+
+		public static Event current { get { return _current; } }
+
+		public EventType type { get; set; } = EventType.Layout;
+		public KeyCode keyCode { get; set; }
+		public char character { get; set; }
+		public Vector2 mousePosition { get; set; }
+
+		public void Use() { type = EventType.Used; }
+	}
+
+	public enum EventType
+	{
+		MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6,
+		Repaint = 7, Layout = 8, DragUpdated = 9, DragPerform = 10, DragExited = 15, Ignore = 11, Used = 12,
+		ValidateCommand = 13, ExecuteCommand = 14, ContextClick = 16, MouseEnterWindow = 20, MouseLeaveWindow = 21
+	}
+}
