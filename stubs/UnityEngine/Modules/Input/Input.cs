@@ -13,7 +13,7 @@ namespace UnityEngine
 
 		public static int touchCount { get { return StandIn.Devices.Touches.Count; } }
 
-		public static Touch[] touches { get { return StandIn.Devices.Touches.ToArray(); } }
+		public static Touch[] touches { get { return System.Linq.Enumerable.ToArray(StandIn.Devices.Touches); } }
 
 		public static Touch GetTouch(int index)
 		{
