@@ -1,0 +1,23 @@
+// Stand-in for UnityEngine.EventSystems.AbstractEventData (Unity engine): an event's "used" flag.
+namespace UnityEngine.EventSystems
+{
+	public abstract class AbstractEventData
+	{
+		protected bool m_Used;
+
+		public virtual void Reset()
+		{
+			m_Used = false;
+		}
+
+		public virtual void Use()
+		{
+			m_Used = true;
+		}
+
+		public virtual bool used
+		{
+			get { return m_Used; }
+		}
+	}
+}

@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine.EventSystems.AxisEventData (Unity engine): data of a navigation move event.
+namespace UnityEngine.EventSystems
+{
+	public class AxisEventData : BaseEventData
+	{
+		public Vector2 moveVector { get; set; }
+
+		public MoveDirection moveDir { get; set; }
+
+		public AxisEventData(EventSystem eventSystem) : base(eventSystem)
+		{
+			moveVector = Vector2.zero;
+			moveDir = MoveDirection.None;
+		}
+	}
+}

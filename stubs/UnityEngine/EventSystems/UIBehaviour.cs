@@ -1,0 +1,60 @@
+// Stand-in for UnityEngine.EventSystems.UIBehaviour (Unity engine): base of the UI components, with overridable lifecycle methods.
+namespace UnityEngine.EventSystems
+{
+	public abstract class UIBehaviour : MonoBehaviour
+	{
+		protected virtual void Awake()
+		{
+		}
+
+		protected virtual void OnEnable()
+		{
+		}
+
+		protected virtual void Start()
+		{
+		}
+
+		protected virtual void OnDisable()
+		{
+		}
+
+		protected virtual void OnDestroy()
+		{
+		}
+
+		public virtual bool IsActive()
+		{
+			return enabled && gameObject.activeInHierarchy;
+		}
+
+		public bool IsDestroyed()
+		{
+			return this == null;
+		}
+
+		protected virtual void OnRectTransformDimensionsChange()
+		{
+		}
+
+		protected virtual void OnBeforeTransformParentChanged()
+		{
+		}
+
+		protected virtual void OnTransformParentChanged()
+		{
+		}
+
+		protected virtual void OnDidApplyAnimationProperties()
+		{
+		}
+
+		protected virtual void OnCanvasGroupChanged()
+		{
+		}
+
+		protected virtual void OnCanvasHierarchyChanged()
+		{
+		}
+	}
+}

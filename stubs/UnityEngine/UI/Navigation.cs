@@ -1,0 +1,43 @@
+// Stand-in for UnityEngine.UI.Navigation (Unity engine): how a Selectable is reached by keyboard or pad navigation.
+using System;
+
+namespace UnityEngine.UI
+{
+	[Serializable]
+	public struct Navigation
+	{
+		[Flags]
+		public enum Mode
+		{
+			None = 0,
+			Horizontal = 1,
+			Vertical = 2,
+			Automatic = 3,
+			Explicit = 4
+		}
+
+		[SerializeField] private Mode m_Mode;
+
+		// Not serialized here: the host fills unset serialized references with blanks, and a blank Selectable would chain forever.
+		private Selectable m_SelectOnUp;
+		private Selectable m_SelectOnDown;
+		private Selectable m_SelectOnLeft;
+		private Selectable m_SelectOnRight;
+
+		public Mode mode { get { return m_Mode; } set { m_Mode = value; } }
+		public Selectable selectOnUp { get { return m_SelectOnUp; } set { m_SelectOnUp = value; } }
+		public Selectable selectOnDown { get { return m_SelectOnDown; } set { m_SelectOnDown = value; } }
+		public Selectable selectOnLeft { get { return m_SelectOnLeft; } set { m_SelectOnLeft = value; } }
+		public Selectable selectOnRight { get { return m_SelectOnRight; } set { m_SelectOnRight = value; } }
+
+		public static Navigation defaultNavigation
+		{
+			get
+			{
+				var defaultNav = new Navigation();
+				defaultNav.m_Mode = Mode.Automatic;
+				return defaultNav;
+			}
+		}
+	}
+}
