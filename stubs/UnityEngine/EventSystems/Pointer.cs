@@ -145,7 +145,7 @@ namespace UnityEngine.StandIn
 			CanvasGroup group = BlockingGroup(go);
 			if (group != null)
 			{
-				LastRefusal = go.name + " is blocked by the CanvasGroup on " + group.name;
+				LastRefusal = go.name + " is blocked by the CanvasGroup on " + group.gameObject.name;
 				return false;
 			}
 			if (EventSystem.InputSwitchedOff)
