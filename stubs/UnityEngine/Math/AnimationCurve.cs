@@ -96,11 +96,6 @@ namespace UnityEngine
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
 		}
 
-		public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-		{
-			return Linear(timeStart, value, timeEnd, value);
-		}
-
 		public override bool Equals(object o) { return Equals(o as AnimationCurve); }
 		public bool Equals(AnimationCurve other)
 		{

@@ -53,9 +53,6 @@ namespace UnityEngine
 			}
 		}
 
-		public float grayscale { get { return 0.299f * r + 0.587f * g + 0.114f * b; } }
-		public float maxColorComponent { get { return Mathf.Max(Mathf.Max(r, g), b); } }
-
 		public static Color Lerp(Color a, Color b, float t)
 		{
 			t = Mathf.Clamp01(t);
@@ -77,58 +74,6 @@ namespace UnityEngine
 
 		public static implicit operator Vector4(Color c) { return new Vector4(c.r, c.g, c.b, c.a); }
 		public static implicit operator Color(Vector4 v) { return new Color(v.x, v.y, v.z, v.w); }
-
-		public static void RGBToHSV(Color rgbColor, out float H, out float S, out float V)
-		{
-			float max = Mathf.Max(rgbColor.r, Mathf.Max(rgbColor.g, rgbColor.b));
-			float min = Mathf.Min(rgbColor.r, Mathf.Min(rgbColor.g, rgbColor.b));
-			float delta = max - min;
-			V = max;
-			S = max > 0f ? delta / max : 0f;
-			if (delta <= 0f) { H = 0f; return; }
-			float h;
-			if (max == rgbColor.r) h = (rgbColor.g - rgbColor.b) / delta;
-			else if (max == rgbColor.g) h = 2f + (rgbColor.b - rgbColor.r) / delta;
-			else h = 4f + (rgbColor.r - rgbColor.g) / delta;
-			h /= 6f;
-			if (h < 0f) h += 1f;
-			H = h;
-		}
-		public static Color HSVToRGB(float H, float S, float V) { return HSVToRGB(H, S, V, true); }
-		public static Color HSVToRGB(float H, float S, float V, bool hdr)
-		{
-			Color c = white;
-			if (S == 0f)
-			{
-				c.r = V; c.g = V; c.b = V;
-				return c;
-			}
-			if (V == 0f)
-			{
-				c.r = 0f; c.g = 0f; c.b = 0f;
-				return c;
-			}
-			float h6 = H * 6f;
-			int sector = (int)Math.Floor(h6);
-			float f = h6 - sector;
-			float p = V * (1f - S);
-			float q = V * (1f - S * f);
-			float t = V * (1f - S * (1f - f));
-			switch (((sector % 6) + 6) % 6)
-			{
-				case 0: c.r = V; c.g = t; c.b = p; break;
-				case 1: c.r = q; c.g = V; c.b = p; break;
-				case 2: c.r = p; c.g = V; c.b = t; break;
-				case 3: c.r = p; c.g = q; c.b = V; break;
-				case 4: c.r = t; c.g = p; c.b = V; break;
-				default: c.r = V; c.g = p; c.b = q; break;
-			}
-			if (!hdr)
-			{
-				c.r = Mathf.Clamp01(c.r); c.g = Mathf.Clamp01(c.g); c.b = Mathf.Clamp01(c.b);
-			}
-			return c;
-		}
 
 		public override bool Equals(object other) { return other is Color c && Equals(c); }
 		public bool Equals(Color other) { return r == other.r && g == other.g && b == other.b && a == other.a; }
