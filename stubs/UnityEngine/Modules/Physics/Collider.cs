@@ -24,18 +24,5 @@ namespace UnityEngine
 			distance = 0f;
 			return false;
 		}
-
-		public Vector3 ClosestPoint(Vector3 position) { return bounds.ClosestPoint(position); }
-
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-		{
-			float distance;
-			Vector3 normal;
-			hitInfo = default(RaycastHit);
-			if (!enabled || !Intersect(ray, maxDistance, out distance, out normal))
-				return false;
-			hitInfo = new RaycastHit(this, ray.GetPoint(distance), normal, distance);
-			return true;
-		}
 	}
 }
