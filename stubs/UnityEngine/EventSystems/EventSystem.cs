@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.EventSystems.EventSystem (Unity engine): the current event system, selection, and UI raycasts.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -11,7 +12,7 @@ namespace UnityEngine.EventSystems
 		// Every event system awake and not destroyed, enabled or not (to tell "UI input switched off" from "no event system").
 		private static readonly List<EventSystem> s_Awake = new List<EventSystem>();
 
-		private GameObject m_FirstSelected;
+		[NonSerialized] private GameObject m_FirstSelected;
 
 		[SerializeField]
 		private bool m_sendNavigationEvents = true;
@@ -19,9 +20,9 @@ namespace UnityEngine.EventSystems
 		[SerializeField]
 		private int m_DragThreshold = 10;
 
-		private GameObject m_CurrentSelected;
-		private bool m_SelectionGuard;
-		private BaseEventData m_DummyData;
+		[NonSerialized] private GameObject m_CurrentSelected;
+		[NonSerialized] private bool m_SelectionGuard;
+		[NonSerialized] private BaseEventData m_DummyData;
 
 		public static EventSystem current
 		{

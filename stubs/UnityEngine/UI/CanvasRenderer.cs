@@ -4,8 +4,8 @@ namespace UnityEngine
 	[DisallowMultipleComponent]
 	public sealed class CanvasRenderer : Component
 	{
-		private Color m_Color = Color.white;
-		private Material m_Material;
+		[System.NonSerialized] private Color m_Color = Color.white;
+		[System.NonSerialized] private Material m_Material;
 
 		public bool cull { get; set; }
 

@@ -67,7 +67,7 @@ namespace UnityEngine.UI
 		[SerializeField] private float m_AlphaHitTestMinimumThreshold;
 		[SerializeField] private float m_PixelsPerUnitMultiplier = 1.0f;
 
-		private Sprite m_OverrideSprite;
+		[System.NonSerialized] private Sprite m_OverrideSprite;
 
 		public Sprite sprite
 		{

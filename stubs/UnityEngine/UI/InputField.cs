@@ -72,10 +72,10 @@ namespace UnityEngine.UI
 		[SerializeField] private bool m_ReadOnly;
 		[SerializeField] protected string m_Text = string.Empty;
 
-		private OnValidateInput m_OnValidateInput;
-		private bool m_AllowInput;
-		private bool m_WasCanceled;
-		private int m_CaretPosition;
+		[NonSerialized] private OnValidateInput m_OnValidateInput;
+		[NonSerialized] private bool m_AllowInput;
+		[NonSerialized] private bool m_WasCanceled;
+		[NonSerialized] private int m_CaretPosition;
 
 		public string text
 		{
@@ -396,8 +396,6 @@ namespace UnityEngine.UI
 
 		public void ActivateInputField()
 		{
-			if (m_TextComponent == null)
-				return;
 			if (!IsActive() || !IsInteractable())
 				return;
 			if (m_AllowInput)

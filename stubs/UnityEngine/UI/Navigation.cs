@@ -17,12 +17,10 @@ namespace UnityEngine.UI
 		}
 
 		[SerializeField] private Mode m_Mode;
-
-		// Not serialized here: the host fills unset serialized references with blanks, and a blank Selectable would chain forever.
-		private Selectable m_SelectOnUp;
-		private Selectable m_SelectOnDown;
-		private Selectable m_SelectOnLeft;
-		private Selectable m_SelectOnRight;
+		[SerializeField] private Selectable m_SelectOnUp;
+		[SerializeField] private Selectable m_SelectOnDown;
+		[SerializeField] private Selectable m_SelectOnLeft;
+		[SerializeField] private Selectable m_SelectOnRight;
 
 		public Mode mode { get { return m_Mode; } set { m_Mode = value; } }
 		public Selectable selectOnUp { get { return m_SelectOnUp; } set { m_SelectOnUp = value; } }

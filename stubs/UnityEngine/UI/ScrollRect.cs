@@ -40,9 +40,9 @@ namespace UnityEngine.UI
 		[SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
 		// Without a layout pass the content's extent is not known, so the normalized position is kept as state (top-left at start).
-		private Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
-		private Vector2 m_Velocity;
-		private bool m_Dragging;
+		[NonSerialized] private Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
+		[NonSerialized] private Vector2 m_Velocity;
+		[NonSerialized] private bool m_Dragging;
 
 		public RectTransform content { get { return m_Content; } set { m_Content = value; } }
 

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.UI.Selectable (Unity engine): base of the interactive UI controls; interactable state, selection and pointer state kept.
+using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -33,9 +34,9 @@ namespace UnityEngine.UI
 		[SerializeField] private bool m_Interactable = true;
 		[SerializeField] private Graphic m_TargetGraphic;
 
-		private bool isPointerInside;
-		private bool isPointerDown;
-		private bool hasSelection;
+		[NonSerialized] private bool isPointerInside;
+		[NonSerialized] private bool isPointerDown;
+		[NonSerialized] private bool hasSelection;
 
 		public static Selectable[] allSelectablesArray
 		{

@@ -22,6 +22,26 @@ namespace UnityEngine.UI
 		[SerializeField] private float m_LineSpacing = 1.0f;
 		[SerializeField] protected string m_Text = String.Empty;
 
+		private static Font s_DefaultFont;
+
+		// Unity's built-in Arial, which a Text made in the editor starts with.
+		private static Font DefaultFont
+		{
+			get
+			{
+				if (s_DefaultFont == null)
+					s_DefaultFont = new Font("Arial");
+				return s_DefaultFont;
+			}
+		}
+
+		protected override void Awake()
+		{
+			base.Awake();
+			if (m_Font == null)
+				m_Font = DefaultFont;
+		}
+
 		public virtual string text
 		{
 			get { return m_Text; }

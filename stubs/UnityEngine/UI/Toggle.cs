@@ -22,8 +22,7 @@ namespace UnityEngine.UI
 
 		public Graphic graphic;
 
-		// Not serialized here: the host fills unset serialized references with blanks, and a blank group would change how the toggle behaves.
-		private ToggleGroup m_Group;
+		[SerializeField] private ToggleGroup m_Group;
 
 		public ToggleEvent onValueChanged = new ToggleEvent();
 

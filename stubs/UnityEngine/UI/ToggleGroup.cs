@@ -11,7 +11,7 @@ namespace UnityEngine.UI
 	{
 		[SerializeField] private bool m_AllowSwitchOff;
 
-		protected List<Toggle> m_Toggles = new List<Toggle>();
+		[NonSerialized] protected List<Toggle> m_Toggles = new List<Toggle>();
 
 		public bool allowSwitchOff
 		{
