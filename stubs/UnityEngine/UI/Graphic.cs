@@ -68,7 +68,7 @@ namespace UnityEngine.UI
 				while (t != null)
 				{
 					var c = t.GetComponent<Canvas>();
-					if (c != null && c.isActiveAndEnabled)
+					if (c != null && c.enabled && c.gameObject.activeInHierarchy)
 						return c;
 					t = t.parent;
 				}
