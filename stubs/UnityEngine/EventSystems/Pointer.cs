@@ -197,7 +197,12 @@ namespace UnityEngine.StandIn
 		// Overlay canvases draw in screen pixels, so a UI object's position is its screen point; otherwise a camera projects it.
 		private static Vector2 ScreenPositionOf(GameObject go)
 		{
-			Vector3 p = go.transform.position;
+			return ToScreen(go, go.transform.position);
+		}
+
+		// A world point of the object (or of its canvas) on the screen.
+		internal static Vector2 ToScreen(GameObject go, Vector3 p)
+		{
 			Canvas canvas = go.GetComponentInParent<Canvas>();
 			Camera cam = null;
 			if (canvas != null)

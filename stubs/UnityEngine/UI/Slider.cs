@@ -1,11 +1,12 @@
 // Stand-in for UnityEngine.UI.Slider (Unity engine): a value between minValue and maxValue (whole numbers if asked); setting it fires onValueChanged.
 using System;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
 	[RequireComponent(typeof(RectTransform))]
-	public class Slider : Selectable
+	public class Slider : Selectable, IDragHandler, IInitializePotentialDragHandler
 	{
 		public enum Direction
 		{
@@ -109,6 +110,73 @@ namespace UnityEngine.UI
 		{
 			get { return m_OnValueChanged; }
 			set { m_OnValueChanged = value; }
+		}
+
+		private enum Axis
+		{
+			Horizontal = 0,
+			Vertical = 1
+		}
+
+		private Axis axis
+		{
+			get { return (m_Direction == Direction.LeftToRight || m_Direction == Direction.RightToLeft) ? Axis.Horizontal : Axis.Vertical; }
+		}
+
+		private bool reverseValue
+		{
+			get { return m_Direction == Direction.RightToLeft || m_Direction == Direction.TopToBottom; }
+		}
+
+		private bool MayDrag(PointerEventData eventData)
+		{
+			return IsActive() && IsInteractable() && eventData.button == PointerEventData.InputButton.Left;
+		}
+
+		// The pointer's place along the slider's rect sets the value, as in Unity.
+		private void UpdateDrag(PointerEventData eventData)
+		{
+			RectTransform clickRect = rectTransformOfSlider;
+			if (clickRect == null)
+				return;
+			var corners = new Vector3[4];
+			clickRect.GetWorldCorners(corners);
+			int a = (int)axis;
+			float min = StandIn.Pointer.ToScreen(gameObject, corners[0])[a];
+			float max = StandIn.Pointer.ToScreen(gameObject, corners[2])[a];
+			if (max - min <= 0f)
+				return;
+			float val = Mathf.Clamp01((eventData.position[a] - min) / (max - min));
+			normalizedValue = reverseValue ? 1f - val : val;
+		}
+
+		private RectTransform rectTransformOfSlider
+		{
+			get
+			{
+				var rt = transform as RectTransform;
+				return rt != null ? rt : GetComponent<RectTransform>();
+			}
+		}
+
+		public override void OnPointerDown(PointerEventData eventData)
+		{
+			if (!MayDrag(eventData))
+				return;
+			base.OnPointerDown(eventData);
+			UpdateDrag(eventData);
+		}
+
+		public virtual void OnDrag(PointerEventData eventData)
+		{
+			if (!MayDrag(eventData))
+				return;
+			UpdateDrag(eventData);
+		}
+
+		public virtual void OnInitializePotentialDrag(PointerEventData eventData)
+		{
+			eventData.useDragThreshold = false;
 		}
 
 		private float ClampValue(float input)
