@@ -1,0 +1,20 @@
+// Stand-in for UnityEngine.Timeline.TrackAsset (Unity engine): a timeline track; its mixer is made on request.
+using UnityEngine.Playables;
+
+namespace UnityEngine.Timeline
+{
+	public abstract class TrackAsset : PlayableAsset
+	{
+		public bool muted { get; set; }
+
+		public virtual Playable CreateTrackMixer(PlayableGraph graph, GameObject go, int inputCount)
+		{
+			return Playable.Null;
+		}
+
+		public override Playable CreatePlayable(PlayableGraph graph, GameObject go)
+		{
+			return Playable.Null;
+		}
+	}
+}
