@@ -1,5 +1,5 @@
-// Part of the stand-in for UnityEngine.Microphone (Unity engine): reads a WAV file (PCM 8/16/24/32-bit or float)
-// mixed down to mono and resampled to a given frequency.
+// Part of the stand-in for UnityEngine.Microphone and WWW.GetAudioClip (Unity engine): reads WAV files (PCM
+// 8/16/24/32-bit or float), for the microphone mixed down to mono and resampled to a given frequency.
 using System;
 using System.IO;
 using System.Text;
@@ -19,9 +19,9 @@ namespace UnityEngine.StandIn
 					Debug.LogWarning("Microphone: no WAV file at " + path + ", recording silence");
 					return null;
 				}
-				int rate;
-				float[] mono = Decode(File.ReadAllBytes(path), out rate);
-				return Resample(mono, rate, frequency);
+				int rate, channels;
+				float[] interleaved = Decode(File.ReadAllBytes(path), out rate, out channels);
+				return Resample(ToMono(interleaved, channels), rate, frequency);
 			}
 			catch (Exception e)
 			{
@@ -30,12 +30,14 @@ namespace UnityEngine.StandIn
 			}
 		}
 
-		private static float[] Decode(byte[] bytes, out int rate)
+		// Interleaved samples of every channel.
+		public static float[] Decode(byte[] bytes, out int rate, out int channels)
 		{
 			if (bytes.Length < 12 || Encoding.ASCII.GetString(bytes, 0, 4) != "RIFF" || Encoding.ASCII.GetString(bytes, 8, 4) != "WAVE")
 				throw new InvalidDataException("not a RIFF/WAVE file");
-			int format = 0, channels = 0, bits = 0;
+			int format = 0, bits = 0;
 			rate = 0;
+			channels = 0;
 			int pos = 12;
 			while (pos + 8 <= bytes.Length)
 			{
@@ -57,26 +59,33 @@ namespace UnityEngine.StandIn
 				{
 					if (channels <= 0 || rate <= 0 || bits <= 0)
 						throw new InvalidDataException("data before fmt");
-					return ToMono(bytes, body, size, format, channels, bits);
+					return Samples(bytes, body, size, format, channels, bits);
 				}
 				pos = body + size + (size & 1);
 			}
 			throw new InvalidDataException("no data chunk");
 		}
 
-		private static float[] ToMono(byte[] bytes, int offset, int size, int format, int channels, int bits)
+		private static float[] Samples(byte[] bytes, int offset, int size, int format, int channels, int bits)
 		{
 			int bytesPerSample = bits / 8;
-			int frames = size / (bytesPerSample * channels);
-			var mono = new float[frames];
-			for (int f = 0; f < frames; f++)
+			int count = size / (bytesPerSample * channels) * channels;
+			var samples = new float[count];
+			for (int i = 0; i < count; i++)
+				samples[i] = Sample(bytes, offset + i * bytesPerSample, format, bits);
+			return samples;
+		}
+
+		private static float[] ToMono(float[] interleaved, int channels)
+		{
+			if (channels == 1)
+				return interleaved;
+			var mono = new float[interleaved.Length / channels];
+			for (int f = 0; f < mono.Length; f++)
 			{
 				float sum = 0f;
 				for (int c = 0; c < channels; c++)
-				{
-					int p = offset + (f * channels + c) * bytesPerSample;
-					sum += Sample(bytes, p, format, bits);
-				}
+					sum += interleaved[f * channels + c];
 				mono[f] = sum / channels;
 			}
 			return mono;
