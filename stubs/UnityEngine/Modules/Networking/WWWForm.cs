@@ -80,15 +80,15 @@ namespace UnityEngine
 				if (_files.Count == 0)
 				{
 					var parts = new List<string>();
-					foreach (KeyValuePair<string, string> field in _fields)
-						parts.Add(WebUtility.UrlEncode(field.Key) + "=" + WebUtility.UrlEncode(field.Value));
+					foreach (KeyValuePair<string, string> pair in _fields)
+						parts.Add(WebUtility.UrlEncode(pair.Key) + "=" + WebUtility.UrlEncode(pair.Value));
 					return Encoding.UTF8.GetBytes(string.Join("&", parts));
 				}
 				var stream = new MemoryStream();
-				foreach (KeyValuePair<string, string> field in _fields)
+				foreach (KeyValuePair<string, string> pair in _fields)
 				{
-					Write(stream, "--" + _boundary + "\r\nContent-Type: text/plain; charset=\"utf-8\"\r\nContent-disposition: form-data; name=\"" + field.Key + "\"\r\n\r\n");
-					Write(stream, field.Value + "\r\n");
+					Write(stream, "--" + _boundary + "\r\nContent-Type: text/plain; charset=\"utf-8\"\r\nContent-disposition: form-data; name=\"" + pair.Key + "\"\r\n\r\n");
+					Write(stream, pair.Value + "\r\n");
 				}
 				foreach (FormFile file in _files)
 				{
