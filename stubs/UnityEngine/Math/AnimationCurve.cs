@@ -21,29 +21,11 @@ namespace UnityEngine
 
 		public int length { get { return m_Keys.Count; } }
 
-		public Keyframe this[int index] { get { return m_Keys[index]; } }
-
 		void SetKeys(Keyframe[] keys)
 		{
 			m_Keys = new List<Keyframe>();
 			if (keys != null) m_Keys.AddRange(keys);
 			m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
-		}
-
-		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-		public int AddKey(Keyframe key)
-		{
-			for (int i = 0; i < m_Keys.Count; i++)
-			{
-				if (m_Keys[i].time == key.time) return -1;
-				if (m_Keys[i].time > key.time)
-				{
-					m_Keys.Insert(i, key);
-					return i;
-				}
-			}
-			m_Keys.Add(key);
-			return m_Keys.Count - 1;
 		}
 
 		// Outside the keys the curve is clamped to the first/last value (Unity's default ClampForever wrap).
@@ -81,19 +63,6 @@ namespace UnityEngine
 			float h01 = -2f * t3 + 3f * t2;
 			float h11 = t3 - t2;
 			return h00 * k0.value + h10 * dt * m0 + h01 * k1.value + h11 * dt * m1;
-		}
-
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-			float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-		}
-
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
 		}
 
 		public override bool Equals(object o) { return Equals(o as AnimationCurve); }

@@ -88,9 +88,7 @@ namespace UnityEngine
 		}
 
 		public Vector4 GetColumn(int index) { return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]); }
-		public Vector4 GetRow(int index) { return new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]); }
 		public void SetColumn(int index, Vector4 column) { this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w; }
-		public void SetRow(int index, Vector4 row) { this[index, 0] = row.x; this[index, 1] = row.y; this[index, 2] = row.z; this[index, 3] = row.w; }
 
 		public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
 		{
@@ -171,33 +169,6 @@ namespace UnityEngine
 			m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
 			return m;
 		}
-		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
-
-		public Matrix4x4 transpose
-		{
-			get
-			{
-				Matrix4x4 t = new Matrix4x4();
-				for (int r = 0; r < 4; r++)
-					for (int c = 0; c < 4; c++)
-						t[r, c] = this[c, r];
-				return t;
-			}
-		}
-		public static Matrix4x4 Transpose(Matrix4x4 m) { return m.transpose; }
-
-		public float determinant
-		{
-			get
-			{
-				double[] a = ToArray(this);
-				double[] inv = new double[16];
-				return (float)Cofactors(a, inv);
-			}
-		}
-		public static float Determinant(Matrix4x4 m) { return m.determinant; }
-
-		public bool isIdentity { get { return this == identity; } }
 
 		public Matrix4x4 inverse { get { return Inverse(this); } }
 		public static Matrix4x4 Inverse(Matrix4x4 m)
@@ -210,26 +181,6 @@ namespace UnityEngine
 			Matrix4x4 res = new Matrix4x4();
 			for (int i = 0; i < 16; i++) res[i] = (float)(inv[i] * invDet);
 			return res;
-		}
-
-		public Vector3 lossyScale
-		{
-			get
-			{
-				return new Vector3(
-					new Vector3(m00, m10, m20).magnitude,
-					new Vector3(m01, m11, m21).magnitude,
-					new Vector3(m02, m12, m22).magnitude);
-			}
-		}
-		public Quaternion rotation
-		{
-			get
-			{
-				Vector3 f = new Vector3(m02, m12, m22);
-				Vector3 u = new Vector3(m01, m11, m21);
-				return Quaternion.LookRotation(f, u);
-			}
 		}
 
 		static double[] ToArray(Matrix4x4 m)

@@ -15,27 +15,9 @@ namespace UnityEngine
 			m_Normal = Vector3.Normalize(inNormal);
 			m_Distance = d;
 		}
-		public Plane(Vector3 inNormal, Vector3 inPoint)
-		{
-			m_Normal = Vector3.Normalize(inNormal);
-			m_Distance = -Vector3.Dot(m_Normal, inPoint);
-		}
 
 		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
 		public float distance { get { return m_Distance; } set { m_Distance = value; } }
-
-		public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint)
-		{
-			m_Normal = Vector3.Normalize(inNormal);
-			m_Distance = -Vector3.Dot(m_Normal, inPoint);
-		}
-		public float GetDistanceToPoint(Vector3 point) { return Vector3.Dot(m_Normal, point) + m_Distance; }
-		public bool GetSide(Vector3 point) { return Vector3.Dot(m_Normal, point) + m_Distance > 0f; }
-		public Vector3 ClosestPointOnPlane(Vector3 point)
-		{
-			float pointToPlaneDistance = Vector3.Dot(m_Normal, point) + m_Distance;
-			return point - m_Normal * pointToPlaneDistance;
-		}
 
 		// enter = distance along the ray to the plane; true only when the hit is in front of the origin.
 		public bool Raycast(Ray ray, out float enter)
