@@ -1,13 +1,15 @@
 // Stand-in for UnityEngine.AudioSource (Unity engine): nothing is heard; a clip "plays" for its length measured
 // with Time.time (so a raised timeScale shortens the wait), looping clips play until stopped.
+using System;
+
 namespace UnityEngine
 {
 	public class AudioSource : Behaviour
 	{
-		private bool _playing;
-		private bool _paused;
-		private float _startTime;
-		private float _pausedAt;
+		[NonSerialized] private bool _playing;
+		[NonSerialized] private bool _paused;
+		[NonSerialized] private float _startTime;
+		[NonSerialized] private float _pausedAt;
 		private AudioClip _clip;
 
 		public AudioClip clip

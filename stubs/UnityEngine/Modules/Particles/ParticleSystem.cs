@@ -1,14 +1,16 @@
 // Stand-in for UnityEngine.ParticleSystem (Unity engine): emits no particles; plays for main.duration (or until stopped
 // when looping), measured with Time.time; module settings are stored.
+using System;
+
 namespace UnityEngine
 {
 	public sealed partial class ParticleSystem : Component
 	{
-		private bool _playing;
-		private bool _paused;
-		private float _startTime;
-		private float _pausedAt;
-		private bool _awoken;
+		[NonSerialized] private bool _playing;
+		[NonSerialized] private bool _paused;
+		[NonSerialized] private float _startTime;
+		[NonSerialized] private float _pausedAt;
+		[NonSerialized] private bool _awoken;
 
 		// Module settings (the modules are views onto these, as in Unity).
 		internal float _duration = 5f;

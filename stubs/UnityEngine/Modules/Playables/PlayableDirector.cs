@@ -6,11 +6,11 @@ namespace UnityEngine.Playables
 {
 	public class PlayableDirector : Behaviour
 	{
-		private bool _playing;
-		private bool _paused;
-		private float _startTime;
-		private float _pausedAt;
-		private double _timeOffset;
+		[NonSerialized] private bool _playing;
+		[NonSerialized] private bool _paused;
+		[NonSerialized] private float _startTime;
+		[NonSerialized] private float _pausedAt;
+		[NonSerialized] private double _timeOffset;
 
 		public PlayableAsset playableAsset { get; set; }
 		public bool playOnAwake { get; set; } = true;

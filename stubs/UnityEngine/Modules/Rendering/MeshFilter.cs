@@ -1,11 +1,13 @@
 // Stand-in for UnityEngine.MeshFilter (Unity engine): holds the mesh of its renderer (".mesh" gives this filter its
 // own copy, as Unity does).
+using System;
+
 namespace UnityEngine
 {
 	public class MeshFilter : Component
 	{
 		private Mesh _mesh;
-		private bool _instanced;
+		[NonSerialized] private bool _instanced;
 
 		public Mesh sharedMesh
 		{

@@ -1,11 +1,13 @@
 // Stand-in for UnityEngine.Renderer (Unity engine): draws nothing; keeps its materials (".material(s)" gives this
 // renderer its own copies, as Unity does), sorting and visibility; bounds sit at the transform's position.
+using System;
+
 namespace UnityEngine
 {
 	public class Renderer : Component
 	{
 		private Material[] _sharedMaterials;
-		private bool _instanced;
+		[NonSerialized] private bool _instanced;
 		private bool _enabled = true;
 
 		public bool enabled { get { return _enabled; } set { _enabled = value; } }
