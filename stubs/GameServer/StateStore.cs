@@ -43,6 +43,7 @@ namespace GameServer
 
 	public sealed class LessonResult
 	{
+		public string Guid { get; set; }
 		public string UserId { get; set; }
 		public string PackageId { get; set; }
 		public string TopicId { get; set; }
@@ -93,6 +94,8 @@ namespace GameServer
 		/// <summary>userId → packageId → ownership.</summary>
 		public Dictionary<string, Dictionary<string, Ownership>> Owned { get; set; } = new Dictionary<string, Dictionary<string, Ownership>>();
 		public Dictionary<string, StudyClass> Classes { get; set; } = new Dictionary<string, StudyClass>();
+		/// <summary>Wallet transaction ids already booked (a resent one is not booked twice).</summary>
+		public HashSet<string> Transactions { get; set; } = new HashSet<string>();
 		/// <summary>userId → progress blockers.</summary>
 		public Dictionary<string, List<Blocker>> Blockers { get; set; } = new Dictionary<string, List<Blocker>>();
 	}

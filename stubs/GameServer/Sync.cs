@@ -9,7 +9,7 @@ using Microsoft.AspNetCore.Http;
 
 namespace GameServer
 {
-	public sealed class Sync
+	public sealed partial class Sync
 	{
 		private readonly Content _content;
 		private readonly StateStore _state;
@@ -80,6 +80,12 @@ namespace GameServer
 			Part(call.Report.ContainsKey("getLocalizationStrings"), "localizationStrings", r => Localization(call, r, "getLocalizationStrings", "localizationStrings"));
 			Part(call.Report.ContainsKey("getLocalizationStrings2"), "localizationStrings2", r => Localization(call, r, "getLocalizationStrings2", "localizationStrings2"));
 			Part(call.Report.ContainsKey("getLessonOutroExistResult"), "lessonOutroExistResults", r => OutroExist(call, r));
+			// changes: after the reads above, so that one batch answers with the state it was sent against
+			Part(call.Report.ContainsKey("LessonResults"), "LessonResults", r => LessonResults(call, r));
+			Part(call.Report.ContainsKey("walletDeposit"), "walletDeposit", r => Wallet(call, r, "walletDeposit", +1));
+			Part(call.Report.ContainsKey("walletWithdraw"), "walletWithdraw", r => Wallet(call, r, "walletWithdraw", -1));
+			Part(call.Report.ContainsKey("addProgressBlocker"), "addProgressBlocker", r => AddBlockers(call, r));
+			Part(call.Report.ContainsKey("setProgressBlockerDuration"), "setProgressBlockerDuration", r => SetBlockerDuration(call, r));
 
 			var unknownArgs = call.Query.Keys.Where(k => !_knownArgs.Contains(k)).ToList();
 			var unknownReport = call.Report.Select(kv => kv.Key).Where(k => !_knownReportKeys.Contains(k)).ToList();
@@ -100,7 +106,8 @@ namespace GameServer
 		private static readonly HashSet<string> _knownReportKeys = new HashSet<string>
 		{
 			"userLocale", "getProgressBlocker", "getTopics", "getWords", "getLocaleIndependentWords",
-			"getLocalizationStrings", "getLocalizationStrings2", "getLessonOutroExistResult"
+			"getLocalizationStrings", "getLocalizationStrings2", "getLessonOutroExistResult",
+			"LessonResults", "walletDeposit", "walletWithdraw", "addProgressBlocker", "setProgressBlockerDuration"
 		};
 
 		private long ContentTs => _content.ContentTimestamp;
