@@ -1,2 +1,0 @@
-// Stand-in for UnityEngine: placeholder until the engine files land.
-namespace UnityEngine { }
