@@ -126,8 +126,4 @@ namespace UnityEngine
 			return unchecked((int)~crc);
 		}
 	}
-
-	public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
-
-	public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
 }

@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.GUILayout and UnityEngine.GUILayoutOption (Unity engine): automatic-layout GUI calls
-// draw nothing.
+// Stand-in for UnityEngine.GUILayout (Unity engine): automatic-layout GUI calls; nothing is drawn.
 namespace UnityEngine
 {
 	public static class GUILayout
@@ -13,10 +12,5 @@ namespace UnityEngine
 		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
 		public static GUILayoutOption MaxWidth(float maxWidth) { return new GUILayoutOption(); }
 		public static GUILayoutOption MaxHeight(float maxHeight) { return new GUILayoutOption(); }
-	}
-
-	public sealed class GUILayoutOption
-	{
-		internal GUILayoutOption() { }
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.GUIStyle and UnityEngine.GUIStyleState (Unity engine): look of an immediate-mode control.
+// Stand-in for UnityEngine.GUIStyle (Unity engine): look of an immediate-mode control.
 namespace UnityEngine
 {
 	public sealed class GUIStyle
@@ -21,11 +21,5 @@ namespace UnityEngine
 		public TextAnchor alignment { get; set; }
 		public bool wordWrap { get; set; }
 		public Font font { get; set; }
-	}
-
-	public sealed class GUIStyleState
-	{
-		public Color textColor { get; set; } = Color.black;
-		public Texture2D background { get; set; }
 	}
 }

@@ -1,18 +1,6 @@
-// Stand-in for UnityEngine.Playables.PlayableBehaviour and IPlayableBehaviour (Unity engine): script logic of a playable.
+// Stand-in for UnityEngine.Playables.PlayableBehaviour (Unity engine): script logic of a playable.
 namespace UnityEngine.Playables
 {
-	public interface IPlayableBehaviour
-	{
-		void OnGraphStart(Playable playable);
-		void OnGraphStop(Playable playable);
-		void OnPlayableCreate(Playable playable);
-		void OnPlayableDestroy(Playable playable);
-		void OnBehaviourPlay(Playable playable, FrameData info);
-		void OnBehaviourPause(Playable playable, FrameData info);
-		void PrepareFrame(Playable playable, FrameData info);
-		void ProcessFrame(Playable playable, FrameData info, object playerData);
-	}
-
 	public abstract class PlayableBehaviour : IPlayableBehaviour
 	{
 		public virtual void OnGraphStart(Playable playable) { }
