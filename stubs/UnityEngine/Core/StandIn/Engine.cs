@@ -296,6 +296,7 @@ namespace UnityEngine.StandIn
 				CallAll(s_Updatables, "LateUpdate");
 				Scheduler.Tick(true);
 				ProcessDestroys();
+				Devices.EndFrame();
 			}
 			finally
 			{
@@ -326,6 +327,7 @@ namespace UnityEngine.StandIn
 			s_PendingStarts.Clear();
 			s_PendingDestroys.Clear();
 			Scheduler.Reset();
+			Devices.Reset();
 		}
 	}
 }
