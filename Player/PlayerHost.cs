@@ -11,6 +11,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
+using Pointer = UnityEngine.StandIn.Pointer;
 
 public class PlayerHost
 {
