@@ -1,5 +1,6 @@
 // Player: the host example that does Unity's part (DESIGN.md, "Player"): opens a scene, then runs the commands read from standard input.
 using System;
+using UnityEngine.StandIn;
 
 public static class Program
 {
@@ -16,7 +17,7 @@ public static class Program
 			Console.WriteLine(e);
 		}
 		string line;
-		while (!player.Quit && (line = Console.ReadLine()) != null)
+		while (!player.Quit && !Host.QuitRequested && (line = Console.ReadLine()) != null)
 		{
 			if (echo)
 				Console.WriteLine("> " + line);
