@@ -2,7 +2,6 @@ using System;
 using Dramevio.Common.Requests.Core;
 using Dramevio.Common.Requests.Remote;
 using Dramevio.PreSchool;
-using UI;
 using UnityEngine;
 
 namespace Dramevio.Common.DataManagment.Receivers

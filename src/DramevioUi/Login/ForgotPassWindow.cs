@@ -2,10 +2,6 @@ using System.Collections.Generic;
 using Dramevio.Common.DataManagment;
 using Dramevio.Common.DataManagment.Receivers;
 using Dramevio.Common.Localization;
-using Dramevio.Core.MapModels;
-using Dramevio.Core.MapModels.AutoDownloaders;
-using Dramevio.PreSchool.Sounds;
-using Dramevio.PreSchool.Widgets;
 using UnityEngine;
 using UnityEngine.UI;
 

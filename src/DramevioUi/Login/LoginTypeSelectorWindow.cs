@@ -1,7 +1,4 @@
 using Dramevio.Core;
-using Dramevio.Core.MapModels;
-using Dramevio.Core.MapModels.AutoDownloaders;
-using Dramevio.PreSchool.Sounds;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -5,12 +5,7 @@ using Dramevio.Common.Requests;
 using Dramevio.Common.Requests.Auth;
 using Dramevio.Common.Requests.Core;
 using Dramevio.Core;
-using Dramevio.Core.MapModels;
-using Dramevio.Core.MapModels.AutoDownloaders;
-using Dramevio.PreSchool.Analytics;
 using Dramevio.PreSchool.Blocker;
-using Dramevio.PreSchool.Sounds;
-using Dramevio.PreSchool.Widgets;
 using UnityEngine;
 using UnityEngine.UI;
 

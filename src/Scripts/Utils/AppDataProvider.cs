@@ -6,7 +6,6 @@ using Dramevio.Common.Localization;
 using Dramevio.Common.Requests.Remote;
 using Dramevio.Core;
 using Dramevio.PreSchool;
-using Dramevio.PreSchool.DataManagment;
 using Dramevio.PreSchool.Map;
 using Dramevio.PreSchool.Network;
 using System;

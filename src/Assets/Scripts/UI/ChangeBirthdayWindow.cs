@@ -2,7 +2,6 @@ using Dramevio.PreSchool.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Dramevio.Common.Network;
 using Dramevio.Core;
 using Dramevio.Common.Requests;
 using CommonResponseData = Dramevio.Common.Requests.Dashboard.ChangeUserInfoRequest.ChangeUserInfoReportData;

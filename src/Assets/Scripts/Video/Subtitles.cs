@@ -1,5 +1,4 @@
 using System;
-using SALSA;
 
 namespace Dramevio.Core.Video
 {

@@ -1,4 +1,3 @@
-using Dramevio.Common.ObjTween;
 using Dramevio.Core;
 using Dramevio.PreSchool.Blocker;
 using System.Collections;

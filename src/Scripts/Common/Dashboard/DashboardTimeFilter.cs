@@ -6,7 +6,6 @@ using System;
 using Dramevio.Common.Requests.Dashboard;
 using Dramevio.PreSchool;
 using Dramevio.Core;
-using Dramevio.Values;
 using UnityEngine.SceneManagement;
 
 namespace Dramevio.Common.Dashboard

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Dramevio.Common;
 using Dramevio.Common.Resources;
-using Dramevio.Common.Settings;
 using Dramevio.Core;
 using Dramevio.PreSchool.UI;
 using DorneRen;

@@ -1,5 +1,4 @@
 using Dramevio.PreSchool.Blocker;
-using Dramevio.PreSchool.Effects;
 using Dramevio.PreSchool.Map;
 using Dramevio.PreSchool.Model;
 using UnityEngine;

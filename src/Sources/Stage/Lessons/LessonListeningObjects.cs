@@ -8,7 +8,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
 using ASRResult = DorneRen.ASRResult;
-using DG.Tweening;
 
 namespace Dramevio.PreSchool
 {

@@ -4,8 +4,6 @@ using Newtonsoft.Json;
 using Preschool.Command;
 using Dramevio;
 using Dramevio.Common.DataManagment;
-using Dramevio.Common.DataManagment.Localization;
-using Dramevio.Common.DataManagment.TexturesCache;
 using Dramevio.Common.Requests.Remote;
 using Dramevio.Core;
 using Dramevio.PreSchool;
@@ -13,7 +11,6 @@ using Dramevio.PreSchool.Blocker;
 using Dramevio.PreSchool.BestResults;
 using Dramevio.PreSchool.Model;
 using Dramevio.PreSchool.Network;
-using Runtime;
 using UnityEngine;
 
 namespace Preschool.Command {

@@ -1,6 +1,5 @@
 using Dramevio.Common.Requests.Core;
 using Dramevio.Common.Requests.Remote;
-using Dramevio.Common.Serialization;
 using Dramevio.Core;
 using Dramevio.PreSchool.UI;
 using System;

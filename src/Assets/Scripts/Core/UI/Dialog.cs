@@ -1,5 +1,4 @@
 using System; 
-using Common.Localization; 
 using Dramevio.Common.Localization; 
 using UnityEngine; 
 using UnityEngine.UI; 

@@ -1,5 +1,4 @@
 using Preschool.Zoomer;
-using QooWives;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using Dramevio.Common.Requests.Core;
 using Dramevio.Common.Requests.Auth;
 using Dramevio.Core;
 using Dramevio.Common.Localization;
-using Dramevio.Common.Requests.CDN;
 using Dramevio.PreSchool.Blocker;
 using Dramevio.Core.AppSettings;
 

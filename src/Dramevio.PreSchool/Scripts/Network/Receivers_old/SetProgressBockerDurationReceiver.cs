@@ -1,6 +1,5 @@
 using BestHTTP;
 using Dramevio.Common.DataManagment.Receivers;
-using Dramevio.Common.Models;
 using Dramevio.Common.Requests.Auth;
 using Dramevio.Common.Requests.Core;
 using Dramevio.Common.Requests.Remote;

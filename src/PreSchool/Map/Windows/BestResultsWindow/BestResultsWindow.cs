@@ -7,8 +7,6 @@ using Dramevio.Common.Localization;
 using Dramevio.Common.Requests.Remote;
 using Dramevio.Common.Resources;
 using Dramevio.Core;
-using Dramevio.Meta;
-using Dramevio.PreSchool.Conten;
 using Dramevio.PreSchool.Network;
 using Dramevio.PreSchool.UI;
 using UnityEngine;

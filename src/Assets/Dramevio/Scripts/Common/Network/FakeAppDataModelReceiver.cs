@@ -5,7 +5,6 @@ using Dramevio.Common.Caching;
 using Dramevio.PreSchool.Model;
 using System.Collections.Generic;
 using System.Linq;
-using Dramevio.PreSchool.Serialization;
 
 using Dramevio.Common.Resources;
 using UnityEngine;

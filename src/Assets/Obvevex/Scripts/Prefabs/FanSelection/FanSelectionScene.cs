@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Dramevio.Core;
-using Dramevio.Core.Animation;
 using Dramevio.Core.Video;
 using Dramevio.PreSchool.Network;
 

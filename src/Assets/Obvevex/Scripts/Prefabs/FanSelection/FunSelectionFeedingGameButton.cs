@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Dramevio.Core.Animation;
 
 public class FunSelectionFeedingGameButton : MonoBehaviour
 {

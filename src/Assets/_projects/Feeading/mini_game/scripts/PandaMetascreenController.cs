@@ -1,19 +1,9 @@
 using System.Collections;
 using UnityEngine;
 using Dramevio;
-using Dramevio.Data;
-using Dramevio.Data.TimeTracker;
-using Dramevio.Logic;
-using Dramevio.Logic.LevelPasser;
-using Dramevio.Logic.Modules.Coloring;
-using Dramevio.UI;
-using Dramevio.UI.Banks;
-using Dramevio.UI.Popups;
 using UnityEngine.UI;
 using System;
 using Dramevio.Core;
-using Dramevio.Data.Inventory;
-using Dramevio.Data.Billing;
 
 namespace Dramevio.PreSchool
 {

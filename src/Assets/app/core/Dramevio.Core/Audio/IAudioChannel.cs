@@ -1,5 +1,4 @@
 using System;
-using Dramevio.Core.Utils;
 using UnityEngine;
 
 namespace Dramevio.Core.Audio

@@ -5,7 +5,6 @@ using Dramevio.PreSchool.Blocker;
 using Dramevio.PreSchool.Map;
 using Dramevio.PreSchool.Model;
 using Dramevio.PreSchool.Network;
-using Dramevio.PreSchool.UI.Overload;
 using System;
 using System.Collections;
 using System.Collections.Generic;

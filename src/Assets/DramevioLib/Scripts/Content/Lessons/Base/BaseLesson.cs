@@ -3,16 +3,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using UIElements;
 using UnityEngine;
 using UnityEngine.UI;
-using Dramevio.VisualEffects;
 using Debug = Dramevio.Logging.Debug;
 using Random = UnityEngine.Random;
 using ResourceManager = Dramevio.Common.Resources.ResourceManager;
 using Dramevio.Core.AppSettings;
 using Dramevio.Core;
-using Dramevio.ContentProviding;
 
 namespace Dramevio.PreSchool
 {

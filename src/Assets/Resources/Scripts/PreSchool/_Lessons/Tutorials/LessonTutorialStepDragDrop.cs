@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Dramevio.PreSchool;
 using Dramevio.Core;
-using SynergyAnimatorScript;
 using Dramevio.PreSchool.Widget.Finger;
-using SynergyAnimator;
 
 namespace Dramevio.PreSchool
 {

@@ -1,4 +1,3 @@
-using Dramevio.Actions;
 using Dramevio.Core;
 using Dramevio.PreSchool;
 using UnityEngine;

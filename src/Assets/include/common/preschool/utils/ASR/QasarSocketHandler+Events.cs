@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using DorneRen.Interface;
-using Dramevio.Logging;
 using UnityEngine;
 using WebSocketSharp;
 

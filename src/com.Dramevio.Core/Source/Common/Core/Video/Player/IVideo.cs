@@ -1,4 +1,3 @@
-using Dramevio.Core.Common.Pool;
 using UnityEngine;
 
 namespace Dramevio.Core.Video
