@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Dramevio.PreSchool;
-using Logger = Dramevio.Core.DataStorage.Logger;
 
 namespace Dramevio.Core
 {

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine.StandIn
@@ -81,6 +82,7 @@ namespace UnityEngine.StandIn
 
 		static Object MakeBlank(Type ft, string name, GameObject root, Dictionary<Type, Component> shared)
 		{
+			ft = NamedSubclass(ft, name) ?? ft;
 			if (ft.IsAbstract || ft.IsInterface || ft == typeof(Object) || ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour) || ft.IsGenericTypeDefinition)
 				return null;
 			if (ft == typeof(GameObject))
@@ -116,6 +118,17 @@ namespace UnityEngine.StandIn
 			Object o = (Object)SerializedFields.NewInstance(ft);
 			o.m_Name = name;
 			return o;
+		}
+
+		// A project class field gets the one project subclass whose name starts with the field's name (as a scene file would hold it).
+		static Type NamedSubclass(Type ft, string name)
+		{
+			if (!SerializedFields.IsProjectType(ft)) return null;
+			string n = name.StartsWith("m_") ? name.Substring(2) : name.TrimStart('_');
+			if (n.Length == 0) return null;
+			n = char.ToUpperInvariant(n[0]) + n.Substring(1);
+			Type[] found = ft.Assembly.GetTypes().Where(t => t.IsSubclassOf(ft) && !t.IsAbstract && t.Name.StartsWith(n)).Take(2).ToArray();
+			return found.Length == 1 ? found[0] : null;
 		}
 
 		static GameObject NewBlankObject(string name, GameObject root, bool rect)

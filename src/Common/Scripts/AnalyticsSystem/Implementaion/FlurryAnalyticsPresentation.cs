@@ -1,4 +1,3 @@
-#if UNITY_ANDROID || UNITY_IOS
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -69,4 +68,3 @@ namespace Dramevio.AnalyticsSystem
         }
     }
 }
-#endif

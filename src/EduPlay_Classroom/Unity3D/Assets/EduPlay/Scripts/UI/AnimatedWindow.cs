@@ -53,6 +53,7 @@ namespace Dramevio.PreSchool.UI
             _animationPlaying = true;
             App.Instance.SoundPlayer.PlaySound("sfx/window_appear");
             _animator.SetTrigger("show");
+            if (!_animator.isInitialized) OnShowFinishHandler(); // no controller, so no clip calls the handler
         }
 
         public virtual void Hide(Action showNextWindowOnHide = null)
@@ -62,6 +63,7 @@ namespace Dramevio.PreSchool.UI
             _animationPlaying = true;
             App.Instance.SoundPlayer.PlaySound("sfx/window_close");
             _animator.SetTrigger("hide");
+            if (!_animator.isInitialized) OnHideFinishHandler(); // no controller, so no clip calls the handler
         }
 
         //---Callbacks

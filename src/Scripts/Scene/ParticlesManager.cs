@@ -1,0 +1,28 @@
+using UnityEngine;
+
+namespace Dramevio.PreSchool
+{
+    /// <summary>Spawns particle effects by name from the prefabs in Resources "Particles/".</summary>
+    public class ParticlesManager : MonoBehaviour
+    {
+        private const string PARTICLES_PATH = "Particles/";
+
+        public static ParticlesManager CreateInstance()
+        {
+            GameObject managerObject = new GameObject("ParticlesManager");
+            DontDestroyOnLoad(managerObject);
+            return managerObject.AddComponent<ParticlesManager>();
+        }
+
+        public GameObject SpawnParticles(string name, Vector3 position, Vector3 rotation = default(Vector3))
+        {
+            GameObject prefab = Resources.Load<GameObject>(PARTICLES_PATH + name);
+            if (prefab == null)
+            {
+                Debug.LogWarning("Particles not found: " + name);
+                return null;
+            }
+            return Instantiate(prefab, position, Quaternion.Euler(rotation));
+        }
+    }
+}
