@@ -193,7 +193,7 @@ public static class AppDataProvider
         }
     }
 
-    public static IEnumerator Load(List<IReceiver> receivers, float progressValue, DataLoadingType loadingType, Action<bool> callback)
+    public static IEnumerator Load(List<IReceiver> receivers, float progressValue, DataLoadingType loadingType, Action<bool> callback = null)
     {
         bool isSuccess = true;
 
@@ -226,7 +226,7 @@ public static class AppDataProvider
         }
     }
 
-    public static IEnumerator Load(List<IReceiver> receivers, DataLoadingType loadingType, Action<bool> callback)
+    public static IEnumerator Load(List<IReceiver> receivers, DataLoadingType loadingType, Action<bool> callback = null)
     {
         bool isSuccess = true;
 

@@ -199,7 +199,7 @@ namespace Dramevio.Common.Caching
             LocalDbManager.AddOrUpdateUsers(progress);
         }
 
-        public static TResponseType LoadFromCache<TResponseType>(TResponseType response, string userId)
+        public static TResponseType LoadFromCache<TResponseType>(TResponseType response = null, string userId = null)
             where TResponseType : class
         {
             var type = typeof(TResponseType);

@@ -115,10 +115,7 @@ public static class DramevioFileUtils
         }
 
         int firstSlashIndex = url.IndexOf("/", System.StringComparison.Ordinal);
-        if (firstSlashIndex >= 0)
-        {
-            protocol += url.Substring(0, firstSlashIndex);
-        }
+        protocol += firstSlashIndex >= 0 ? url.Substring(0, firstSlashIndex) : url;
 
         return protocol;
     }

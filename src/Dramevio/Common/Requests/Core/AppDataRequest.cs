@@ -236,7 +236,7 @@ namespace Dramevio.Common.Requests.Core
                     try
                     {
                         Response = Utils.Json.DeserializeFromString(RawResponse, typeof(TResponseType));
-                        Error = new DataError(DataErrorType.ServerResponseError, string.Empty);
+                        Error = new DataError();
                         State = RequestState.Processed;
                     }
                     catch (Exception)

@@ -84,7 +84,7 @@ namespace Dramevio.Common.DataManagment.Receivers
             return Json.DeserializeFromString<TDataType>(data);
         }
 
-        protected static TResponseType UpdateAndRetrieveFromCache<TResponseType>(TResponseType result)
+        protected static TResponseType UpdateAndRetrieveFromCache<TResponseType>(TResponseType result = null)
             where TResponseType : class, new()
         {
             return ResponseCaching.UpdateAndRetrieveFromCache(result, AppSettings.Instance.AuthSettings.UserID);

@@ -28,6 +28,14 @@ namespace Dramevio.Common.Requests.Core
         /// <summary>
         /// Internal: fail when getting response (IAppDataRequest).
         /// </summary>
-        InternalFailError = 40
+        InternalFailError = 40,
+        /// <summary>
+        /// No errors (receivers).
+        /// </summary>
+        NoError = None,
+        /// <summary>
+        /// Receiver failed without a typed error.
+        /// </summary>
+        GenericError = 50
     }
 }

@@ -1,0 +1,6 @@
+namespace Dramevio.Common.Caching
+{
+    public class DbTableModelTopics : DbTableModelResponse
+    {
+    }
+}
