@@ -3,7 +3,6 @@ namespace Dramevio.Common.Requests.Remote
 	using System.Collections.Generic;
 	using Core;
 	using Newtonsoft.Json;
-	using Preprocessors;
 	public class WordsResponse : DataResponse
 	{
 		[JsonProperty(Required = Required.Always)]
