@@ -22,7 +22,7 @@ namespace Dramevio.Common.DataManagment.Receivers
             _locale = locale;
             _dictionaryIds = dictionaryIds;
 
-            if (!forceUpdate && dictionaryIds.All(id => LocalizationManager.Instance.GetLocalizedDictionary(id, locale) != null))
+            if (!forceUpdate && dictionaryIds.All(id => IsLoaded(id, locale)))
             {
                 _isReceivingSkipped = true;
                 return;
@@ -32,6 +32,12 @@ namespace Dramevio.Common.DataManagment.Receivers
                 new LocalizedStringsRequest.TimestepsPostData(LocalizationCaching.GetTimestamps(dictionaryIds, locale)),
                 AppSettings.Instance.Features.Select(f => f.FeatureId).ToArray());
             PushToSyncRequest(_request);
+        }
+
+        private static bool IsLoaded(string dictionaryId, string locale)
+        {
+            var strings = LocalizationManager.Instance.GetLocalizedDictionary(dictionaryId, locale);
+            return strings != null && strings.Count > 0;
         }
 
         protected override void ReceiveInternal()
