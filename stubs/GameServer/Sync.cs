@@ -296,7 +296,7 @@ namespace GameServer
 		private void Packages(Call call, JsonObject r)
 		{
 			var all = new JsonObject();
-			var locale = Content.Str(call.Report["userLocale"], "userLocale", null) ?? "en_US";
+			var locale = call.Report["userLocale"]?.ToString() ?? "en_US";
 			foreach (var f in call.FeatureIds)
 			{
 				var byId = new JsonObject();
@@ -335,7 +335,7 @@ namespace GameServer
 		/// <summary>TopicsResponse: the asked topics (topicId → client timestamp) newer on the server, with their lessons and asset sets.</summary>
 		private void Topics(Call call, JsonObject r)
 		{
-			var locale = Content.Str(call.Report["userLocale"], "userLocale", null) ?? "en_US";
+			var locale = call.Report["userLocale"]?.ToString() ?? "en_US";
 			var answer = new JsonObject();
 			if (call.Report["getTopics"] is JsonObject wanted)
 				foreach (var kv in wanted)
