@@ -30,7 +30,7 @@ namespace Dramevio.Core
         }
 
         //Factory methods
-        public static AsyncCondition Create(Func<bool> predicate, Action onComplete, float delay = 0f)
+        public static AsyncCondition Create(Func<bool> predicate, Action onComplete = null, float delay = 0f)
         {
             var cond = new AsyncCondition(predicate, onComplete, delay);
             CoroutinesManager.Async(cond.Await());
