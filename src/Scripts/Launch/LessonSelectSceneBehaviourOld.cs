@@ -5,7 +5,7 @@ using System.Linq;
 using Dramevio.AnalyticsService;
 using Dramevio.Common.DataManagment;
 using Dramevio.Core;
-using Dramevio.Core.Scene;
+using static Dramevio.Core.Scene;
 using Dramevio.PreSchool;
 using Dramevio.PreSchool.Blocker;
 using Dramevio.PreSchool.Map;

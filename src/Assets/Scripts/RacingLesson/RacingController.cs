@@ -1,4 +1,4 @@
-using Dramevio.Core.AppSettings;
+using static Dramevio.Core.AppSettings;
 using DorneRen;
 using System;
 using System.Collections;

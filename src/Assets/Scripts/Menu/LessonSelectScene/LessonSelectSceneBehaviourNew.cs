@@ -6,7 +6,7 @@ using System;
 using Dramevio;
 using Dramevio.Common.DataManagment;
 using Dramevio.Core;
-using Dramevio.Core.Scene;
+using static Dramevio.Core.Scene;
 using Dramevio.PreSchool;
 using Dramevio.PreSchool.Blocker;
 using Dramevio.PreSchool.Map.MapScene;

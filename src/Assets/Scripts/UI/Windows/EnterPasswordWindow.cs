@@ -5,7 +5,7 @@ using Dramevio.Common.Requests.Auth;
 using Dramevio.Core;
 using Dramevio.Common.Localization;
 using Dramevio.PreSchool.Blocker;
-using Dramevio.Core.AppSettings;
+using static Dramevio.Core.AppSettings;
 
 namespace Dramevio.PreSchool.UI
 {

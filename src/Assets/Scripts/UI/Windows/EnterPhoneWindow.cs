@@ -8,7 +8,7 @@ using Dramevio.PreSchool.Blocker;
 using Dramevio.PreSchool.Network;
 using UnityEngine;
 using UnityEngine.UI;
-using Dramevio.Core.AppSettings;
+using static Dramevio.Core.AppSettings;
 
 namespace Dramevio.PreSchool.UI
 {

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Debug = Dramevio.Logging.Debug;
 using Random = UnityEngine.Random;
 using ResourceManager = Dramevio.Common.Resources.ResourceManager;
-using Dramevio.Core.AppSettings;
+using static Dramevio.Core.AppSettings;
 using Dramevio.Core;
 
 namespace Dramevio.PreSchool

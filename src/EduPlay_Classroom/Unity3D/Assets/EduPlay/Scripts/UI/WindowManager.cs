@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Dramevio.PreSchool.BestResults;
 using UnityEngine;
 
 namespace Dramevio.PreSchool.UI
@@ -13,27 +12,27 @@ namespace Dramevio.PreSchool.UI
 
         public Dialog WindowDialog;
         public UpdateDialog WindowUpdate;
-        public LoginWindow WindowLogin;
-        public EnterUsernameWindow WindowEnterLogin;
-        public EnterPhoneWindow WindowEnterPhone;
-        public EnterEmailWindow WindowEnterEmail;
-        public EnterPasswordWindow WindowEnterPassword;
-        public CreatePasswordWindow WindowCreatePassword;
-        public CreateUsernameWindow WindowCreateUsername;
-        public ForgotPassWindow WindowForgotPassword;
-        public InputLicenseWidget WindowEnterLicenseCode;
+        public AnimatedWindow WindowLogin;
+        public AnimatedWindow WindowEnterLogin;
+        public AnimatedWindow WindowEnterPhone;
+        public AnimatedWindow WindowEnterEmail;
+        public AnimatedWindow WindowEnterPassword;
+        public AnimatedWindow WindowCreatePassword;
+        public AnimatedWindow WindowCreateUsername;
+        public AnimatedWindow WindowForgotPassword;
+        public AnimatedWindow WindowEnterLicenseCode;
         public AnimatedWindow WindowLicenseKeyRequest;
         public AnimatedWindow WindowActivateSinglePackage;
         public AnimatedWindow WindowActivateSeveralPackage;
         public AnimatedWindow WindowSessionBlocked;
-        public UserInformationDialogue WindowUserInfoDialog;
+        public AnimatedWindow WindowUserInfoDialog;
         public DashboardClassSelector WindowClassSelector;
-        public PackageSelector WindowPackageSelector;
+        public AnimatedWindow WindowPackageSelector;
         public DateSelector WindowDateSelector;
         public DashboardASRDifficultySelector WindowASRDifficultySelector;
-        public ChangeBirthdayWindow ChangeBirthdayWindow;
+        public AnimatedWindow ChangeBirthdayWindow;
         public PrivacyPolicyWindow PrivacyPolicyWindow;
-        public WinScreen WinScreen;
+        public AnimatedWindow WinScreen;
 
         private readonly List<AnimatedWindow> _stack = new List<AnimatedWindow>();
 
