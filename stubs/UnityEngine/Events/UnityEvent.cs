@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Events.UnityEvent (Unity engine): an event with no arguments and runtime listeners.
+// Stand-in for UnityEngine.Events.UnityEvent (Unity engine): an event with no arguments and its persistent calls and runtime listeners.
 using System;
 
 namespace UnityEngine.Events
@@ -22,6 +22,7 @@ namespace UnityEngine.Events
 
 		public void Invoke()
 		{
+			InvokePersistent();
 			foreach (Delegate d in Snapshot())
 				((UnityAction)d)();
 		}

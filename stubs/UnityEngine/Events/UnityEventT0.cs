@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Events.UnityEvent<T0> (Unity engine): an event with 1 argument(s) and runtime listeners.
+// Stand-in for UnityEngine.Events.UnityEvent<T0> (Unity engine): an event with 1 argument(s) and its persistent calls and runtime listeners.
 using System;
 
 namespace UnityEngine.Events
@@ -22,6 +22,7 @@ namespace UnityEngine.Events
 
 		public void Invoke(T0 arg0)
 		{
+			InvokePersistent(arg0);
 			foreach (Delegate d in Snapshot())
 				((UnityAction<T0>)d)(arg0);
 		}

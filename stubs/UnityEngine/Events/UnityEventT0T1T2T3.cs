@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Events.UnityEvent<T0, T1, T2, T3> (Unity engine): an event with 4 argument(s) and runtime listeners.
+// Stand-in for UnityEngine.Events.UnityEvent<T0, T1, T2, T3> (Unity engine): an event with 4 argument(s) and its persistent calls and runtime listeners.
 using System;
 
 namespace UnityEngine.Events
@@ -22,6 +22,7 @@ namespace UnityEngine.Events
 
 		public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3)
 		{
+			InvokePersistent(arg0, arg1, arg2, arg3);
 			foreach (Delegate d in Snapshot())
 				((UnityAction<T0, T1, T2, T3>)d)(arg0, arg1, arg2, arg3);
 		}

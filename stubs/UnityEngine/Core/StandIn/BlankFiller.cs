@@ -1,7 +1,8 @@
-// Stand-in for Unity's scene deserialization of references: unset serialized references get blank objects.
+// Stand-in for Unity's scene deserialization of references: unset serialized references get blank objects, or a copy of the type's prefab (<Type>.prefab.json in a Resources folder).
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 
@@ -11,7 +12,44 @@ namespace UnityEngine.StandIn
 	{
 		static readonly Dictionary<Type, Component> s_Shared = new Dictionary<Type, Component>();
 
+		static Dictionary<string, string> s_TypePrefabs;
+		static readonly HashSet<Type> s_Loading = new HashSet<Type>();
+
 		public static void ResetScene() { s_Shared.Clear(); }
+
+		// <Type>.prefab.json anywhere in the Resources folders, by type name: the file.
+		static string TypePrefabFile(Type t)
+		{
+			if (s_TypePrefabs == null)
+			{
+				s_TypePrefabs = new Dictionary<string, string>();
+				foreach (string root in Host.ResourceRoots)
+					foreach (string f in Directory.EnumerateFiles(root, "*.prefab.json", SearchOption.AllDirectories))
+						s_TypePrefabs[Path.GetFileName(f).Replace(".prefab.json", "")] = f;
+			}
+			return s_TypePrefabs.TryGetValue(t.Name, out string file) ? file : null;
+		}
+
+		// A copy of the type's prefab under root (built as part of root when root is an asset): its component of type t.
+		static Component FromTypePrefab(Type t, string name, GameObject root)
+		{
+			string file = TypePrefabFile(t);
+			if (file == null || !s_Loading.Add(t)) return null;
+			try
+			{
+				GameObject asset = PrefabLoader.LoadAsset(file, t.Name);
+				if (asset == null || asset.GetComponent(t) == null) return null;
+				if (root.m_IsAsset)
+				{
+					asset.m_Transform.SetParentRaw(root.m_Transform);
+					return asset.GetComponent(t);
+				}
+				GameObject go = (GameObject)Object.Instantiate(asset, root.m_Transform, false);
+				go.m_Name = name;
+				return go.GetComponent(t);
+			}
+			finally { s_Loading.Remove(t); }
+		}
 
 		public static void Fill(GameObject root)
 		{
@@ -96,6 +134,12 @@ namespace UnityEngine.StandIn
 				bool project = SerializedFields.IsProjectType(ft);
 				if (project && shared.TryGetValue(ft, out Component existing) && existing != null)
 					return existing;
+				Component fromPrefab = project ? FromTypePrefab(ft, name, root) : null;
+				if (fromPrefab != null)
+				{
+					shared[ft] = fromPrefab;
+					return fromPrefab;
+				}
 				bool rect = ft == typeof(RectTransform) || root.m_Transform is RectTransform;
 				GameObject go = NewBlankObject(name, root, rect);
 				Component c;

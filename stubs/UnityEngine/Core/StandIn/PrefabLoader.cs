@@ -4,7 +4,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using UnityEngine.Events;
 using UnityEngine.Serialization;
 
 namespace UnityEngine.StandIn
@@ -16,6 +18,8 @@ namespace UnityEngine.StandIn
 			public Component Target;
 			public JObject Fields;
 		}
+
+		static GameObject s_Owner;
 
 		public static GameObject LoadAsset(string file, string name)
 		{
@@ -29,7 +33,10 @@ namespace UnityEngine.StandIn
 			List<Pending> pending = new List<Pending>();
 			GameObject root = Build(json, name, null, pending, file);
 			foreach (Pending p in pending)
+			{
+				s_Owner = p.Target.m_GameObject;
 				SetMembers(p.Target, p.Fields, root, file);
+			}
 			BlankFiller.Fill(root);
 			return root;
 		}
@@ -174,6 +181,13 @@ namespace UnityEngine.StandIn
 				foreach (object o in items) list.Add(o);
 				return list;
 			}
+			if (typeof(UnityEventBase).IsAssignableFrom(t) && tok is JObject ev && ev["calls"] is JArray calls)
+			{
+				UnityEventBase e = (UnityEventBase)(current ?? Activator.CreateInstance(t));
+				foreach (JToken c in calls)
+					AddCall(e, (JObject)c, root, file);
+				return e;
+			}
 			if (tok is JObject obj && !t.IsPrimitive && t != typeof(string) && !typeof(IDictionary).IsAssignableFrom(t) && t != typeof(object))
 			{
 				object inst = current ?? (t.IsValueType ? Activator.CreateInstance(t) : SerializedFields.NewInstance(t));
@@ -181,6 +195,30 @@ namespace UnityEngine.StandIn
 				return inst;
 			}
 			return tok.ToObject(t);
+		}
+
+		// {"target": "#path" or "" (the event's own object), "component": "Type", "method": "Name", "argument": value or "#path"}
+		static void AddCall(UnityEventBase e, JObject c, GameObject root, string file)
+		{
+			string path = (string)c["target"];
+			GameObject go = string.IsNullOrEmpty(path) ? s_Owner : ResolveReference(path, typeof(GameObject), root, file) as GameObject;
+			Type type = TypeResolver.Find((string)c["component"]);
+			Object target = go == null ? null : type == null ? (Object)go : go.GetComponent(type);
+			if (target == null)
+			{
+				Debug.LogWarning("Resources: no call target '" + path + "' " + c["component"] + " in " + file);
+				return;
+			}
+			UnityEventBase.PersistentCall call = new UnityEventBase.PersistentCall { m_Target = target, m_Method = (string)c["method"] };
+			JToken arg = c["argument"];
+			if (arg != null && arg.Type != JTokenType.Null)
+			{
+				MethodInfo m = UnityEventBase.FindMethod(target.GetType(), call.m_Method, 1);
+				Type pt = m != null && m.GetParameters().Length == 1 ? m.GetParameters()[0].ParameterType : typeof(object);
+				if (typeof(Object).IsAssignableFrom(pt)) call.m_ObjectArgument = (Object)Convert(arg, pt, null, root, file);
+				else call.m_Argument = arg.ToString(Formatting.None);
+			}
+			e.AddPersistentCall(call);
 		}
 
 		static Object ResolveReference(string s, Type t, GameObject root, string file)
