@@ -68,8 +68,6 @@ namespace Dramevio.Common.DataManagment.Receivers
             
             if (result.appUpdate != null)// if there is a new app version, then download it and install it
             {
-                FireOnReceive(true, string.Empty);
-
                 ApplicationUpdateService appUpdateService = new ApplicationUpdateService();
                 AppVersionResponse.VersionInfo updatePackageInfo = result.appUpdate;
                 Action launchLim = () =>

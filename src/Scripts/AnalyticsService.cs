@@ -164,7 +164,7 @@ namespace Dramevio
 
             foreach (IAnalyticsPresentation p in Presentations)
             {
-                p.SetUserInfo(id, username, email, phone, (DateTime)birthDate, (UnityEngine.Analytics.Gender)gender);
+                p.SetUserInfo(id, username, email, phone, (DateTime)birthDate, gender);
             }
 
             NeedToUpdateUserInfo = false;
@@ -250,7 +250,7 @@ namespace Dramevio
 
 
         public static void GetSubtitlesRequest(RequestResultTemplate result, Dictionary<string, object> data = null)
-            => SystemRequestEvent(GET_LOCALIZATION, result, data);
+            => SystemRequestEvent(GET_SUBTITLES, result, data);
 
         public static void GetResourcesForLesson(RequestResultTemplate result, Dictionary<string, object> data = null)
             => SystemRequestEvent(GET_RESOURCES_FOR_LESSON, result, data);

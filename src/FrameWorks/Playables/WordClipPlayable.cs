@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Playables;
 using System;
-using Dramevio.LangLearn;
 using Dramevio.PreSchool;
 
 [Serializable]

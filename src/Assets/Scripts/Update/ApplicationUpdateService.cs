@@ -68,6 +68,7 @@ public class ApplicationUpdateService
             }, 0.75f, DataLoadingType.None, success =>
             {
                 callback();
+                if (!success) return;
                 ApplicationUpdaterNative.Instance.InstallUpdate(TempUpdateFilePath);
                 Application.Quit();
             }));
@@ -95,6 +96,7 @@ public class ApplicationUpdateService
             }, 0.75f, DataLoadingType.None, success =>
             {
                 callback();
+                if (!success) return;
                 Dialog.ShowMessageDialog(LocalizationManager.GetString("talkingPetsUI", "update_application_wnd_wait_update"), Dialog.WindowStyle.Blue, Dialog.ButtonType.Ok, () => { System.Diagnostics.Process.GetCurrentProcess().Kill(); });
                 ApplicationUpdaterNative.Instance.InstallUpdate(TempUpdateFilePath);
             }));

@@ -279,13 +279,11 @@ namespace Dramevio.Core
 				if (Event.current.keyCode == KeyCode.UpArrow)
 				{
 					_scrollPosition.y -= 5;
-					return;
 				}
 				
 				if (Event.current.keyCode == KeyCode.DownArrow)
 				{
 					_scrollPosition.y += 5;
-					return;
 				}
 
 				if ((Event.current.type == EventType.KeyDown && Event.current.keyCode == KeyCode.Return) ||
@@ -409,6 +407,8 @@ namespace Dramevio.Core
 		{
 			var com = new Command();
 			com.Handler = handler;
+			com.ParamCandidates = paramCandidates;
+			com.MultipleArgs = multipleArgs;
 			_registeredCommands.Add(command, com);
 		}
 

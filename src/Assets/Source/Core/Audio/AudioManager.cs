@@ -17,7 +17,7 @@ namespace Dramevio.Core.Audio {
 			VoiceChannel = AudioChannel.Create("voice_channel", gameObject, 1f, true);
 		}
 
-		public AudioChannel CreateCustomChannel(string channelName, float volume, bool enabled) {
+		public AudioChannel CreateCustomChannel(string channelName, float volume = 1f, bool enabled = true) {
 			if (!_customChannels.ContainsKey(channelName)) {
 				var channel = AudioChannel.Create(channelName, gameObject, volume, enabled);
 				_customChannels[channelName] = channel;

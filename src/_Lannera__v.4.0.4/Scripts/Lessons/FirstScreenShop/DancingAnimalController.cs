@@ -41,7 +41,7 @@ namespace Dramevio.PreSchool
             MusicPlaylistManager.StopPlaylist(() =>
             {
                 App.Instance.AudioManager.MusicChannel.Volume = 1f;
-                App.Instance.AudioManager.MusicChannel.Play(_dancingAnimal.MusicForDance, isLooping: true);
+                App.Instance.AudioManager.MusicChannel.Play(_dancingAnimal.MusicForDance, loop: true);
             });
 
             yield return _dancingAnimal.Welcome();
@@ -60,7 +60,7 @@ namespace Dramevio.PreSchool
             MusicPlaylistManager.StopPlaylist(() =>
             {
                 App.Instance.AudioManager.MusicChannel.Volume = 1f;
-                App.Instance.AudioManager.MusicChannel.Play(_dancingAnimal.MusicForDance, isLooping: true);
+                App.Instance.AudioManager.MusicChannel.Play(_dancingAnimal.MusicForDance, loop: true);
             });
 
             _dancingAnimal.ButtonTransform.gameObject.SetActive(false);

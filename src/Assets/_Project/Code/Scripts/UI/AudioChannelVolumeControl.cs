@@ -35,7 +35,7 @@ public class AudioChannelVolumeControl : MonoBehaviour, IPointerUpHandler
                 break;
 
             case Channel.SOUNDS:
-                _audioChannels.Add(App.Instance.AudioManager.SoundChannel);
+                _audioChannels.Add(App.Instance.AudioManager.VoiceChannel);
                 _audioChannels.Add(App.Instance.AudioManager.SoundChannelPool);
                 volume = AppSettings.Instance.UserSettings.SfxVolume;
                 break;

@@ -55,7 +55,7 @@ namespace Dramevio.PreSchool
             EasyTouch.instance.pickableLayers3D = loacLayer;
 
             // Prepare Audio Channels
-            var momPenguinAudioChannel = App.Instance.AudioManager.CreateCustomChannel("mom_penguin", 1.0f, bypassMusicPause: true);
+            var momPenguinAudioChannel = App.Instance.AudioManager.CreateCustomChannel("mom_penguin", 1.0f, true);
             AudioMixer mixer = Resources.Load<AudioMixer>(PENGUINE_MIXER_PATH);
             momPenguinAudioChannel.SetMixer(mixer, "Master");
         }
