@@ -409,7 +409,8 @@ namespace GameServer
 						["Audio"] = Content.Str(word, "Audio"),
 						["English"] = Content.Str(word, "English"),
 						["Image"] = Content.Str(word, "Image"),
-						["3DObject"] = Content.Str(word, "3DObject", null)
+						["3DObject"] = Content.Str(word, "3DObject", null),
+						["Subtitles"] = Content.Str(word, "Subtitles", null)
 					};
 					if (independent)
 					{

@@ -59,6 +59,8 @@ public static class AppDataProvider
 
         yield return UnitySingleton<CoroutinesManager>.Instance.StartCoroutine(Load(new List<IReceiver>() { new ResourceManifestReceiver() }, MANIFEST_LOAD_WEIGHT / totalProgress, DataLoadingType.InitialLoad, (success) => { }));
 
+        yield return UnitySingleton<CoroutinesManager>.Instance.StartCoroutine(Load(new List<IReceiver>() { new Dramevio.PreSchool.Network.AppDataModelReceiver() }, APPMODEL_LOAD_WEIGHT / totalProgress, DataLoadingType.InitialLoad, (success) => { }));
+
         List<IReceiver> syncReceivers = new List<IReceiver>();
 
         if (UnitySingleton<App>.Instance.MapModel == null)

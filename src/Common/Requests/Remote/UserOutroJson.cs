@@ -1,4 +1,3 @@
-using Dramevio.Common.Requests.Preprocessors;
 
 namespace Dramevio.Common.Requests.Remote
 {
@@ -6,7 +5,6 @@ namespace Dramevio.Common.Requests.Remote
 	using System.Collections.Generic;
 	using Core;
 	using Newtonsoft.Json;
-	using Preprocessors;
 
 
 	/// <summary>

@@ -20,7 +20,6 @@ namespace Dramevio.Common.Requests.Remote
 			public string Audio;
 			public string English;
 			public string Image;
-			[JsonProperty("3DObject")]
 			public string Subtitles;
 		}
 	}

@@ -17,5 +17,9 @@ namespace Dramevio.Common.Caching
         public string LearningProgress { get; set; }
 
         public long LearningProgressTimestamp { get; set; }
+
+        public string RepetitionVocabulary { get; set; }
+
+        public long RepetitionVocabularyTimestamp { get; set; }
     }
 }

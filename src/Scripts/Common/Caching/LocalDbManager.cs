@@ -36,6 +36,7 @@ namespace Dramevio.Common.Caching
                 _db.CreateTable<DbTableModelFeatures>();
                 _db.CreateTable<DbTableModelUsers>();
                 _db.CreateTable<DbTableModelDictionary>();
+                _db.CreateTable<DbTableModelResources>();
                 return _db;
             }
         }
@@ -91,8 +92,23 @@ namespace Dramevio.Common.Caching
                     user.LearningProgress = stored.LearningProgress;
                     user.LearningProgressTimestamp = stored.LearningProgressTimestamp;
                 }
+                if (user.RepetitionVocabulary == null)
+                {
+                    user.RepetitionVocabulary = stored.RepetitionVocabulary;
+                    user.RepetitionVocabularyTimestamp = stored.RepetitionVocabularyTimestamp;
+                }
             }
             Db.InsertOrReplace(user);
+        }
+
+        public static DbTableModelResources GetResource(string key)
+        {
+            return Db.Find<DbTableModelResources>(key);
+        }
+
+        public static void AddOrUpdateResource(DbTableModelResources resource)
+        {
+            Db.InsertOrReplace(resource);
         }
 
         public static DbTableModelDictionary GetDictionary(string key, string language)

@@ -57,6 +57,10 @@ namespace Dramevio.Common.Caching
                 {
                     SaveToCache(response as LearningProgressResponse, userId);
                 }
+                else if (type == typeof(RepetitionVocabularyByFeatureResponse))
+                {
+                    SaveToCache(response as RepetitionVocabularyByFeatureResponse, userId);
+                }
             }
 
             return LoadFromCache(response, userId);
@@ -199,6 +203,16 @@ namespace Dramevio.Common.Caching
             LocalDbManager.AddOrUpdateUsers(progress);
         }
 
+        public static void SaveToCache(RepetitionVocabularyByFeatureResponse response, string userId)
+        {
+            LocalDbManager.AddOrUpdateUsers(new DbTableModelUsers()
+            {
+                Id = userId,
+                RepetitionVocabulary = response.repetitionVocabulary.SerializeToString(),
+                RepetitionVocabularyTimestamp = response.repetitionVocabularyTimestamp
+            });
+        }
+
         public static TResponseType LoadFromCache<TResponseType>(TResponseType response = null, string userId = null)
             where TResponseType : class
         {
@@ -232,6 +246,10 @@ namespace Dramevio.Common.Caching
             else if (type == typeof(LearningProgressResponse))
             {
                 return LoadLearningProgressFromCache(userId) as TResponseType;
+            }
+            else if (type == typeof(RepetitionVocabularyByFeatureResponse))
+            {
+                return LoadRepetitionVocabularyByFeatureFromCache(userId) as TResponseType;
             }
             else
             {
@@ -400,6 +418,17 @@ namespace Dramevio.Common.Caching
             };
 
             return response;
+        }
+        public static RepetitionVocabularyByFeatureResponse LoadRepetitionVocabularyByFeatureFromCache(string userId)
+        {
+            var user = LocalDbManager.GetUser(userId) ?? new DbTableModelUsers() {Id = userId};
+            return new RepetitionVocabularyByFeatureResponse()
+            {
+                repetitionVocabulary = string.IsNullOrEmpty(user.RepetitionVocabulary)
+                    ? null
+                    : user.RepetitionVocabulary.DeserializeFromString<RepetitionVocabularyByFeatureResponse.RepetitionVocabulary>(),
+                repetitionVocabularyTimestamp = user.RepetitionVocabularyTimestamp
+            };
         }
         #endregion
 

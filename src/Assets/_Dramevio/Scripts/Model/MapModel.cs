@@ -17,6 +17,8 @@ namespace Dramevio.PreSchool.Model
 
 		public Dictionary<string, WordInfo> WordsList = new Dictionary<string, WordInfo>();
 
+		public RepetitionVocabularyByFeatureResponse RepetitionVocabularyResponse = new RepetitionVocabularyByFeatureResponse();
+
 		private const string _DEFAULT_SFX_SOUND = "/lessonData/common/audios/mp3/SFXDefaultWin.mp3";
 
 		#region Public
@@ -344,7 +346,7 @@ namespace Dramevio.PreSchool.Model
 			ParseWords(wordsResponse);
 		}
 
-		private void ParseCategoriesPackages(CategoriesResponse catData, PackagesResponse pacData) {
+		public void ParseCategoriesPackages(CategoriesResponse catData, PackagesResponse pacData) {
 			foreach (KeyValuePair<string, CategoriesResponse.CategoryData> category in catData.categoriesByFeatures["en_US"].categories) {
 				MapCategoryModel categoryModel = new MapCategoryModel() {
 					Id = category.Key,
@@ -511,7 +513,7 @@ namespace Dramevio.PreSchool.Model
 			foreach (KeyValuePair<string, LearningProgressResponse.PackageProgress> package in response.learningProgress)
 			{
 				MapPackageModel packageModel = this.GetPackage(package.Key);
-				if (package.Value.startTimestamp != 0)
+				if (package.Value != null && package.Value.startTimestamp != 0)
 				{
 					if (packageModel != null)
 						packageModel.StartLearningDate = new DateTime(1970, 1, 1) + TimeSpan.FromMilliseconds(package.Value.startTimestamp);
@@ -542,6 +544,10 @@ namespace Dramevio.PreSchool.Model
 					}
 				}
 			}
+		}
+
+		public void ParseVocabularyRepetition(RepetitionVocabularyByFeatureResponse response) {
+			RepetitionVocabularyResponse = response;
 		}
 
 		public void ClearUserSpecificData() {

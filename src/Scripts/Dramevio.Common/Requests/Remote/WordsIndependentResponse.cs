@@ -23,7 +23,6 @@ namespace Dramevio.Common.Requests.Remote
 			public string Chinese;
 			public string English;
 			public string Image;
-			[JsonProperty("3DObject")]
 			public string Subtitles;
 		}
 	}

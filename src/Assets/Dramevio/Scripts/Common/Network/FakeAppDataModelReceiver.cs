@@ -95,11 +95,10 @@ namespace Dramevio.PreSchool.Network
                     if (responseTopic.Key == cachedTopic.Key)
                     {
                         cachedTopic.Value.isFree = responseTopic.Value.isFree;
-                        for (int i = 0; i < cachedTopic.Value.lessons.Count; i++)
+                        foreach (var cashedLesson in cachedTopic.Value.lessons)
                         {
-                            var cashedLesson = cachedTopic.Value.lessons.ElementAt(i);
-                            var responseLesson = responseTopic.Value.lessons.ElementAt(i);
-                            cashedLesson.Value.cutoffScores = responseLesson.Value.cutoffScores;
+                            if (responseTopic.Value.lessons.ContainsKey(cashedLesson.Key))
+                                cashedLesson.Value.cutoffScores = responseTopic.Value.lessons[cashedLesson.Key].cutoffScores;
                         }
                         cachedTopic.Value.timestamp = responseTopic.Value.timestamp;
                     }

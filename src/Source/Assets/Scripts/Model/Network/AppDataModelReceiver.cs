@@ -15,6 +15,10 @@ namespace Dramevio.PreSchool.Network
         public static readonly string TOPICS_REQUEST_DATE_TIME_KEY = "topicsRequestDateTime";
         private const float _UPDATE_INTERVAL_MINUTES = 60f;
         private IAppDataRequest _syncRequest;
+        private CategoriesRequest _categoriesRequest;
+        private PackagesRequest _packagesRequest;
+        private TopicsRequest _topicsRequest;
+        private WordsRequest _wordsRequest;
         
         public AppDataModelReceiver() : base(true)
         {
@@ -50,15 +54,17 @@ namespace Dramevio.PreSchool.Network
 
 
             //Создание WordsTimestepsPostData
-            WordsIndependentResponse requestResult2 = ResponseCaching.LoadWordsFromCache();
+            WordsResponse requestResult2 = ResponseCaching.LoadWordsFromCache();
             var wordsPostData = new System.Collections.Generic.Dictionary<string, string>();
-            foreach (var words in requestResult2.localeIndependentWords)
+            foreach (var words in requestResult2.Words)
             {
                 wordsPostData.Add(words.Key, words.Value.timestamp.ToString());
             }
             
             #region Пока пустой список но метод просит
-            var syncRequests = new System.Collections.Generic.List<ISyncRequest>();
+            var featureIds = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(AppSettings.Instance.Features, f => f.FeatureId));
+            var syncRequests = new System.Collections.Generic.List<ISyncRequest>() { _categoriesRequest = new CategoriesRequest(LocalDbManager.GetResponseTimestamp<DbTableModelCategories>(), featureIds),
+                _packagesRequest = new PackagesRequest(LocalDbManager.GetResponseTimestamp<DbTableModelPackages>(), featureIds), _topicsRequest = new TopicsRequest(topicPostData), _wordsRequest = new WordsRequest(wordsPostData) };
             #endregion
             _syncRequest = SyncRequestHost.MergeOrCreate(App.Instance.ServerInfo.apiHost,
             AppSettings.Instance.AuthSettings.UserID,
@@ -84,11 +90,11 @@ namespace Dramevio.PreSchool.Network
             PlayerPrefs.Save();
 
             var categories =
-                BaseReceiver.UpdateAndRetrieveFromCache<CategoriesResponse>();
+                BaseReceiver.UpdateAndRetrieveFromCache<CategoriesResponse>(_categoriesRequest.Result);
             var packages =
-                BaseReceiver.UpdateAndRetrieveFromCache<PackagesResponse>();
-            var topics = BaseReceiver.UpdateAndRetrieveFromCache<TopicsResponse>();           
-            var words = BaseReceiver.UpdateAndRetrieveFromCache<WordsIndependentResponse>();
+                BaseReceiver.UpdateAndRetrieveFromCache<PackagesResponse>(_packagesRequest.Result);
+            var topics = BaseReceiver.UpdateAndRetrieveFromCache<TopicsResponse>(_topicsRequest.Result);           
+            var words = BaseReceiver.UpdateAndRetrieveFromCache<WordsResponse>(_wordsRequest.Result);
             App.Instance.MapModel.ParseCategoriesPackages(categories, packages);
             App.Instance.MapModel.ParseTopics(topics);
             App.Instance.MapModel.ParseWords(words);
