@@ -20,6 +20,16 @@ namespace BestHTTP
 			get { return StatusCode >= 200 && StatusCode < 300 || StatusCode == 304; }
 		}
 
+		public UnityEngine.Texture2D DataAsTexture2D
+		{
+			get
+			{
+				var texture = new UnityEngine.Texture2D(2, 2);
+				texture.LoadImage(Data);
+				return texture;
+			}
+		}
+
 		public string DataAsText
 		{
 			get { return Data == null ? null : Encoding.UTF8.GetString(Data); }

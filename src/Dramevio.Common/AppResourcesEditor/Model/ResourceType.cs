@@ -1,6 +1,3 @@
-/// <summary>
-/// Kind of a manifest resource (by its file type).
-/// </summary>
 public enum ResourceType
 {
     Unsupported,

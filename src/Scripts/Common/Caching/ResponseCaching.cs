@@ -63,7 +63,7 @@ namespace Dramevio.Common.Caching
                 }
             }
 
-            return LoadFromCache(response, userId);
+            return LoadFromCache<TResponseType>(null, userId);
         }
 
         public static void SaveToCache(CategoriesResponse response, long featuresTimestamp)

@@ -6,7 +6,7 @@ using Dramevio.Core;
 using UnityEngine;
 
 namespace Dramevio.PreSchool {
-    public class LessonResult : Preschool.Command.Result {
+    public class LessonResult : global::Preschool.Command.Result {
         public static float PASSED_THRESHOLD = 0.6f; // 60%
 
         public class WordData {
