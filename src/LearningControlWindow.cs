@@ -55,6 +55,7 @@ public class LearningControlWindow : AnimatedWindow
         _progressBlockTime = ProgressBlocker.Instance.Duration;
 
         FillBlocker(_sessionBlockTime, _sessionHour, _sessionMinute);
+        FillBlocker(_progressBlockTime, _progressHour, _progressMinute);
 
         SetButtonInteractable(_sessionSetButton, _sessionSetBack, false);
         SetButtonInteractable(_progressSetButton, _progressSetBack, false);

@@ -31,6 +31,9 @@ public class MyClassesWindow : AnimatedWindow
     {
         AppSettings.UserProfileSettings profile = AppSettings.Instance.UserProfile;
 
+        foreach (Transform row in _classesContainer)
+            if (row.gameObject != _classGO)
+                Destroy(row.gameObject);
         _scrollRect.inertia = false;
         _scrollRect.enabled = false;
 

@@ -281,8 +281,8 @@ namespace Dramevio
 
         #endregion
 
-        public static void PhoneCheckEvent(RequestResultTemplate result, Dictionary<string, object> data = null)
-            => UserRequestEvent(PHONE_CHECK, result, data);
+        public static void PhoneCheckEvent(RequestResultTemplate eventStartData, Dictionary<string, object> eventExtraParams = null)
+            => UserRequestEvent(PHONE_CHECK, eventStartData, eventExtraParams);
 
         public static void SMSSendEvent(RequestResultTemplate result)
             => UserRequestEvent(SMS_SEND, result);
@@ -741,11 +741,11 @@ namespace Dramevio
 
             public string errorDescription;
 
-            public RequestResultTemplate(bool? isSuccess = null, string errCode = null, string errDescr = null)
+            public RequestResultTemplate(bool? eventResultStatus = null, string eventResultErrorCode = null, string eventResultErrorDescription = null)
             {
-                success = isSuccess;
-                errorCode = (errCode != null) ? errCode : string.Empty;
-                errorDescription = (errDescr != null) ? errDescr : string.Empty;
+                success = eventResultStatus;
+                errorCode = (eventResultErrorCode != null) ? eventResultErrorCode : string.Empty;
+                errorDescription = (eventResultErrorDescription != null) ? eventResultErrorDescription : string.Empty;
             }
 
             public Dictionary<string, object> ResultDataFormatting(Dictionary<string, object> data)

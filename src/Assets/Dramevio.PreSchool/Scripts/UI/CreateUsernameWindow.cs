@@ -57,6 +57,7 @@ namespace Dramevio.PreSchool.UI
                 else
                 {
                     AnalyticsService.ServerErrorEvent(checkUsernameExistsReceiver.Request.FullRequestUrl);
+                    App.Instance.WindowManager.CurrentLoadingSpin.Hide();
                     ShowErrorMessageDialog("error");
                 }
             }));

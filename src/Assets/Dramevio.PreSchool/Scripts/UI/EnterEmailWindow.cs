@@ -93,6 +93,7 @@ namespace Dramevio.PreSchool.UI
                     else
                     {
                         AnalyticsService.ServerErrorEvent(checkUserContactReceiver.Request.FullRequestUrl);
+                        App.Instance.WindowManager.CurrentLoadingSpin.Hide();
                         ShowErrorMessageDialog("error");
                     }
                 }));

@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 using UnityEngine;
 using Dramevio.Core;
 
-namespace Dramevio.PreSchool.Review
+namespace Dramevio.PreSchool.Blocker
 {
     public class ProgressBlocker
     {
@@ -19,6 +19,8 @@ namespace Dramevio.PreSchool.Review
 
         [JsonProperty]
         public List<BlockerElement> _blockerData = new List<BlockerElement>();
+
+        public long Duration { get; set; }
 
         public static ProgressBlocker Instance {
             get {

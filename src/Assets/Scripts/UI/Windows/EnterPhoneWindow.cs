@@ -144,11 +144,11 @@ namespace Dramevio.PreSchool.UI
                 (isSuccess) =>
                 {
                     var receiverResponse = existsReceiver.Response;
-                    if (receiverResponse.exists)
+                    if (!isSuccess || receiverResponse.exists)
                     {
                         App.Instance.WindowManager.CurrentLoadingSpin.Hide();
                         _phoneInputField.text = string.Empty;
-                        ShowErrorMessageDialog("wnd_continue_with_security_phone_in_use");
+                        ShowErrorMessageDialog(isSuccess ? "wnd_continue_with_security_phone_in_use" : "error");
                     }
                     else
                     {
@@ -239,6 +239,7 @@ namespace Dramevio.PreSchool.UI
                                 break;
                             default:
                                 Debug.LogError("Unhandled status result from PhoneCheckRequest");
+                                App.Instance.WindowManager.CurrentLoadingSpin.Hide();
                                 eventData = new AnalyticsService.RequestResultTemplate(eventResultStatus: false,
                                     eventResultErrorCode: "0", eventResultErrorDescription: "Unknown status");
                                 eventParams = new Dictionary<string, object>();
@@ -250,6 +251,7 @@ namespace Dramevio.PreSchool.UI
                     else
                     {
                         AnalyticsService.ServerErrorEvent(checkReceiver.Request.FullRequestUrl);
+                        App.Instance.WindowManager.CurrentLoadingSpin.Hide();
                         ShowErrorMessageDialog("error");
                     }
                 }));

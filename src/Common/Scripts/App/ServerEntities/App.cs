@@ -125,6 +125,7 @@ public class App : UnitySingleton<App>
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         BestHTTP.HTTPManager.Setup();
+        WeChatController.Init(AppConfig.Instance.WeChatAppKey);
 
         if (AppConfig.Instance.Debug) //disabled on release mode.
         {

@@ -12,7 +12,7 @@ namespace Dramevio.WeChat
 			ERR_USER_CANCEL = -2,
 			ERR_SENT_FAILED = -3,
 			ERR_AUTH_DENIED = -4,
-			ERR_UNSUPPORT = -3,
+			ERR_UNSUPPORT = -5,
 		}
 
         private WeChatPlugin _weChatPlugin;
@@ -24,7 +24,7 @@ namespace Dramevio.WeChat
 #if UNITY_EDITOR
             _weChatPlugin = new WeChatPluginEditor();
 #elif UNITY_IOS
-            _weChatPlugin = new WeChatPluginiOS();
+            _weChatPlugin = new WeChatPluginIOS();
 #elif UNITY_ANDROID
             _weChatPlugin = new WeChatPluginAndroid();
 #else

@@ -1,5 +1,6 @@
 using Dramevio.Common.Localization;
 using Dramevio.Core;
+using Dramevio.PreSchool.UI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -97,6 +98,9 @@ public class UserInformationWindow : Dramevio.PreSchool.UI.AnimatedWindow
             _birthDateButtonText.text = Dramevio.Common.Localization.LocalizationManager.GetString("talkingPetsUI", "user_info_set_button");
         }
 
+        foreach (Transform row in _classesContainer)
+            if (row.gameObject != _classGO)
+                Destroy(row.gameObject);
         _scrollRect.inertia = false;
         _scrollRect.enabled = false;
 

@@ -60,6 +60,8 @@ namespace Dramevio.PreSchool.UI
             UserInformationDialogue uiDialog = UnitySingleton<App>.Instance.WindowManager.ShowWindow(UnitySingleton<App>.Instance.WindowManager.WindowUserInfoDialog, true) as UserInformationDialogue;
             uiDialog._title.text = LocalizationManager.GetString(DICTIONARY, EDIT_NICK_TITLE);
             uiDialog._topLabel.text = LocalizationManager.GetString(DICTIONARY, EDIT_NICK_LABEL);
+            uiDialog._topLabel.gameObject.SetActive(true);
+            uiDialog._editBox.gameObject.SetActive(true);
 
             uiDialog._classInfoObjs.gameObject.SetActive(false);
 
@@ -71,6 +73,7 @@ namespace Dramevio.PreSchool.UI
             uiDialog._twoButtonContainer.SetActive(false);
             uiDialog._oneButtonLabel.text = LocalizationManager.GetString(DICTIONARY, CONFIRM_CAPTION);
 
+            uiDialog._oneButtonContainer.GetComponentInChildren<Button>().onClick.RemoveAllListeners();
             uiDialog._oneButtonContainer.GetComponentInChildren<Button>().onClick.AddListener(uiDialog.OnChangeNimck);
             return uiDialog;
         }
@@ -80,6 +83,8 @@ namespace Dramevio.PreSchool.UI
             UserInformationDialogue uiDialog = UnitySingleton<App>.Instance.WindowManager.ShowWindow(UnitySingleton<App>.Instance.WindowManager.WindowUserInfoDialog, true) as UserInformationDialogue;
             uiDialog._title.text = LocalizationManager.GetString(DICTIONARY, CLASS_INFO_TITLE);
             uiDialog._topLabel.text = LocalizationManager.GetString(DICTIONARY, CLASS_INFO_LABEL);
+            uiDialog._topLabel.gameObject.SetActive(true);
+            uiDialog._editBox.gameObject.SetActive(true);
 
             uiDialog._classInfoObjs.gameObject.SetActive(false);
 
@@ -90,6 +95,7 @@ namespace Dramevio.PreSchool.UI
             uiDialog._twoButtonContainer.SetActive(false);
             uiDialog._oneButtonLabel.text = LocalizationManager.GetString(DICTIONARY, SUBMIT_CAPTION);
 
+            uiDialog._oneButtonContainer.GetComponentInChildren<Button>().onClick.RemoveAllListeners();
             uiDialog._oneButtonContainer.GetComponentInChildren<Button>().onClick.AddListener(uiDialog.OnAddCheckClassButton);
             return uiDialog;
         }
@@ -113,6 +119,7 @@ namespace Dramevio.PreSchool.UI
             uiDialog._twoButtonContainer.SetActive(false);
             uiDialog._oneButtonLabel.text = LocalizationManager.GetString(DICTIONARY, CONFIRM_CAPTION);
 
+            uiDialog._oneButtonContainer.GetComponentInChildren<Button>().onClick.RemoveAllListeners();
             uiDialog._oneButtonContainer.GetComponentInChildren<Button>().onClick.AddListener(uiDialog.OnJoinClass);
 
             uiDialog._classId = classId;
