@@ -32,6 +32,7 @@ namespace GameServer
 		public long BlockerDuration { get; set; } = -1;
 		public long BlockerDayLimit { get; set; } = -1;
 		public bool IsDemo { get; set; }
+		public string UnionId { get; set; }
 	}
 
 	public sealed class SmsCode
@@ -69,6 +70,7 @@ namespace GameServer
 		public string Id { get; set; }
 		public string Name { get; set; }
 		public string TeacherId { get; set; }
+		public string SchoolId { get; set; }
 		public List<string> Members { get; set; } = new List<string>();
 	}
 
