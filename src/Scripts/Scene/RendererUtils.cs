@@ -1,9 +1,9 @@
 using UnityEngine;
 
-public class RendererUtils
+public static class RendererUtils
 {
 
-    public static Bounds GetTotalBoundsByRenderers(Transform parent, bool includeInactive=false)
+    public static Bounds GetTotalBoundsByRenderers(this Transform parent, bool includeInactive=false)
     {
         Renderer[] renderers=parent.GetComponentsInChildren<Renderer>(includeInactive);
 

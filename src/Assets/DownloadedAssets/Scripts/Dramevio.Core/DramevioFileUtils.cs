@@ -120,7 +120,7 @@ public static class DramevioFileUtils
         return protocol;
     }
 
-    public static string GetUrlWithoutHost(string url)
+    public static string GetUrlWithoutHost(this string url)
     {
         if (string.IsNullOrEmpty(url))
             return string.Empty;

@@ -1,0 +1,5 @@
+public interface IObjectDoneMarker
+{
+    void MarkDone();
+    void MarkUndone();
+}
