@@ -132,7 +132,7 @@ namespace Dramevio.PreSchool
             }
         }
 
-        public void SayClip(AudioClip clip, Action action)
+        public void SayClip(AudioClip clip, Action action = null)
         {
             _salsa.SetAudioClip(clip);
             _salsa.Play();
@@ -149,7 +149,7 @@ namespace Dramevio.PreSchool
             });
         }
 
-        public void SayClipWithRandomAnimation(AudioClip clip, Action action)
+        public void SayClipWithRandomAnimation(AudioClip clip, Action action = null)
         {
             var animation = string.Empty;
             if (_random == null)
@@ -204,7 +204,7 @@ namespace Dramevio.PreSchool
             SayClip(clip, action);
         }
 
-        public void SayStateDependentPhrase(string pharseSet, Action action)
+        public void SayStateDependentPhrase(string pharseSet, Action action = null)
         {
             var phraseSetInScene = FoxPhrasesDictionary.Instance[pharseSet + FoxPhrasesDictionary.StateInScenePostfix];
             var phraseSetInZoom = FoxPhrasesDictionary.Instance[pharseSet + FoxPhrasesDictionary.StateInZoomPostfix];

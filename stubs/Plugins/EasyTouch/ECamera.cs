@@ -6,7 +6,7 @@ public class ECamera
 	public Camera camera;
 	public bool guiCamera;
 
-	public ECamera(Camera cam, bool gui)
+	public ECamera(Camera cam, bool gui = false)
 	{
 		camera = cam;
 		guiCamera = gui;

@@ -4,5 +4,16 @@ namespace Dramevio.PreSchool{
 		Unknown,
 		Accept,
 		Reject,
+		Deny = Reject,
+		Success = Accept,
+		Fail = Reject,
+		success = Accept,
+		fail = Reject,
+		STARRING = Accept,
+		STARRING_FAIL = Reject,
+		IN_PROGRESS = Unknown,
+		IN_PROGRESS_FAIL = Reject,
+		SuccessfullyDone = Accept,
+		UnSuccessfullyDone = Reject,
 	}
 }

@@ -375,8 +375,15 @@ namespace Dramevio.PreSchool
 			yield return Play();
 		}
 
-		protected IEnumerator ApplyDoneObjectBhv(InteractiveObject obj, float delay, bool success, bool isInstant = false)
+		protected IEnumerator ApplyDoneObjectBhv(InteractiveObject obj, float delay, bool success = true, bool isInstant = false, bool playReactionSound = false, bool addNotSuccessAttempt = false)
 		{
+			if (playReactionSound)
+			{
+				if (success) LessonSoundHelper.PlayObjectSuccessSound(obj);
+				else LessonSoundHelper.PlayObjectFailSound();
+			}
+			if (addNotSuccessAttempt && !success)
+				_attemptData.Add(new AttemptData(obj.WordID, obj.ASRGrammar, 0, DorneRen.ASRResultUtils.GetASRResult(0, CutoffScores, ASRDifficulty), 0, false));
 			switch (success ? _successObjectBhv : _failObjectBhv)
 			{
 				case DoneObjectBhv.Desaturate:

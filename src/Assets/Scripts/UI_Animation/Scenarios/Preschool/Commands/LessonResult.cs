@@ -141,7 +141,7 @@ namespace Dramevio.PreSchool {
 
         public readonly bool Success;
 
-        public AttemptData(string wordId, string word, int asrResult, DorneRen.ASRResult res, int speachTime, bool success, string recognizedFileURL) {
+        public AttemptData(string wordId, string word, int asrResult, DorneRen.ASRResult res, int speachTime = 0, bool success = true, string recognizedFileURL = null) {
             WordId = wordId;
             Word = word;
             AsrResult = asrResult;
