@@ -62,6 +62,7 @@ namespace GameServer
 			builder.Logging.ClearProviders();
 			builder.WebHost.ConfigureKestrel(k => k.ListenLocalhostOrLoopback(port));
 			var app = builder.Build();
+			Qasar.Map(app);
 			app.Run(ctx => Serve(ctx, handlers));
 
 			Console.WriteLine($"game server stand-in on http://127.0.0.1:{port}/  content: {contentPath}  state: {statePath}");
@@ -71,7 +72,7 @@ namespace GameServer
 
 		private static void ListenLocalhostOrLoopback(this Microsoft.AspNetCore.Server.Kestrel.Core.KestrelServerOptions k, int port)
 		{
-			k.Listen(System.Net.IPAddress.Loopback, port);
+			k.Listen(System.Net.IPAddress.Loopback, port, Qasar.Tunnel);
 		}
 
 		private static string FindContent()

@@ -156,11 +156,11 @@ namespace Dramevio.PreSchool
                 _lastRecordedAudioClip = _audioRecognizer.LastRecordedClip;
             }
 
+            Clear();
 			_audioRecognizer = null;
 		    _complete = true;
             _activeRecognition = null;
 
-            Clear();
 		}
 
 		private void Clear()

@@ -36,7 +36,7 @@ namespace Dramevio.PreSchool
 
         public override void Reset()
         {
-            _isDone = true;
+            _isDone = false;
         }
     }
 }

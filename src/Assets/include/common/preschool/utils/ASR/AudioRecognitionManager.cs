@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace DorneRen
 {
-    /// <summary>The app's speech recognition: knows the speech-scoring host (qasarHost) of the region's server.</summary>
+    /// <summary>The app's speech recognition: knows the speech-scoring host (qasarHost) of the region's server and runs the recognitions' coroutines.</summary>
     public class AudioRecognitionManager : MonoBehaviour
     {
         public string QasarHost { get; private set; }
