@@ -29,7 +29,7 @@ namespace Dramevio.PreSchool.RacingLesson
         RacingController _controller;
         RacingColorChoice _colorChoice;
 
-        Preschool.Zoomer.Zoomer _zoomer;
+        global::Preschool.Zoomer.Zoomer _zoomer;
         WaitAudioRecognition _recognitionWaiter;
 
         const string MINIGAME_PREFAB_PATH = "MiniGames/racing_root";
@@ -227,9 +227,9 @@ namespace Dramevio.PreSchool.RacingLesson
             _recognitionWaiter.Cancel();
         }
 
-        Preschool.Zoomer.Zoomer CreateZoomer(GameObject obj)
+        global::Preschool.Zoomer.Zoomer CreateZoomer(GameObject obj)
         {
-            Preschool.Zoomer.Zoomer result = Preschool.Zoomer.Zoomer.CreateInstance();
+            global::Preschool.Zoomer.Zoomer result = global::Preschool.Zoomer.Zoomer.CreateInstance();
 
             Animator[] anim = obj.GetComponentsInChildren<Animator>();
             foreach (Animator animator in anim)
@@ -249,7 +249,7 @@ namespace Dramevio.PreSchool.RacingLesson
 
         }
 
-        void SetZoomerContents(Preschool.Zoomer.Zoomer zoomer, GameObject contents)
+        void SetZoomerContents(global::Preschool.Zoomer.Zoomer zoomer, GameObject contents)
         {
             Billboard[] billboards = contents.GetComponentsInChildren<Billboard>();
             if (billboards.Length > 0)
