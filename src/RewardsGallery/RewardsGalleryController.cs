@@ -222,7 +222,7 @@ namespace Dramevio.PreSchool
         {
             _fanSwitcher.SetFanTabSelected(FanSelectionTypes.Dancing);
             PlayerPrefs.SetInt(_userKey, (int) FanSelectionTypes.Dancing);
-            AnalyticsService.SendEvent("CartoonJinglesToggle");
+            AnalyticsService.SendEvent("DancingGameToggle");
         }
 
         private void AnimateTilePlaying(bool show)

@@ -33,7 +33,7 @@ namespace GameServer
 				case ".xml":
 					return Reply.Bytes(Encoding.UTF8.GetBytes(""), "text/plain");
 				case ".mp4":
-					return Reply.Bytes(Array.Empty<byte>(), "video/mp4");
+					return Reply.Bytes(Video.Mp4(2000), "video/mp4");
 				default:
 					// asset bundles (no extension, .prefab): a named blank
 					return Reply.Bytes(Encoding.UTF8.GetBytes("placeholder:" + path), "application/octet-stream");

@@ -265,7 +265,7 @@ namespace Dramevio.PreSchool
 					var pos = this.transform.localPosition.x;
 					pos = SpringMath.SpringLerp(pos, -this._springTrans.localPosition.x, SpringStrength,  Time.deltaTime);
 					this.transform.localPosition = new Vector3(pos, _offsetY, 0);
-					if (Mathf.Abs(this.transform.localPosition.x - this._springTrans.localPosition.x) < 0.01f)
+					if (Mathf.Abs(this.transform.localPosition.x + this._springTrans.localPosition.x) < 0.01f)
 					{
 						this._springTrans = null;
 					}

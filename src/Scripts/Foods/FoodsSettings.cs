@@ -52,7 +52,7 @@ public class FoodsSettings : ScriptableObject
         var availableFood = new List<string>();
         foreach(var settings in _foods)
         {
-            if (topics.Count > settings.unlockingTopicNumber && topics[settings.unlockingTopicNumber - 1].Stars > 2)
+            if (topics.Count > settings.unlockingTopicNumber && topics[settings.unlockingTopicNumber].Stars > 2)
             {
                 availableFood.Add(settings.prefabID);
             }

@@ -31,6 +31,7 @@ public class FeeadingMiniGameScene : MiniGameScene
     private String _lessonSelectTopicID;
 
     public const string FEEDING_GAME_NAME = "feeding_game";
+    public const string SceneName = FEEDING_GAME_NAME;
 
     private const float TIME_TO_HUNGRY_AFTER_EAT = 10f;
     private const float TIME_TO_HUNGRY = 10f;

@@ -29,7 +29,7 @@ namespace Dramevio.PreSchool
             _instance = null;
         }
 
-        public UnlockableReward GetRewardsForLesson(string lessonId, bool onlyDownloadable)
+        public UnlockableReward GetRewardsForLesson(string lessonId, bool onlyDownloadable = false)
         {
             foreach (var key in _rewardsDict.Keys)
             {
@@ -95,7 +95,7 @@ namespace Dramevio.PreSchool
 
         public VideoReward GetCartoon(string id)
         {
-            return GetNextReward<VideoReward>().FirstOrDefault();
+            return GetNextReward<VideoReward>().FirstOrDefault(rew => rew.Content == id);
         }
 
         public T GetFirstUnlock<T>() where T : UnlockableReward
@@ -147,6 +147,22 @@ namespace Dramevio.PreSchool
             SaveProgress();
         }
 
+        public List<UnlockableReward> GetRewardsForTopic(int topicNumber)
+        {
+            List<string> keys = GetSortedKeys();
+            return topicNumber > 0 && topicNumber <= keys.Count ? _rewardsDict[keys[topicNumber - 1]] : new List<UnlockableReward>();
+        }
+
+        public void UnlockRewardsForTopic(int topicNumber)
+        {
+            foreach (var rew in GetRewardsForTopic(topicNumber))
+            {
+                rew.Unlocked = true;
+                rew.SetRewardIsNew(true, true);
+            }
+            SaveProgress();
+        }
+
         public bool CheckIfLastLesson(string lessonId)
         {
             MapTopicModel topic = App.Instance.MapModel.GetTopicByLessonId(lessonId);
@@ -157,7 +173,7 @@ namespace Dramevio.PreSchool
 
         public void ValidateUnlockedRewards()
         {
-            List<TopicLesson> allLessons = App.Instance.MapModel.GetLessons();
+            List<TopicLesson> allLessons = App.Instance.MapModel.GetLessons().ToList();
             foreach (var lesson in allLessons)
             {
                 var reward = GetRewardsForLesson(lesson.Id, false);
@@ -303,6 +319,7 @@ namespace Dramevio.PreSchool
             if (rewardsConfigFile == null)
             {
                 Debug.LogError("Can't find resource file for foxPhrases");
+                return new UnlockableRewards();
             }
             JsonSerializerSettings serializerSettings = new JsonSerializerSettings();
             serializerSettings.TypeNameHandling = TypeNameHandling.Auto;

@@ -76,7 +76,7 @@ public class VideoPlaybackController : MonoBehaviour
 		}
 		_videoPlayer.PlayLocal(url, subtitlesModel, SetSubtitles);
 		#endif
-		while (!_wasPlaybackError && _videoPlayer.CurrentState != MediaPlayerCtrl.MEDIAPLAYER_STATE.END)
+		while (!_wasPlaybackError && _videoPlayer.CurrentState != EasyMovieVideoPlayer.State.End)
 		{
 			yield return null;
 		}

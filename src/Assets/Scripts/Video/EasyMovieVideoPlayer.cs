@@ -10,6 +10,7 @@ namespace Dramevio.Core.Video.EasyMovieTexture
             Idle = 0,
             Playing = 1,
             Loading = 2,
+            End = 3,
         }
 
         public event System.Action OnVideoStarted;
@@ -63,7 +64,7 @@ namespace Dramevio.Core.Video.EasyMovieTexture
 
         void OnVideoStopHandlerInternal()
         {
-            _state = State.Idle;
+            _state = State.End;
             if (OnVideoFinished != null)
                 OnVideoFinished(true, MediaPlayerCtrl.MEDIAPLAYER_ERROR.MEDIA_ERROR_UNKNOWN);
         }
@@ -99,7 +100,7 @@ namespace Dramevio.Core.Video.EasyMovieTexture
 
             _internalPlayer.Load(url);
             _state = State.Loading;
-            _internalPlayer.OnReady += () =>
+            _internalPlayer.OnReady = () =>
             {
                 _state = State.Playing;
 
@@ -110,6 +111,13 @@ namespace Dramevio.Core.Video.EasyMovieTexture
                 }
                 _internalPlayer.Play();
             };
+        }
+
+        public void PlayLocal(string url, SubtitlesModel subtitles, System.Action<SubtitleModel> subtitleSetter)
+        {
+            var res = Common.Caching.LocalDbManager.GetResource(Common.DataManagment.Receivers.VideoResourceReceiver.GetFileName(url) + AppSettings.Instance.UserSettings.VideoQuality);
+            url = res != null ? "file://" + res.Path : Common.DataManagment.Receivers.VideoResourceReceiver.GetVideoWebUrl(url);
+            Play(url, subtitles, subtitleSetter);
         }
 
         public void Reset(bool invokeStopCallback = false)

@@ -11,7 +11,7 @@ namespace Dramevio.Core.Video
         public SubtitleModel GetSerialized()
         {
             var serialized = new SubtitleModel();
-            serialized.end = duration;
+            serialized.end = starttime + duration;
             serialized.start = starttime;
             serialized.text = text;
             return serialized;
@@ -20,7 +20,7 @@ namespace Dramevio.Core.Video
         public void SetSerialized(SubtitleModel serialized)
         {
             starttime = serialized.start;
-            duration = serialized.end;
+            duration = serialized.end - serialized.start;
             text = serialized.text;
         }
     }

@@ -128,8 +128,8 @@ namespace Dramevio.PreSchool
                     lastClickTileId = UnlockableRewards.Instance.NumberOfReward(reward_closest);
                 showUnlock = false;
                 //тайл последнего нажатого пользователем.
-                lastClickTileId = PlayerPrefs.GetInt(this.LastClickedTileParamName, 0);
-                PlayerPrefs.SetInt(this.LastClickedTileParamName, 0);
+                lastClickTileId = PlayerPrefs.GetInt(this.LastClickedTileParamName, lastClickTileId);
+                PlayerPrefs.DeleteKey(this.LastClickedTileParamName);
             }
             print("Last unlock element in " + _tiles[0].Data.GetType().ToString() + ": " + lastClickTileId);
 
@@ -296,7 +296,7 @@ namespace Dramevio.PreSchool
             {                
                 var x = SpringMath.SpringLerp(transform.localPosition.x, -_springTrans.localPosition.x, SpringStrength, Time.deltaTime);
                 transform.localPosition = new Vector3(x, _offsetY, 0f);
-                if (Mathf.Abs(transform.localPosition.x - _springTrans.localPosition.x) < 0.01f)
+                if (Mathf.Abs(transform.localPosition.x + _springTrans.localPosition.x) < 0.01f)
                 {
                     _springTrans = null;                    
                 }

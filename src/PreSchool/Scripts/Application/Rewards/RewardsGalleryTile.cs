@@ -15,6 +15,7 @@ namespace Dramevio.PreSchool
         [SerializeField]
         private Renderer _thumbRenderer;
 
+        [SerializeField]
         private List<Animator> _starAnimators = new List<Animator>();
         
         private Action<RewardsGalleryTile> _onPlay;

@@ -13,8 +13,9 @@ using Dramevio.PreSchool;
 using Dramevio.PreSchool.Map;
 using Dramevio.Core.Video;
 
-public class VideoPlaybackScene : Scene
+public class VideoPlaybackScene : Dramevio.Core.Scene
 {
+    public const string SceneName = "video_player_scene";
 	[SerializeField]
     private EasyMovieVideoPlayer _videoPlayer;
 	[SerializeField]
@@ -89,7 +90,7 @@ public class VideoPlaybackScene : Scene
 
     private void ReturnToVideoSelectScene()
 	{
-        NavigationService.Navigate(FunSelectionScene.SceneName);
+        NavigationService.Navigate(FanSelectionScene.SceneName);
 	}
 
 	private void ReturnToLessonSelectScene()
@@ -254,7 +255,9 @@ public class VideoPlaybackScene : Scene
 		{
 			LESSON_SELECT_SCENE,
 			FUN_SELECTION_SCENE,
-            MAP_SCENE
+            MAP_SCENE,
+            REWARD,
+            LESSON_SELECT
         }
 	}
 }

@@ -11,6 +11,7 @@ namespace Dramevio.PreSchool
 {
     public class FanSelectionScene : Scene
     {
+        public const string SceneName = "fun_selection_scene";
         [SerializeField]
         private Button               _backButton;
         [SerializeField]

@@ -42,6 +42,7 @@ public class AnimalDanceScene : MiniGameScene
 
     const string END_TAP_ANIMATION_BOOL = "tap_end";
     public const string DANCING_GAME_NAME = "dancing_game";
+    public const string SceneName = "dance_floor";
     const byte SAME_SIDES_COUNT = 3;
 
     public class DanceSceneContext

@@ -29,6 +29,7 @@ namespace Dramevio.PreSchool
         {
             Wallet.Instance.BalanceChanged += SetBalance;
             _balance = Wallet.Instance.Stars;
+            _starsCount.text = _balance.ToString();
             if(_balance == 0)
             {
                 _animator.SetBool(_EMPTY_BOOL_NAME, true);
@@ -65,6 +66,7 @@ namespace Dramevio.PreSchool
 
         private void SetBalance()
         {
+            _balance = Wallet.Instance.Stars;
             _starsCount.text = Wallet.Instance.Stars.ToString();
         }
     }

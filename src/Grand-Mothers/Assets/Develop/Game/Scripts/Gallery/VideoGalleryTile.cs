@@ -23,6 +23,7 @@ namespace Dramevio.PreSchool
         private const string LOCKED_BOOL_NAME = "locked";
         private const string UNLOCK_KEY = "unlock"; 
 
+        [SerializeField]
         private List<Animator> _starAnimators = new List<Animator>();
         
         public VideoReward Data { get { return _data; } }

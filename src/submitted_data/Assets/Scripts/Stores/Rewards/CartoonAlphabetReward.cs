@@ -1,0 +1,9 @@
+using System;
+
+namespace Dramevio.PreSchool
+{
+    [Serializable]
+    public class CartoonAlphabetReward : VideoReward
+    {
+    }
+}
