@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Dramevio.Common.Dashboard;
 using Dramevio.Common.Requests.Dashboard;
 using Dramevio.Core;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using SQLite4Unity3d;
 using System;
 using Dramevio.Common.Requests.Dashboard;
 using Dramevio.PreSchool;

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Dramevio.Core;
+using Dramevio.Common.Dashboard;
 using Dramevio.Common.Requests.Dashboard;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,5 @@
 using Dramevio.Common.GamepadNavigation;
+using Dramevio.Common.Dashboard;
 using Dramevio.Common.Requests.Dashboard;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Dramevio.Core;
 using Dramevio.Common.GamepadNavigation;
+using Dramevio.Common.Dashboard;
 using Dramevio.Common.Requests.Dashboard;
 using Dramevio.Common.Localization;
 using UnityEngine;
@@ -38,8 +39,8 @@ namespace Dramevio.PreSchool.UI
         [SerializeField] private Text _endDateInRange;
         private DateTime? _rangeStartDate = null;
         private DateTime? _rangeEndDate = null;
-        private const int NORMAL_NUMBER_SIZE = 60;
-        private const int LARGE_NUMBER_SIZE = 80;
+        private const float NORMAL_NUMBER_SIZE = 1f;
+        private const float LARGE_NUMBER_SIZE = 1.2f;
         private bool _isActiveSummary = false;
         private bool _isNeedReinitialize = false;
 

@@ -10,17 +10,18 @@ namespace Dramevio.Common.Requests.Dashboard
 	public class CreateDashboardReportRequest : AppDataRequest<CreateDashboardReportResponse>
 	{
 		private const string _URL_FORMAT = "/reportServices/createReport.jsp?userId={0}&type={1}";
+		private readonly ManagerDashboardDataResponse _reportData;
 
 		public CreateDashboardReportRequest (string reportHost, ManagerDashboardDataResponse reportData, ReportFormat format, string userId) : base (string.Empty)
 		{
 			RequestUrl = string.Format (reportHost + _URL_FORMAT, userId, format.ToString ());
+			_reportData = reportData;
 		}
 
 		protected override DataRequestContext OnPreExecute (DataRequestContext context)
 		{
 			WWWForm form = new WWWForm ();
-			TextAsset report = Resources.Load ("text") as TextAsset;
-			string json = report.text;
+			string json = Utils.Json.SerializeToString (new CreateDashboardReportPost (_reportData));
 			form.AddField ("data", Convert.ToBase64String (Encoding.UTF8.GetBytes (json)));
 			context.wwwForm = form;
 			return base.OnPreExecute (context);

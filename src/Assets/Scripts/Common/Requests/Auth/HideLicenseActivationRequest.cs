@@ -15,7 +15,7 @@ namespace Dramevio.Common.Requests.Auth
             post =
             @"{{'{0}': [
             {{
-                'spid': {1},
+                'spid': '{1}',
                 'platform': '{2}',
                 '{3}': 
                 {{
@@ -24,7 +24,7 @@ namespace Dramevio.Common.Requests.Auth
             }}]}}";
             // replace singe quote with double (for json)
             post = post.Replace(@"'", @"""");
-            post = string.Format(post, feature, spid, platform, version, value);
+            post = string.Format(post, feature, spid, platform, version, value ? "true" : "false");
 
             if (AppConfig.Instance.NetworkDebug) Debug.Log("addAppOptions.Report = \n" + post);
         }

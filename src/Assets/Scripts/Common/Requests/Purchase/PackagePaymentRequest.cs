@@ -9,7 +9,7 @@ namespace Dramevio.Common.Requests.Purchase
 		
 		public PackagePaymentRequest(string apiHost, string packageId, string spid, string language) : base(string.Empty)
         {
-			RequestUrl = string.Format(apiHost + _PACKAGE_PAYMENT_URL_FORMAT, packageId, "1001", language, PlatformKeys.Resolve());
+			RequestUrl = string.Format(apiHost + _PACKAGE_PAYMENT_URL_FORMAT, packageId, spid, language, PlatformKeys.Resolve());
 		}		
 	}				
 }

@@ -7,7 +7,7 @@ namespace Dramevio.Common.Requests.Purchase
     {
         [JsonProperty("PaymentTypes")]
         public List<PaymentType> paymentTypes;
-        [JsonProperty("packageName ")]
+        [JsonProperty("packageName")]
         public string packageName = string.Empty;
         public string packagePhoto = string.Empty;
     }

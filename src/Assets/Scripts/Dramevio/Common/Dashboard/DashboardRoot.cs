@@ -5,7 +5,6 @@ using System.Linq;
 using Dramevio.Common.Dashboard;
 using Dramevio.Common.DataManagment;
 using Dramevio.Common.DataManagment.Receivers;
-using Dramevio.Common.Filters;
 using Dramevio.Common.Localization;
 using Dramevio.Common.Requests.Dashboard;
 using Dramevio.PreSchool.Model;

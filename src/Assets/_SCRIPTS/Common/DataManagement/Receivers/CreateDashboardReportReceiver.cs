@@ -11,7 +11,7 @@ namespace Dramevio.Common.DataManagment.Receivers
             : base(true)
         {
             _request = new CreateDashboardReportRequest(UnitySingleton<App>.Instance.ServerInfo.reportHost,
-                data, format, "209035");
+                data, format, Dramevio.Core.AppSettings.Instance.AuthSettings.UserID);
 
             _request.OnResponseSuccess += OnResponseSuccess;
             _request.OnResponseFailure += OnResponseFailure;

@@ -13,7 +13,7 @@ namespace Dramevio.Common.DataManagment.Receivers
         private string _url;
         
         public DashboardReportResourceReceiver (string saveName, string reportId) :
-            base(saveName, string.Format(UnitySingleton<App>.Instance.ServerInfo.reportHost + _URL_FORMAT, reportId, saveName), ResourceType.Unsupported, null)
+            base(saveName, string.Format(UnitySingleton<App>.Instance.ServerInfo.reportHost + _URL_FORMAT, Dramevio.Core.AppSettings.Instance.AuthSettings.UserID, reportId), ResourceType.Unsupported, null)
         {
             _url = saveName;
         }

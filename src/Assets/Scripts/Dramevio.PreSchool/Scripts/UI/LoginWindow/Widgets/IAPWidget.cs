@@ -47,6 +47,7 @@ namespace Dramevio.PreSchool.UI
                 }
 
                 int temp = i;
+                _buttons[i].onClick.RemoveAllListeners();
                 _buttons[i].onClick.AddListener(() => OnClick(licsInfo[temp]));
             }
         }
@@ -91,7 +92,7 @@ namespace Dramevio.PreSchool.UI
             } else if (result == PurchaseResult.Failed)
             {
                 var title = LocalizationManager.GetString("talkingPetsUI", "purchase_fail");
-                Dialog.ShowMessageDialog(title, Dialog.WindowStyle.Red, Dialog.ButtonType.Ok);
+                Dialog.ShowMessageDialog(title, string.Empty, Dialog.WindowStyle.Red, Dialog.ButtonType.Ok, () => App.Instance.WindowManager.HideWindow(null));
             }
 
             IAPManager.Instance.OnIAPStateChanged -= IAPManager_OnStateChanged;
@@ -131,12 +132,12 @@ namespace Dramevio.PreSchool.UI
             if (result != "Fail")
             {
                 var title = LocalizationManager.GetString("talkingPetsUI", "purchase_success");
-                Dialog.ShowMessageDialog(title, Dialog.WindowStyle.Blue, Dialog.ButtonType.Ok);
+                Dialog.ShowMessageDialog(title, string.Empty, Dialog.WindowStyle.Blue, Dialog.ButtonType.Ok, () => App.Instance.WindowManager.HideWindow(null));
             }
             else
             {
                 var title = LocalizationManager.GetString("talkingPetsUI", "purchase_fail");
-                Dialog.ShowMessageDialog(title, Dialog.WindowStyle.Red, Dialog.ButtonType.Ok);
+                Dialog.ShowMessageDialog(title, string.Empty, Dialog.WindowStyle.Red, Dialog.ButtonType.Ok, () => App.Instance.WindowManager.HideWindow(null));
             }
         }
     }

@@ -74,6 +74,7 @@ public class DashboardClassSelector : AnimatedWindow
 
             _classList.Add(classGO);
         }
+        StartCoroutine(SetNormalPosition(RECORD_HEIGHT * Math.Max(0, _selectedClassIndex - 1), RECORD_HEIGHT * _classList.Count));
     }
     private IEnumerator SetNormalPosition(float offset, float contentHeight)
     {

@@ -1,0 +1,9 @@
+namespace Dramevio.PreSchool
+{
+    public enum PurchaseResult
+    {
+        Processed,
+        Failed,
+        Success
+    }
+}
