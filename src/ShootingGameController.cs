@@ -60,7 +60,7 @@ namespace Dramevio.PreSchool
 
                     yield return new WaitForAudio(
                         "sfx/incorrect_action",
-                        SoundPlayer.AudioType.RESOURCES_SOUND, loop: false
+                        SoundPlayer.AudioType.RESOURCES_SOUND, playFoxAnimation: false
                     );
 
                     _doMissclick = false;

@@ -1,4 +1,4 @@
-using Dramevio.PreSchool.DorneRen;
+using DorneRen;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -138,7 +138,7 @@ namespace Dramevio.PreSchool
 
         _controller.PlayTapSound();
         wrong = false;
-        yield return card.RotateTowards();
+        yield return card.RotateTowards(true);
         var obj = _controller.LastClickedObject;
 
         if (_controller.LastClickedObject != elementToFind)
@@ -173,7 +173,7 @@ namespace Dramevio.PreSchool
 
           if (_firstClickedCard != null)
           {
-            yield return _firstClickedCard.RotateBackwards();
+            yield return _firstClickedCard.RotateBackwards(true);
             _firstClickedCard = null;
           }
 
