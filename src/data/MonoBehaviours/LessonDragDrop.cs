@@ -23,7 +23,7 @@ namespace Dramevio.PreSchool
 		private InventoryToolsContainer _toolsContainer;
 		private WaitAudioRecognition _recognitionWaiter;
 		private InventoryView _inventoryView;
-		private Preschool.Zoomer.Zoomer _zoomer;
+		private global::Preschool.Zoomer.Zoomer _zoomer;
 		
 		public override string IntMode {
 			get {
@@ -269,9 +269,9 @@ namespace Dramevio.PreSchool
 
 		}
 		
-		private Preschool.Zoomer.Zoomer CreateZoomer(InteractiveObject obj)
+		private global::Preschool.Zoomer.Zoomer CreateZoomer(InteractiveObject obj)
 		{
-			var zoomer = Preschool.Zoomer.Zoomer.CreateInstance();
+			var zoomer = global::Preschool.Zoomer.Zoomer.CreateInstance();
 
 			SetZoomerContents(zoomer, obj.GameObject);
 
@@ -296,7 +296,7 @@ namespace Dramevio.PreSchool
 			return zoomer;
 		}
 
-		private void SetZoomerContents(Preschool.Zoomer.Zoomer zoomer, GameObject contents)
+		private void SetZoomerContents(global::Preschool.Zoomer.Zoomer zoomer, GameObject contents)
 		{
 			Billboard[] allBillboards = contents.GetComponentsInChildren<Billboard>();
 			if (allBillboards.Length > 0)

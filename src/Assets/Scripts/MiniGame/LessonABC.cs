@@ -246,7 +246,7 @@ namespace Dramevio.PreSchool
 			_letterInteractable = _owner.TargetLetterInteractable;
 			_startPosition = _letterInteractable.transform.TransformPoint(_letterInteractable.transform.GetComponent<BoxCollider>().center);
 			_endPosition = _owner.QuestionTransform.TransformPoint(_owner.QuestionTransform.GetComponent<BoxCollider>().center);
-			_tutorialHint = LocalUIObjects.Instance.CreateWidget<Dramevio.PreSchool.Widget.Finger.DragFinger>().gameObject;
+			_tutorialHint = LocalUIObjects.Instance.CreateWidget<DragFinger>().gameObject;
 			_tutorialHint.SetActive(false);
 
 			bool letterWasActive = _letterInteractable.UserInteractionEnabled;

@@ -131,7 +131,7 @@ namespace Dramevio.PreSchool
             objs.Add(_bigSnail.Tappable);
             objs.Add(_bigSnail.DoorTappable);
             var waiterDrag = new WaitForDragApply(_draggables.Select(drag => (Draggable) drag));
-            var waiterClic = new WaitForTappableClick(objs, sendEvent: true);
+            var waiterClic = new WaitForTappableClick(objs, playParticle: true);
 
             SubscribingDraggables();
             yield return new WaitSome(waiterClic, waiterDrag);

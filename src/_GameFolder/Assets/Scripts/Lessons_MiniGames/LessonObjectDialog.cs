@@ -1,4 +1,4 @@
-using Dramevio.PreSchool.DorneRen;
+using DorneRen;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -69,7 +69,7 @@ namespace Dramevio.PreSchool
         {
 	        InteractiveObject currentObj = currentObjs.Current;
 
-          bool justListen = _dialogType == DialogType.ListenAll
+          bool justListen = _dialogType == DialogType.Listen
                               || (_dialogType == DialogType.RepeatActor1 && actor == _actor2)
                               || (_dialogType == DialogType.RepeatActor2 && actor == _actor1);
 
@@ -87,7 +87,7 @@ namespace Dramevio.PreSchool
             App.Instance.SoundPlayer.PlaySound("sfx/button_on_tap");
             _bubble.SetState(DialogBubble.State.Pressed);
             yield return new WaitForSeconds(0.5f);
-            var recognition = new WaitAudioRecognition(_bubble.ShowMic(), currentObj.ASRGrammar);
+            var recognition = new WaitAudioRecognition(_bubble.ShowMic(), currentObj.ASRGrammar, true);
             yield return recognition;
 
             if (recognition.MicrophoneRecordError)
@@ -139,7 +139,7 @@ namespace Dramevio.PreSchool
             actor = actor == _actor1 ? _actor2 : _actor1;
             SetSuccessOnWord(currentObj.WordID, true);
 
-            if (_dialogType == DialogType.ListenAll)
+            if (_dialogType == DialogType.Listen)
             {
               currentObj.BestStars = 1;
               currentObj.BestPoints = MaxPointsPerWord;
@@ -223,7 +223,7 @@ namespace Dramevio.PreSchool
 
 		public override int GetScoredObjectsCount(InteractiveObject[] objects)
 		{
-			if (_dialogType == DialogType.ListenAll || _dialogType == DialogType.RepeatAll)
+			if (_dialogType == DialogType.Listen || _dialogType == DialogType.RepeatAll)
 			{
 				return base.GetScoredObjectsCount(objects);
 			}

@@ -93,7 +93,7 @@ namespace Dramevio.PreSchool
       StartCoroutine(LessonVisualUtils.CreateResultAnimation(selectedObj.BestStars, new Vector3(0, 3, 0), MaxPointsPerWord, 0, true));
       yield return new WaitForSeconds(0.4f);
 
-      if (_successObjectBhv != SuccessObjectBehaviour.Nothing)
+      if (_successObjectBhv != DoneObjectBhv.None)
       {
         yield return ApplyDoneObjectBhv(selectedObj, 0, true, true);
       }
