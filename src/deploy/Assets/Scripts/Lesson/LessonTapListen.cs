@@ -93,7 +93,7 @@ namespace Dramevio.PreSchool
 
             yield return new WaitForSeconds(0.4f);
 
-            if(_successObjectBhv != SuccessObjectBehavior.DoNothing)
+            if(_successObjectBhv != DoneObjectBhv.None)
                 yield return ApplyDoneObjectBhv(obj, 0f, true, true);
 
             obj.DisableAnimator();

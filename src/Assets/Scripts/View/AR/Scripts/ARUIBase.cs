@@ -35,7 +35,6 @@ namespace Dramevio.PreSchool.AR
             _closeButton.onClick.AddListener(OnClose);
 
             _restartButton.gameObject.SetActive(false);
-            _closeButton.gameObject.SetActive(false);
         }
 
 

@@ -9,7 +9,7 @@ namespace Dramevio.PreSchool
 {
     public class LessonPenguins : LessonMiniGame
     {
-        private Preschool.Zoomer.Zoomer _zoomer;
+        private global::Preschool.Zoomer.Zoomer _zoomer;
         private PenguinsController _controller;
         private ASRResult _lastAsrResult = ASRResult.POOR;
         private const string PENGUINE_MIXER_PATH = "Sounds/mixers/penguine_mixer";
@@ -207,9 +207,9 @@ namespace Dramevio.PreSchool
             }
         }
         
-        private Preschool.Zoomer.Zoomer CreateZoomer(InteractiveObject obj)
+        private global::Preschool.Zoomer.Zoomer CreateZoomer(InteractiveObject obj)
         {
-            var zoomer = Preschool.Zoomer.Zoomer.CreateInstance();
+            var zoomer = global::Preschool.Zoomer.Zoomer.CreateInstance();
 
             SetZoomerContents(zoomer, obj.GameObject);
 
@@ -235,7 +235,7 @@ namespace Dramevio.PreSchool
             return zoomer;
         }
 
-        private void SetZoomerContents(Preschool.Zoomer.Zoomer zoomer, GameObject contents)
+        private void SetZoomerContents(global::Preschool.Zoomer.Zoomer zoomer, GameObject contents)
         {
             Billboard[] billboards = contents.GetComponentsInChildren<Billboard>();
             if(billboards.Length > 0)
@@ -244,11 +244,11 @@ namespace Dramevio.PreSchool
                 var cloneBillboards = clone.GetComponentsInChildren<Billboard>();
                 foreach(var billboard in cloneBillboards)
                     Destroy(billboard);
-                zoomer.SetContents(clone, instantiate: false);
+                zoomer.SetContents(clone);
                 Destroy(clone);
             }
             else
-                zoomer.SetContents(contents, instantiate: false);
+                zoomer.SetContents(contents);
         }
 
         protected override void LocalClear()
