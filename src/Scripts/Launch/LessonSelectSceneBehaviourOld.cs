@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Dramevio.AnalyticsService;
+using Dramevio;
 using Dramevio.Common.DataManagment;
 using Dramevio.Core;
 using static Dramevio.Core.Scene;
@@ -165,7 +165,7 @@ public class LessonSelectSceneBehaviourOld : MonoBehaviour
         if (_topicModel.Lessons.Exists(item => item.Id == AppSettings.Instance.UserSettings.LastOpenedLesson))
         {
             iconNumToCenterOn = _lessonsList.GetIconIndexByLessonID(AppSettings.Instance.UserSettings.LastOpenedLesson);
-            if (sceneContext.NavigationPreviousScene == LessonSelectScene.LessonSelectSceneContext.PreviousScene.REWARD_SCENE)
+            if (sceneContext != null && sceneContext.NavigationPreviousScene == LessonSelectScene.LessonSelectSceneContext.PreviousScene.REWARD_SCENE)
             {
                 ++iconNumToCenterOn;
             }
@@ -176,7 +176,7 @@ public class LessonSelectSceneBehaviourOld : MonoBehaviour
         bool newUnlockedRewardForLastLessonExistsAndActive = rewardForLastLesson != null && rewardForLastLesson.IsNew;
         if (_unlockedLessonId != null || newUnlockedRewardForLastLessonExistsAndActive)
         {
-            if (activeIconIndex > -1 && sceneContext.State == LessonSelectScene.LessonSelectSceneContext.LevelResultState.Complete)
+            if (activeIconIndex > -1 && sceneContext != null && sceneContext.State == LessonSelectScene.LessonSelectSceneContext.LevelResultState.Complete)
             {
                 StartCoroutine(UnlockNextItem(activeIconIndex));
                 _cameraController.SetCameraPos(_iconsStartPosX + 7.5f * activeIconIndex);
@@ -385,7 +385,7 @@ public class LessonSelectSceneBehaviourOld : MonoBehaviour
             };
 
             //Hack for freez lessons icon during animation transition
-            var scene = Dramevio.Core.Scene.Scene.Instance as LessonSelectScene;
+            var scene = Dramevio.Core.Scene.Instance as LessonSelectScene;
             scene.ShowOverload();
             yield return new WaitForSeconds(TIME_TO_UNLOCK);
             EnableInput(true);

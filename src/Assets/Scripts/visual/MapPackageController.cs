@@ -117,7 +117,7 @@ namespace Dramevio.PreSchool.Map
             }
             else
             {
-                StartCoroutine(SwipeCamera.Instance.UnpackPackage(PackageID));
+                StartCoroutine(SwipeCamera.Instance.UnpackPackage(PackageID, false, false, false));
             }
         }
 

@@ -48,8 +48,7 @@ namespace Dramevio.PreSchool.Map
             _backButton_ToPackages.onClick.AddListener(() => OnBackButton());
             UnitySingleton<App>.Instance.WindowManager.CurrentLoadingScreen.Show();
 
-            AppDataProvider appDataProvider = new AppDataProvider();
-            yield return StartCoroutine(appDataProvider.LoadScene(this));
+            yield return StartCoroutine(AppDataProvider.LoadScene(this));
             _swipeCamera.Init(mapContext != null, topicWasFirstCompleted);
 
             for (int i = 0; i < 20; i++)
@@ -69,7 +68,7 @@ namespace Dramevio.PreSchool.Map
                 {
                     StartCoroutine(_swipeCamera.PackPackage());
                 }
-                else if (_swipeCamera.CurrCameraMode == NewSwipeCamera.CameraMode.packages)
+                else if (_swipeCamera.CurrCameraMode == NewSwipeCamera.CameraMode.package)
                 {
                     App.Instance.SoundPlayer.PlaySound("sfx/button_on_tap", false);
                     StartCoroutine(OpenMainMenuDelayed());

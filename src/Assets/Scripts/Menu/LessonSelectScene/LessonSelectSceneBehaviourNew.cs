@@ -9,7 +9,7 @@ using Dramevio.Core;
 using static Dramevio.Core.Scene;
 using Dramevio.PreSchool;
 using Dramevio.PreSchool.Blocker;
-using Dramevio.PreSchool.Map.MapScene;
+using Dramevio.PreSchool.Map;
 using Dramevio.PreSchool.Model;
 using Dramevio.PreSchool.Network;
 using UnityEngine;
@@ -75,7 +75,7 @@ public class LessonSelectSceneBehaviourNew : MonoBehaviour
         if (sceneContext != null)
         {
             _topicModel = UnitySingleton<App>.Instance.MapModel.GetTopic(sceneContext.TopicId);
-            _lessonsPerPage = _topicModel.Lessons.Count / PAGES_NUM;
+            _lessonsPerPage = Mathf.Max(1, _topicModel.Lessons.Count / PAGES_NUM);
 
             yield return LoadPics();
 
@@ -171,7 +171,7 @@ public class LessonSelectSceneBehaviourNew : MonoBehaviour
             cloudSprite.color = color;
         }
 
-        bool lessonPassed = sceneContext.NavigationPreviousScene ==
+        bool lessonPassed = sceneContext != null && sceneContext.NavigationPreviousScene ==
                             LessonSelectScene.LessonSelectSceneContext.PreviousScene.LESSON
                             && sceneContext.State == LessonSelectScene.LessonSelectSceneContext.LevelResultState
                                 .Complete;

@@ -9,6 +9,8 @@ namespace Dramevio.PreSchool.Map
 {
     public class MapScene : Scene
     {
+        public const string SceneName = "map";
+
         public class MapSceneContext
         {
             public BaseLesson.ResultState State;
@@ -90,7 +92,7 @@ namespace Dramevio.PreSchool.Map
                     return true;
                 }
 
-                if (_swipeCamera.CurrCameraMode == SwipeCamera.CameraMode.packageSelection)
+                if (_swipeCamera.CurrCameraMode == SwipeCamera.CameraMode.package)
                 {
                     App.Instance.SoundPlayer.PlaySound("sfx/button_on_tap");
                     StartCoroutine(OpenMainMenuDelayed());

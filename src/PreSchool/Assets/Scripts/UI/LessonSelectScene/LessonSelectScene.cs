@@ -15,6 +15,8 @@ namespace Dramevio.PreSchool
 {
     public class LessonSelectScene : Scene
     {
+        public const string SceneName = "lesson_select_scene";
+
         [SerializeField]
         private LessonSelectSceneBehaviourNew _sceneBehaviourNew;
 
@@ -46,6 +48,15 @@ namespace Dramevio.PreSchool
                 Canceled,
                 Complete,
                 Replayed,
+                Interruption,
+                RewardLooked,
+                Unlocked,
+                FirstVictory = Complete,
+                Victory = Replayed,
+                Lose = Interruption,
+                Idle = Interruption,
+                LEARN = Complete,
+                CHALLENGE = RewardLooked
             }
 
             public string TopicId;
