@@ -78,7 +78,7 @@ namespace Dramevio.PreSchool
     {
       yield return new WaitForSeconds(_delayBeforeStart);
 
-      if (AppSettings.Instance.ScreenAspect == ScreenAspectType.KeepHeight)
+      if (AppSettings.Instance.ScreenAspect == AppSettings.ScreenAspects.Wide)
       {
         _handsController.transform.localPosition = new Vector3(-0.2f, 0f, 0f);
       }
