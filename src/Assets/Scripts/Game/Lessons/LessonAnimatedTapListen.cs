@@ -117,7 +117,7 @@ namespace Dramevio.PreSchool
                 asrRes, 0, true, string.Empty));
             // Object BHV
 
-            if (_successObjectBhv != SuccessObjectBehavior.None)
+            if (_successObjectBhv != DoneObjectBhv.None)
                 yield return ApplyDoneObjectBhv(obj, 0f, true, true);
             obj.DisableAnimator();
             obj.InvokeAfterAction();

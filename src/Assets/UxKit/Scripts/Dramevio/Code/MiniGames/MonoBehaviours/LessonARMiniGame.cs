@@ -43,7 +43,7 @@ namespace Dramevio.PreSchool.AR
                 resource = Resources.Load<GameObject>(_AR_UI_PATH);
                 _arUIGO = Instantiate(resource);
                 _arUIBase = _arUIGO.GetComponent<ARUIBase>();
-                _arUIBase.Init(onReplace);
+                _arUIBase.Init(onReplace, Cancel);
             }
 
             resource = Resources.Load<GameObject>(_AR_ROOT_PATH);
