@@ -88,6 +88,7 @@ namespace GameServer
 			Part(call.Report.ContainsKey("setProgressBlockerDuration"), "setProgressBlockerDuration", r => SetBlockerDuration(call, r));
 			Part(call.Report.ContainsKey("userProfileEdits"), "userProfileEdits", r => ProfileEdits(call, r));
 			Part(call.Report.ContainsKey("classEdits"), "classEdits", r => ClassEdits(call, r));
+			Part(call.Report.ContainsKey("updatePackageTimestamp"), "updatePackageTimestamp", r => UpdatePackageTimestamp(call, r));
 
 			var unknownArgs = call.Query.Keys.Where(k => !_knownArgs.Contains(k)).ToList();
 			var unknownReport = call.Report.Select(kv => kv.Key).Where(k => !_knownReportKeys.Contains(k)).ToList();
