@@ -148,7 +148,7 @@ namespace Dramevio.PreSchool
             _tabletAnimator.SetTrigger("center");
             yield return new WaitForSeconds(0.6f);
             
-            _ballsParticlesRutine = StartCoroutine(StarSequenceBallsController(_starSequeanceParams));
+            _ballsParticlesRutine = StartCoroutine(StarSequenceBallsController(param));
 
             param.OnAnimationEnded = StarSequenceAnimationEnded;
             param.OnShowStarsCounter = ShowStarsCounter;
@@ -332,7 +332,7 @@ namespace Dramevio.PreSchool
 
                     if (AllBallsIn)
                     {
-                        var lastTime = _tabletCalmDownFallOff[1].time;
+                        var lastTime = _tabletCalmDownFallOff[_tabletCalmDownFallOff.length - 1].time;
                         _currentCalmDownTime = lastTime;
                         var lastKey = _tabletCalmDownFallOff.Evaluate(lastTime * _currentCalmDownBlend) * _maxCalmDownOffset;
                         _currentCalmDownBlend = 0;
@@ -407,7 +407,7 @@ namespace Dramevio.PreSchool
                     if (_currentCalmDownBlend > 0)
                     {
                         _currentCalmDownBlend -= _calmDownFallOff * Time.deltaTime;
-                        var _currentProgress = _tabletCalmDownFallOff[1].time;
+                        var _currentProgress = _tabletCalmDownFallOff[_tabletCalmDownFallOff.length - 1].time;
                         var offset = _tabletCalmDownFallOff.Evaluate(_currentProgress * _currentCalmDownBlend) * _maxCalmDownOffset;
                         _panel.localPosition = new Vector3(_panel.localPosition.x, offset, 0);
                     }

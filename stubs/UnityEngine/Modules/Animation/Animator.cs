@@ -1,6 +1,10 @@
 // Stand-in for UnityEngine.Animator (Unity engine): no controller data, so parameters are absent (setters do nothing,
 // getters answer the default, as Unity does for parameters a controller lacks); Play/CrossFade set the current state.
+// The animation events of the clip a trigger starts (controller data) may be given in prefab JSON:
+// "m_TriggerEvents": [{"trigger": "win", "time": 1, "function": "CurrentAnimationEnded"}].
+using System;
 using System.Collections.Generic;
+using UnityEngine.StandIn;
 using System.Text;
 
 namespace UnityEngine
@@ -18,7 +22,25 @@ namespace UnityEngine
 		public bool isInitialized { get { return runtimeAnimatorController != null; } }
 
 		// Parameters: the stand-in controller declares none, so these behave as for a missing parameter.
-		public void SetTrigger(string name) { }
+		[Serializable]
+		public class TriggerEvent
+		{
+			public string trigger;
+			public float time;
+			public string function;
+		}
+
+		[SerializeField] private List<TriggerEvent> m_TriggerEvents = new List<TriggerEvent>();
+
+		// Unity calls an animation event's function on every script of the object that has it.
+		public void SetTrigger(string name)
+		{
+			foreach (TriggerEvent e in m_TriggerEvents)
+				if (e.trigger == name)
+					foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
+						if (Lifecycle.FindMethod(mb.GetType(), e.function, 0) != null)
+							Scheduler.AddInvoke(mb, e.function, e.time, -1f);
+		}
 		public void SetTrigger(int id) { }
 		public void ResetTrigger(string name) { }
 		public void ResetTrigger(int id) { }
