@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Dramevio.Common.Localization;
-using Dramevio.Preschool.Utils.EndlessEnumerator;
-using Dramevio.Preschool.Zoomer;
+using Preschool.Utils.EndlessEnumerator;
+using Preschool.Zoomer;
 using UnityEngine;
 
 namespace Dramevio.PreSchool
@@ -22,7 +22,7 @@ namespace Dramevio.PreSchool
         [SerializeField]
         string _startTutorialPhraseString;
 
-        Preschool.Zoomer.Zoomer _zoomer;
+        global::Preschool.Zoomer.Zoomer _zoomer;
         UBubble _bubble;
         Mic _mic;
         WaitCameraZoomOnObject _cameraWaiter;
@@ -391,9 +391,9 @@ namespace Dramevio.PreSchool
             }
         }
 
-        Preschool.Zoomer.Zoomer CreateZoomer(InteractiveObject obj)
+        global::Preschool.Zoomer.Zoomer CreateZoomer(InteractiveObject obj)
         {
-            Preschool.Zoomer.Zoomer zoomer = Preschool.Zoomer.Zoomer.CreateInstance();
+            global::Preschool.Zoomer.Zoomer zoomer = global::Preschool.Zoomer.Zoomer.CreateInstance();
             SetZoomerContents(zoomer, obj.GameObject);
 
             switch (obj.WordType)
@@ -418,7 +418,7 @@ namespace Dramevio.PreSchool
             return zoomer;
         }
 
-        void SetZoomerContents(Preschool.Zoomer.Zoomer zoomer, GameObject contents)
+        void SetZoomerContents(global::Preschool.Zoomer.Zoomer zoomer, GameObject contents)
         {
             Billboard[] spriteBillboards = contents.GetComponentsInChildren<Billboard>();
 

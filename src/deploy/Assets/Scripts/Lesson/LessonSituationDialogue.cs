@@ -111,7 +111,7 @@ namespace Dramevio.PreSchool
                         ApplyRecognitionResultToObject(obj, recognition.Current, recognition.RecordingTime, out success, out points, out stars, recognition.RecognizedFileURL);
 
                         string phrase = success ? "Success" : "Fail";
-                        DialogBubble.State state = success ? DialogBubble.State.Accept : DialogBubble.State.Cancel;
+                        DialogBubble.State state = success ? DialogBubble.State.Accept : DialogBubble.State.Reject;
                         
                         if (obj.IsDone)
                         {

@@ -60,7 +60,7 @@ namespace Dramevio.PreSchool
         {
             App.Instance.SoundPlayer.PlaySound(SOUND_INTRO);
 
-            if (AppSettings.Instance.ScreenAspect == ScreenAffects.Tablet)
+            if (AppSettings.Instance.ScreenAspect == AppSettings.ScreenAspects.Narrow)
             {
                 _introAnimator.SetLayerWeight(1, 1);
             }

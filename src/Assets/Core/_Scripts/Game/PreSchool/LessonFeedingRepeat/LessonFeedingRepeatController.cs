@@ -65,7 +65,7 @@ namespace Dramevio.PreSchool
         public IEnumerator StartFeeding()
         {
             yield return new WaitForSeconds(_delayBeforeStart);
-            if (Core.AppSettings.Instance.ScreenAspect == Preferences.AspectRatio.ASPECT169)
+            if (Core.AppSettings.Instance.ScreenAspect == Core.AppSettings.ScreenAspects.Wide)
             {
                 _handsController.transform.localPosition = new Vector3(-.2f, 0f, 0f);
             }
