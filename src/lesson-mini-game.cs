@@ -124,7 +124,7 @@ namespace Dramevio.PreSchool.RacingLesson
 
             yield return SolveObjectZoomer(selectedObject);
 
-            yield return _controller.Jump(_attemptData.Find(x => x.WordId == selectedObject.WordID).AsrResult, CutoffScores, ASRDifficulty);
+            yield return _controller.Jump(_attemptData.FindLast(x => x.WordId == selectedObject.WordID).AsrResult, CutoffScores, ASRDifficulty);
 
 
             yield return new WaitForSeconds(_delayAfterJump);
@@ -174,8 +174,6 @@ namespace Dramevio.PreSchool.RacingLesson
             }
             else
             {
-                SetSuccessOnWord(obj.WordID, true);
-
                 int time = _recognitionWaiter.RecordingTime;
                 
                 bool success;

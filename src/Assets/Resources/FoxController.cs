@@ -3,7 +3,7 @@ namespace Dramevio.PreSchool
     using System;
     using System.Collections;
     using CrazyMinnow.SALSA;
-    using Preschool.Utils.EndlessEnumerator;
+    using global::Preschool.Utils.EndlessEnumerator;
     using Dramevio.Core;
     using Dramevio.Utils.Random;
     using UnityEngine;

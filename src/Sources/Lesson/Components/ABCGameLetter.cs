@@ -211,7 +211,7 @@ namespace Dramevio.PreSchool
         {
             if (_isPlayingPhrase)
             {
-                App.Instance.SoundPlayer.StopSound(_letterPhrase);
+                App.Instance.AudioManager.GetCustomChannel("audiochannel_letter").Stop();
             }
             if (_letterPhrase == null)
             {
@@ -239,7 +239,7 @@ namespace Dramevio.PreSchool
             {
                 return;
             }
-            App.Instance.SoundPlayer.StopSound(_letterPhrase);
+            App.Instance.AudioManager.GetCustomChannel("audiochannel_letter").Stop();
             _isPlayingPhrase = false;
         }
 

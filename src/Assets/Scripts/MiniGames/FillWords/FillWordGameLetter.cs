@@ -179,7 +179,7 @@ namespace Dramevio.PreSchool
         {
             if (this._isPlayingPhrase)
             {
-                App.Instance.SoundPlayer.StopSound(_letterPhrase);
+                App.Instance.AudioManager.GetCustomChannel("audiochannel_letter").Stop();
             }
         
             if(this._letterPhrase == null)
@@ -199,7 +199,7 @@ namespace Dramevio.PreSchool
         {
             if (_isPlayingPhrase)
             {
-                App.Instance.SoundPlayer.StopSound(_letterPhrase);
+                App.Instance.AudioManager.GetCustomChannel("audiochannel_letter").Stop();
                 _isPlayingPhrase = false;
             }
         }

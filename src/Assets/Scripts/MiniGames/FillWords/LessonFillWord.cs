@@ -77,7 +77,7 @@ namespace Dramevio.PreSchool
                 yield return _controller.WaitPlayerInteraction();
                 if (_controller.LastResult == FillWordController.Result.SUCCESS)
                 {
-                    wordNum++;
+                    if (++wordNum >= _instantiatedObjects.Count) break;
                     wordObj = _instantiatedObjects[wordNum];
                     bottomLetters = GetRandomChars(wordObj.Title);
                     newRound = true;

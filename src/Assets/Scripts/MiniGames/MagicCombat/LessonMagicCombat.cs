@@ -145,6 +145,7 @@ namespace Dramevio.PreSchool
 
 			if (_recognitionWaiter.Cancelled)
 			{
+				_lastRecognitionSuccess = false;
 				yield break;
 			}
 			else if (_recognitionWaiter.MicrophoneRecordError)

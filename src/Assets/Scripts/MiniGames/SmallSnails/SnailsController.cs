@@ -226,6 +226,7 @@ namespace Dramevio.PreSchool
                 yield return BigSnailReaction(_currentTaskObject.WordID == LastClickedObject.WordID);
                 LastClickedSnail = null;
                 LastClickedObject = null;
+                yield break;
             }
             BigSnail bigSnail = tappable.GetComponent<BigSnail>();
             if (bigSnail || tappable.tag == "drag_apply_zone" && LastClickedSnail == null)

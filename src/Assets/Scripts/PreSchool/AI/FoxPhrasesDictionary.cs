@@ -4,7 +4,7 @@ namespace Dramevio.PreSchool
     using System.IO;
     using System.Linq;
     using System.Text;
-    using Preschool.Utils.EndlessEnumerator;
+    using global::Preschool.Utils.EndlessEnumerator;
     using UnityEngine;
     using Newtonsoft.Json;
 

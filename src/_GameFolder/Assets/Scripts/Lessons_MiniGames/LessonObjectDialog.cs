@@ -30,7 +30,7 @@ namespace Dramevio.PreSchool
 					case DialogType.RepeatActor1: return "pre_cm_object_repeat_A";
 					case DialogType.RepeatActor2: return "pre_cm_object_repeat_B";
 					case DialogType.RepeatAll: return "pre_cm_object_repeat_AB";
-					default: throw new NotImplementedException($"Int mode {_dialogType} not supported!");
+					default: return string.Empty;
 				}
 			}
 		}

@@ -29,7 +29,7 @@ namespace Dramevio.PreSchool
             {DialogType.RepeatAll, "pre_cm_object_repeat_AB"},
         };
         public DialogType DialogType { get => _dialogType; set => _dialogType = value; }
-        public override string IntMode => IntModeMap.TryGetValue(_dialogType, out string mode) ? mode : throw new NotImplementedException("Int mode " + _dialogType + " not supported!");
+        public override string IntMode => IntModeMap.TryGetValue(_dialogType, out string mode) ? mode : string.Empty;
         
         public override void Execute(InteractiveObject[] interactiveObjects, LessonParams lessonScoringParams, Action<LessonResult> onComplete, bool wasCompleteBefore)
         {   

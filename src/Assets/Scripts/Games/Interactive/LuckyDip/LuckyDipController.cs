@@ -67,7 +67,7 @@ namespace Dramevio.PreSchool
                     break;
             }
 
-            for(int i = 0; i < objperformCoordinates.childCount; i++)
+            for(int i = 0; i < Mathf.Min(objperformCoordinates.childCount, _objects.Count); i++)
             {
                 Transform dummy = objperformCoordinates.GetChild(i);
                 

@@ -61,7 +61,9 @@ namespace Dramevio.PreSchool
     public IEnumerator SolveObject(InteractiveObject selectedObject)
     {
       yield return new WaitFoxSay("WhereIs");
-      yield return _controller.WaitForEat(UnDoneObjects.ToList());
+      yield return _controller.WaitForEat(UnDoneObjects.Take(3).ToList());
+      var eaten = UnDoneObjects.FirstOrDefault(obj => obj.GameObject.GetComponent<PickedFood>().FoodType == _controller.LastEatedFood.FoodType);
+      if (eaten != null) SetSuccessOnWord(eaten.WordID, true);
     }
 
   }

@@ -149,7 +149,7 @@ namespace Dramevio.PreSchool
                 if (success)
                 {
                     LessonSoundHelper.PlayObjectSuccessSound(obj);
-                    StartCoroutine(LessonVisualUtils.CreateResultAnimation(obj.BestPoints, new Vector3(0f, 3f, 0f), obj.BestPoints));
+                    StartCoroutine(LessonVisualUtils.CreateResultAnimation(obj.BestStars, new Vector3(0f, 3f, 0f), obj.BestPoints));
                     StartCoroutine(ApplyDoneObjectBhv(obj, delay, success, true));
                     FoxController.Instance.SayStateDependentPhrase(phrase);
                 }
