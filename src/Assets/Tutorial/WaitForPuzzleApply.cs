@@ -44,10 +44,10 @@ namespace Dramevio.PreSchool
 
         private GameObject FindCorrectZone(Draggable tool)
         {
-            var opr = _draggables.FirstOrDefault(obj => obj.DragApplyZone == tool.DragApplyZone);
+            var opr = _draggables.FirstOrDefault(obj => obj.DragApplyZone == tool.GetFirstApplyZone());
             if (opr == null)
                 Debug.LogError("Not Find Correct Zone");
-            return opr.DragApplyZone;
+            return opr == null ? null : opr.DragApplyZone;
         }
 
         protected void UnSubscribe()
