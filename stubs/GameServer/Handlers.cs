@@ -65,6 +65,7 @@ namespace GameServer
 			if (m.Success)
 				return Manifest(m.Groups[1].Value, m.Groups[2].Value);
 
+			if (Desk.Handle(_content, _state, path, query, form) is Reply desk) return desk;
 			var file = _content.MediaFileOf(path);
 			if (file != null)
 				return Media.Placeholder(file);

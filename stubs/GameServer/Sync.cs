@@ -86,6 +86,7 @@ namespace GameServer
 			Part(call.Report.ContainsKey("walletWithdraw"), "walletWithdraw", r => Wallet(call, r, "walletWithdraw", -1));
 			Part(call.Report.ContainsKey("addProgressBlocker"), "addProgressBlocker", r => AddBlockers(call, r));
 			Part(call.Report.ContainsKey("setProgressBlockerDuration"), "setProgressBlockerDuration", r => SetBlockerDuration(call, r));
+			Part(call.Report.ContainsKey("classEdits"), "classEdits", r => ClassEdits(call, r));
 
 			var unknownArgs = call.Query.Keys.Where(k => !_knownArgs.Contains(k)).ToList();
 			var unknownReport = call.Report.Select(kv => kv.Key).Where(k => !_knownReportKeys.Contains(k)).ToList();
