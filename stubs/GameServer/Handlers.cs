@@ -67,6 +67,7 @@ namespace GameServer
 				return Manifest(m.Groups[1].Value, m.Groups[2].Value);
 
 			if (Desk.Handle(_content, _state, path, query, form) is Reply desk) return desk;
+			if (AppUpdate.Handle(_content, path) is Reply update) return update;
 			var file = _content.MediaFileOf(path);
 			if (file != null)
 				return Media.Placeholder(file);
