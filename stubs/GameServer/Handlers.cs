@@ -61,6 +61,7 @@ namespace GameServer
 					return Reply.Json(_sync.Answer(query, form));
 			}
 
+			if (Sharing.Handle(path, form) is Reply shared) return shared;
 			if (Account.Handle(_state, _content, path, query, form) is Reply account) return account;
 			var m = _manifestPath.Match(path);
 			if (m.Success)

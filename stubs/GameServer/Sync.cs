@@ -80,6 +80,10 @@ namespace GameServer
 			Part(call.Report.ContainsKey("getLocalizationStrings"), "localizationStrings", r => Localization(call, r, "getLocalizationStrings", "localizationStrings"));
 			Part(call.Report.ContainsKey("getLocalizationStrings2"), "localizationStrings2", r => Localization(call, r, "getLocalizationStrings2", "localizationStrings2"));
 			Part(call.Report.ContainsKey("getLessonOutroExistResult"), "lessonOutroExistResults", r => OutroExist(call, r));
+			Part(call.Report.ContainsKey("getLessonResults"), "lessonResults", r => OwnResults(call, r));
+			Part(call.Report.ContainsKey("getTopLessonResults"), "lessonTopResults", r => TopResults(call, r));
+			Part(call.Has("repetitionVocabularyTimestamp"), "repetitionVocabulary", r => RepetitionVocabulary(call, r));
+			Part(call.Has("checkSignInId"), "checkSignIn", r => CheckSignIn(call, r));
 			// changes: after the reads above, so that one batch answers with the state it was sent against
 			Part(call.Report.ContainsKey("LessonResults"), "LessonResults", r => LessonResults(call, r));
 			Part(call.Report.ContainsKey("walletDeposit"), "walletDeposit", r => Wallet(call, r, "walletDeposit", +1));
@@ -102,13 +106,13 @@ namespace GameServer
 			"SPID", "UserId", "av", "v", "featureIds", "appFeatureId", "appVersion", "platform", "useDeepNesting",
 			"serverInfoTimestamp", "appContentVersionsByFeaturesTimestamp", "userDataTimestamp", "featuresTimestamp",
 			"categoriesByFeaturesTimestamp", "packagesByFeaturesTimestamp", "ownedPackagesTimestamp", "learningProgressTimestamp",
-			"walletBalanceTypes", "userTPOptionsTimestamp", "progressBlockerDurationTimestamp"
+			"walletBalanceTypes", "userTPOptionsTimestamp", "progressBlockerDurationTimestamp", "repetitionVocabularyTimestamp", "checkSignInId"
 		};
 
 		private static readonly HashSet<string> _knownReportKeys = new HashSet<string>
 		{
 			"userLocale", "getProgressBlocker", "getTopics", "getWords", "getLocaleIndependentWords",
-			"getLocalizationStrings", "getLocalizationStrings2", "getLessonOutroExistResult",
+			"getLocalizationStrings", "getLocalizationStrings2", "getLessonOutroExistResult", "getLessonResults", "getTopLessonResults",
 			"LessonResults", "walletDeposit", "walletWithdraw", "addProgressBlocker", "setProgressBlockerDuration",
 			"userProfileEdits", "classEdits"
 		};

@@ -43,6 +43,18 @@ namespace BestHTTP
 
 		public long DownloadLength { get { return Interlocked.Read(ref _downloadLength); } }
 
+		// Streaming: the stand-in hands the whole body over at the end, cut into fragments of this size.
+		public bool UseStreaming { get; set; }
+
+		public int StreamFragmentSize { get; set; } = 4096;
+
+		private readonly System.Collections.Generic.Dictionary<string, string> _headers = new System.Collections.Generic.Dictionary<string, string>();
+
+		public void SetHeader(string name, string value)
+		{
+			_headers[name] = value;
+		}
+
 		public void SetFields(WWWForm wwwForm)
 		{
 			_form = wwwForm;
@@ -75,6 +87,8 @@ namespace BestHTTP
 				foreach (var header in _form.headers)
 					message.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
 			}
+			foreach (var header in _headers)
+				message.Headers.TryAddWithoutValidation(header.Key, header.Value);
 			using (var answer = await HTTPManager.Client.SendAsync(message, HttpCompletionOption.ResponseHeadersRead, _cancel.Token))
 			{
 				Interlocked.Exchange(ref _downloadLength, answer.Content.Headers.ContentLength ?? 0);
@@ -87,7 +101,10 @@ namespace BestHTTP
 					body.Write(buffer, 0, read);
 					Interlocked.Add(ref _downloaded, read);
 				}
-				return new HTTPResponse((int)answer.StatusCode, body.ToArray());
+				var headers = new System.Collections.Generic.Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+				foreach (var header in System.Linq.Enumerable.Concat(answer.Headers, answer.Content.Headers))
+					headers[header.Key] = string.Join(",", header.Value);
+				return new HTTPResponse((int)answer.StatusCode, body.ToArray(), headers, UseStreaming ? StreamFragmentSize : 0);
 			}
 		}
 

@@ -366,6 +366,7 @@ namespace Dramevio.Common.Requests.Resources
                 if (response.IsStreamingFinished)
                 {
                     Debug.Log("Download finished!");
+                    _requestCompleted = true;
                     File.Move(_streamingCachePath + _PARTIAL_SUFFIX, _streamingCachePath);
                     HttpResponse = response;
                     State = RequestState.Processed;

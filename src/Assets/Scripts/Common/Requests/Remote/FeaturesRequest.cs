@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Dramevio.Common.Requests.Core;
 
 namespace Dramevio.Common.Requests.Remote
 {
