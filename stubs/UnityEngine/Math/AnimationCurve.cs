@@ -22,8 +22,6 @@ namespace UnityEngine
 		public int length { get { return m_Keys.Count; } }
 		public Keyframe this[int index] { get { return m_Keys[index]; } }
 
-		public Keyframe this[int index] { get { return m_Keys[index]; } }
-
 		void SetKeys(Keyframe[] keys)
 		{
 			m_Keys = new List<Keyframe>();
