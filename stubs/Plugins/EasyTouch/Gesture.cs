@@ -9,6 +9,10 @@ public class Gesture
 	public Vector2 swipeVector;
 	public float swipeLength;
 
+	public Gesture()
+	{
+	}
+
 	public Gesture(GameObject picked, GameObject at)
 	{
 		pickedObject = picked;
