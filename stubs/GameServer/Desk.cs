@@ -213,19 +213,25 @@ namespace GameServer
 
 	public sealed partial class Sync
 	{
-		/// <summary>ClassEditRequest ("classEdits"): create, edit or delete a class; only its teacher may change or delete it.</summary>
-		private void ClassEdits(Call call, JsonObject r)
+		private static readonly string[] _teacherOps = { "createClass", "editClass", "deleteClass" };
+
+		/// <summary>ClassEditRequest ("classEdits"): create, edit or delete a class (only its teacher may change it); answers over the join answers.</summary>
+		private void TeacherClassEdits(Call call, JsonObject r)
 		{
-			var edits = new JsonArray();
-			foreach (var e in call.Report["classEdits"]?["classEdits"] as JsonArray ?? new JsonArray())
+			var edits = call.Report["classEdits"] as JsonArray ?? new JsonArray();
+			var answers = r["results"]?["classEdits"] as JsonArray;
+			for (var i = 0; i < edits.Count; i++)
 			{
-				var edit = e.DeepClone().AsObject();
+				var e = edits[i];
 				var op = Content.Str(e, "operation");
+				var n = Array.IndexOf(_teacherOps, op) >= 0 ? Array.IndexOf(_teacherOps, op) : int.TryParse(op, out var k) && k >= 1 && k <= 3 ? k - 1 : -1;
+				if (n < 0 || answers == null || i >= answers.Count) continue;
+				var edit = e.DeepClone().AsObject();
 				var classId = Content.Str(e, "classId", null);
 				var students = Content.Strings_(e["students"]);
 				var error = _state.Write(d =>
 				{
-					if (op == "createClass" || op == "1")
+					if (n == 0)
 					{
 						var c = new StudyClass { Id = (d.NextClassId++).ToString(), Name = Content.Str(e, "className"), TeacherId = call.UserId, Members = students };
 						d.Classes[c.Id] = c;
@@ -234,7 +240,7 @@ namespace GameServer
 					}
 					if (classId == null || !d.Classes.TryGetValue(classId, out var cls)) return "no such class";
 					if (cls.TeacherId != call.UserId) return "not the class's teacher";
-					if (op == "deleteClass" || op == "3") d.Classes.Remove(classId);
+					if (n == 2) d.Classes.Remove(classId);
 					else
 					{
 						cls.Name = Content.Str(e, "className", cls.Name);
@@ -244,9 +250,8 @@ namespace GameServer
 				});
 				edit["errorCode"] = error == null ? 0 : 1;
 				edit["errorDescr"] = error ?? "";
-				edits.Add(edit);
+				answers[i] = edit;
 			}
-			r["results"] = new JsonObject { ["classEdits"] = edits };
 		}
 	}
 }
