@@ -4,6 +4,8 @@ namespace Dramevio.PreSchool.Map
     using System.Collections;
     using System.Collections.Generic;
     using System.Linq;
+    using Dramevio.Core;
+    using Dramevio.PreSchool.Model;
     using UnityEngine;
     using UnityEngine.EventSystems;
 
