@@ -24,5 +24,22 @@ namespace Dramevio.PreSchool
             }
             return Instantiate(prefab, position, Quaternion.Euler(rotation));
         }
+
+        public GameObject SpawnAndGetParticles(string name, Vector3 position)
+        {
+            return SpawnParticles(name, position);
+        }
+
+        /// <summary>Spawns world particles where a UI element (overlay canvas: world point = screen point) is seen.</summary>
+        public GameObject SpawnAndGetWorldParticlesAtUiPosition(string name, Vector3 uiPosition)
+        {
+            Camera camera = Camera.main;
+            return SpawnParticles(name, camera.ScreenToWorldPoint(new Vector3(uiPosition.x, uiPosition.y, camera.nearClipPlane)));
+        }
+
+        public GameObject SpawnWin()
+        {
+            return SpawnParticles("win", Camera.main.transform.position);
+        }
     }
 }

@@ -20,7 +20,6 @@ namespace UnityEngine
 		}
 
 		public int length { get { return m_Keys.Count; } }
-		public Keyframe this[int index] { get { return m_Keys[index]; } }
 
 		public Keyframe this[int index] { get { return m_Keys[index]; } }
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Debug = Dramevio.Logging.Debug;
 using Random = UnityEngine.Random;
 using ResourceManager = Dramevio.Common.Resources.ResourceManager;
 using static Dramevio.Core.AppSettings;
