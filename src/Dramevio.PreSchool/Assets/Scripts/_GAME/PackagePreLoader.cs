@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using Dramevio;
+using Dramevio.Common.Caching;
 using Dramevio.Common.DataManagment;
 using Dramevio.Common.DataManagment.Receivers;
 using Dramevio.Common.Resources;
