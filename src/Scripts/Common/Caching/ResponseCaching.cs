@@ -444,13 +444,13 @@ namespace Dramevio.Common.Caching
                 {
                     foreach (var catId in featureCategoryIds.Value)
                     {
-                        catToFeatures.Add(catId, featureCategoryIds.Key);
+                        catToFeatures[catId] = featureCategoryIds.Key;
                     }
 
                     IEnumerable<string> GetCatPackages(string id) => lang.Value.categories[id].packages;
                     foreach (var packId in featureCategoryIds.Value.SelectMany(GetCatPackages))
                     {
-                        packagesToFeatures.Add(packId, featureCategoryIds.Key);
+                        packagesToFeatures[packId] = featureCategoryIds.Key;
                     }
                 }
 
