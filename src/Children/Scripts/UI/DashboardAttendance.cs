@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Dramevio.Common.Dashboard;
+using DashboardTab = Dramevio.PreSchool.UI.DashboardTab;
 using Dramevio.Common.Requests.Dashboard;
 using Dramevio.Core;
 using UnityEngine;
