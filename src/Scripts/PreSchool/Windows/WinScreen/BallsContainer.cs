@@ -39,7 +39,7 @@ public class BallsContainer : MonoBehaviour {
     public List<RectTransform> RemoveBalls(int count) {
         var balls = new List<RectTransform>();
 
-        for (var i = _showedBalls; i >= _showedBalls - count && i >= 0; i--) {
+        for (var i = _showedBalls - 1; i >= _showedBalls - count && i >= 0; i--) {
             if (i < _balls.Count) {
                 balls.Add(_balls[i].rectTransform);
             }

@@ -127,7 +127,7 @@ namespace Dramevio.PreSchool
             {
                 _listSteps[i].SetOwner(lesson);
             }
-            _owner.RegisterTutorial(this);
+            lesson.RegisterTutorial(this);
         }
     }
 }
