@@ -1,0 +1,114 @@
+// C4-C8, C10: registering by phone and by e-mail, signing in by password and by username, forgotten passwords (needs the server stand-in).
+using Dramevio.Common.Localization;
+using Dramevio.Core;
+using Xunit;
+
+public class SignInTests
+{
+	static string Text(string key)
+	{
+		return LocalizationManager.GetString("talkingPetsUI", key);
+	}
+
+	[Fact]
+	public void PhoneRegistersWithSmsCodeThenSignsInByPassword()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			AccountFlow.StartMainMenu(game, "1001");
+			string phone = AccountFlow.NewPhone();
+			game.Do("click _loginButton");
+			game.Do("click _mobileButton");
+			game.Do("type PhoneInput " + phone);
+			game.Do("click ContinueButton");
+			game.Do("wait 2");
+			game.Do("type CodeInput " + AccountFlow.SmsCode("86" + phone));
+			game.Do("click SubmitButton");
+			game.Do("wait 2");
+			game.Do("type PasswordInput pw-" + phone);
+			game.Do("type RepeatInput pw-" + phone);
+			game.Do("click SubmitButton");
+			game.Do("wait 3");
+			string userId = AppSettings.Instance.AuthSettings.UserID;
+			Assert.False(string.IsNullOrEmpty(userId));
+			Assert.Equal("86" + phone, AppSettings.Instance.UserProfile.Phone);
+
+			AppSettings.Instance.AuthSettings.UserID = null;
+			game.Do("click _loginButton");
+			game.Do("click _mobileButton");
+			game.Do("type PhoneInput " + phone);
+			game.Do("click ContinueButton");
+			game.Do("wait 2");
+			game.Do("type PasswordInput wrong");
+			game.Do("click SubmitButton");
+			game.Do("wait 2");
+			AccountFlow.AssertShows(game, Text("login_wnd_not_exists_error_message"));
+			game.Do("click OneButton");
+			game.Do("type PasswordInput pw-" + phone);
+			game.Do("click SubmitButton");
+			game.Do("wait 3");
+			Assert.Equal(userId, AppSettings.Instance.AuthSettings.UserID);
+		}
+	}
+
+	[Fact]
+	public void EmailRegistersWithCodeAndUsername()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			AccountFlow.StartMainMenu(game, "1108");
+			string name = "kid" + AccountFlow.NewPhone();
+			game.Do("click _loginButton");
+			game.Do("click _emailButton");
+			game.Do("type _emailInputField " + name + "@example.com");
+			game.Do("click _continueButton");
+			game.Do("wait 2");
+			game.Do("type _phoneCodeInputField " + AccountFlow.SmsCode(name + "@example.com"));
+			game.Do("click _submitPhoneCodeButton");
+			game.Do("wait 2");
+			game.Do("click _submitButton");
+			game.Do("wait 2");
+			game.Do("type PasswordInput secret");
+			game.Do("type RepeatInput secret");
+			game.Do("click SubmitButton");
+			game.Do("wait 3");
+			Assert.False(string.IsNullOrEmpty(AppSettings.Instance.AuthSettings.UserID));
+			Assert.Equal(name + "@example.com", AppSettings.Instance.UserProfile.Email);
+		}
+	}
+
+	[Fact]
+	public void UsernameWindowChecksFieldsSignsInAndRetrievesPasswords()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			AccountFlow.StartMainMenu(game, "1108");
+			game.Do("click _loginButton");
+			game.Do("click _usernameButton");
+			game.Do("click SubmitButton");
+			AccountFlow.AssertShows(game, Text("login_empty_username"));
+			game.Do("click OneButton");
+
+			game.Do("type UserNameInput demo1108");
+			game.Do("type PasswordInput nope");
+			game.Do("click SubmitButton");
+			game.Do("wait 2");
+			AccountFlow.AssertShows(game, Text("login_wnd_not_exists_error_message"));
+			game.Do("click OneButton");
+
+			game.Do("click ForgotButton");
+			game.Do("type EmailInput nobody@example.com");
+			game.Do("click SubmitButton");
+			game.Do("wait 2");
+			AccountFlow.AssertShows(game, Text("forgot_password_wnd_unknown_email_error_message"));
+			game.Do("click OneButton");
+			game.Do("click _closeButton");
+
+			game.Do("type UserNameInput demo1108");
+			game.Do("type PasswordInput demo");
+			game.Do("click SubmitButton");
+			game.Do("wait 3");
+			Assert.Equal("demo1108", AppSettings.Instance.UserProfile.UserName);
+		}
+	}
+}
