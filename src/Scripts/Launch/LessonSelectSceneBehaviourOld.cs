@@ -649,8 +649,8 @@ public class LessonSelectSceneBehaviourOld : MonoBehaviour
         {
             SceneToLoad = UnlockableRewards.Instance.GetRewardsForLesson(
                               _topicModel.Lessons[_topicModel.Lessons.Count - 1].Id) == reward && reward.IsNew
-                          ? AnimalDanceScene.DanceSceneContext.SceneToLoadAfterComplete.REWARD
-                          : AnimalDanceScene.DanceSceneContext.SceneToLoadAfterComplete.LESSON_SELECT,
+                          ? AnimalDanceScene.DanceSceneContext.SceneToLoadAfterComplete.LESSON_SELECT_SCENE
+                          : AnimalDanceScene.DanceSceneContext.SceneToLoadAfterComplete.LESSON_SELECT_SCENE,
 
             DanceReward = reward,
             TopicID = _topicModel.Id,
@@ -666,8 +666,8 @@ public class LessonSelectSceneBehaviourOld : MonoBehaviour
         {
             SceneToLoad = UnlockableRewards.Instance.GetRewardsForLesson(
                               _topicModel.Lessons[_topicModel.Lessons.Count - 1].Id) == reward && reward.IsNew
-                          ? FeeadingMiniGameScene.FeedingGameSceneContext.SceneToLoadAfterComplete.REWARD
-                          : FeeadingMiniGameScene.FeedingGameSceneContext.SceneToLoadAfterComplete.LESSON_SELECT,
+                          ? FeeadingMiniGameScene.FeedingGameSceneContext.SceneToLoadAfterComplete.LESSON_SELECT_SCENE
+                          : FeeadingMiniGameScene.FeedingGameSceneContext.SceneToLoadAfterComplete.LESSON_SELECT_SCENE,
 
             FoodRewardInfoFromLessonSelect = reward,
             LessonSelectTopicID = _topicModel.Id,
