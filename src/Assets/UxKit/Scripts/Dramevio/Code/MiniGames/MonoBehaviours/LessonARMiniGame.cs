@@ -9,7 +9,7 @@ using Vuforia;
 
 namespace Dramevio.PreSchool.AR
 {
-    public class LessonARMiniGame : LessonMiniGame {
+    public abstract class LessonARMiniGame : LessonMiniGame {
         public Action<HitTestResult> onGroundTap;
         private const string _AR_ROOT_PATH = "AR/AR_Root";
         private const string _AR_UI_PATH = "AR/AR_UI";
