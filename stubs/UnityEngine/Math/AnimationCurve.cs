@@ -20,6 +20,7 @@ namespace UnityEngine
 		}
 
 		public int length { get { return m_Keys.Count; } }
+		public Keyframe this[int index] { get { return m_Keys[index]; } }
 
 		void SetKeys(Keyframe[] keys)
 		{
