@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>The debug cheats menu: an open button in a screen corner; the menu has one button per registered cheat (named by its path).</summary>
+/// <summary>The debug cheats menu: an open button in a screen corner; the menu has one button per registered cheat, in a folder object per part of its path.</summary>
 public class CheatsUi : MonoBehaviour
 {
 	public enum ButtonPosition
@@ -57,12 +57,25 @@ public class CheatsUi : MonoBehaviour
 
 	private void ShowMenu()
 	{
-		foreach (Transform child in _menu.transform)
-			Destroy(child.gameObject);
+		Destroy(_menu);
+		_menu = new GameObject("CheatsMenu", typeof(RectTransform));
+		_menu.transform.SetParent(transform, false);
 		foreach (var item in CheatsManager.Items)
 		{
-			Button button = new GameObject(item.Key, typeof(RectTransform)).AddComponent<Button>();
-			button.transform.SetParent(_menu.transform, false);
+			Transform parent = _menu.transform;
+			string[] names = item.Key.Split('/');
+			for (int i = 0; i < names.Length - 1; i++)
+			{
+				Transform folder = parent.Find(names[i]);
+				if (folder == null)
+				{
+					folder = new GameObject(names[i], typeof(RectTransform)).transform;
+					folder.SetParent(parent, false);
+				}
+				parent = folder;
+			}
+			Button button = new GameObject(names[names.Length - 1], typeof(RectTransform)).AddComponent<Button>();
+			button.transform.SetParent(parent, false);
 			System.Action action = item.Value;
 			button.onClick.AddListener(() => action());
 		}

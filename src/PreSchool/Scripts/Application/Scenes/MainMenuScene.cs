@@ -16,6 +16,8 @@ namespace Dramevio.PreSchool
         [SerializeField] private Button _playButton;
         [SerializeField] private Button _loginButton;
         [SerializeField] private Text _userName;
+        [SerializeField] private Button _settingsButton;
+        [SerializeField] private SettingsWindow _settingsWindow;
 
         private WindowManager Windows
         {
@@ -27,6 +29,7 @@ namespace Dramevio.PreSchool
             base.DidLoad(context);
             _playButton.onClick.AddListener(() => NavigationService.Navigate("map"));
             _loginButton.onClick.AddListener(() => Windows.ShowWindow(Windows.WindowLogin));
+            _settingsButton.onClick.AddListener(() => Windows.ShowWindow(_settingsWindow));
             StartCoroutine(Load(context.Params as string));
         }
 
