@@ -24,6 +24,23 @@ public class ContentCacheTests
 	}
 
 	[Fact]
+	public void CategoriesInTwoLocalesAndTheirPackagesComeBackFromTheCache()
+	{
+		using (new GameFixture())
+		{
+			const string categories = "{\"categoriesByFeatures\":{\"en_US\":{\"categoryIds\":{\"1\":[\"11\"]},\"categories\":{\"11\":{\"name\":\"Around\",\"packages\":[\"101\"],\"subCategories\":[]}}},"
+				+ "\"zh_CN\":{\"categoryIds\":{\"1\":[\"11\"]},\"categories\":{\"11\":{\"name\":\"周围\",\"packages\":[\"101\"],\"subCategories\":[]}}}}}";
+			ResponseCaching.UpdateAndRetrieveFromCache(Json.DeserializeFromString<CategoriesResponse>(categories), "0");
+
+			var packages = ResponseCaching.UpdateAndRetrieveFromCache(Json.DeserializeFromString<PackagesResponse>(
+				"{\"packagesByFeatures\":{\"1\":{\"101\":{\"name\":\"Animals\",\"topicIds\":[\"2001\"]}}}}"), "0");
+
+			Assert.Equal(new[] { "2001" }, packages.packagesByFeatures["1"]["101"].topicIds);
+			Assert.Equal(new[] { "101" }, ResponseCaching.LoadCategoriesFromCache().categoriesByFeatures["zh_CN"].categories["11"].packages);
+		}
+	}
+
+	[Fact]
 	public void RepetitionVocabularyIsKeptPerUserBesideTheirOtherData()
 	{
 		using (new GameFixture())

@@ -77,16 +77,16 @@ namespace Dramevio.Common.Caching
             {
                 foreach (var category in lang.Value.categories)
                 {
-                    tableList.Add(category.Key, new DbTableModelCategories()
+                    tableList[category.Key] = new DbTableModelCategories()
                     {
                         Key = category.Key,
                         Value = category.Value.SerializeToString(),
                         Timestamp = response.categoriesByFeaturesTimestamp
-                    });
+                    };
 
                     if (category.Value.subCategories != null)
                     {
-                        catParentDic.Add(category.Key, category.Value.subCategories.ToList());
+                        catParentDic[category.Key] = category.Value.subCategories.ToList();
                     }
                 }
 

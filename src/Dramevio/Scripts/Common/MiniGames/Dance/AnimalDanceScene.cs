@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Dramevio.PreSchool;
+using Dramevio.Core;
 
 public class AnimalDanceScene : MiniGameScene
 {
