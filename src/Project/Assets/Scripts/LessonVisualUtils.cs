@@ -28,7 +28,7 @@ namespace Dramevio.PreSchool
 			}
 		}
 		
-		public static IEnumerator CreateResultAnimation(int n, Vector3 worldPos, int points, int doNotAddToProgress = 0, bool tagPosition = true)
+		public static IEnumerator CreateResultAnimation(int n, Vector3 worldPos, int points, int doNotAddToProgress = 0, bool tagPosition = true, bool useSoundOnStar = false)
 		{
 			Tablet tablet = LocalUIObjects.Instance.Tablet;
 			RectTransform tabletCanvas = tablet.GetComponent<RectTransform>();
@@ -46,6 +46,8 @@ namespace Dramevio.PreSchool
 			}	
 			
 			App.Instance.SoundPlayer.PlaySound("sfx/tablet_points_emit_to_progress_bar");
+			if (useSoundOnStar && n > 0)
+				App.Instance.SoundPlayer.PlaySound("sfx/tablet_crayon_makes_star");
 			yield break;
 		}
 	}

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Dramevio.Core;
 using Dramevio.Utils.Select;
 using UnityEngine;
 
