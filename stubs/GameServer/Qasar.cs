@@ -93,10 +93,21 @@ namespace GameServer
 			Console.WriteLine($"  qasar: \"{phrase}\" {wav.Length} bytes -> score {score}");
 			var answer = JsonSerializer.Serialize(new[] { new { word = phrase, score, url = $"http://{ctx.Request.Host}/qasar/rec/{id}" } });
 			await socket.SendAsync(Encoding.UTF8.GetBytes(answer), WebSocketMessageType.Text, true, CancellationToken.None);
-			await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
+			// the client closes once it has the answer (closing first could drop the answer on its side)
+			using var timeout = new CancellationTokenSource(30000);
+			try
+			{
+				while ((await socket.ReceiveAsync(chunk, timeout.Token)).MessageType != WebSocketMessageType.Close)
+				{
+				}
+				await socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
+			}
+			catch (OperationCanceledException)
+			{
+			}
 		}
 
-		/// <summary>Voiced time over the phrase's expected time (0.3 s + 0.08 s a letter), as 0-100.</summary>
+		/// <summary>Voiced time over the phrase's expected time (0.15 s + 0.04 s a letter), as 0-100.</summary>
 		public static int Rate(byte[] wav, string phrase)
 		{
 			int rate = wav.Length >= 28 ? BitConverter.ToInt32(wav, 24) : 0;
@@ -116,7 +127,7 @@ namespace GameServer
 				if (Math.Sqrt(sum / frame) > VoiceRms)
 					voiced++;
 			}
-			double expected = 0.3 + 0.08 * phrase.Count(char.IsLetter);
+			double expected = 0.15 + 0.04 * phrase.Count(char.IsLetter);
 			return (int)Math.Round(100 * Math.Min(1.0, voiced * FrameSeconds / expected));
 		}
 

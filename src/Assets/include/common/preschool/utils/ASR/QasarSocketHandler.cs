@@ -1,12 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using WebSocketSharp;
 
 namespace DorneRen
 {
     /// <summary>Client of the speech-scoring server (qasarHost): sends one recorded phrase (WAV) over a WebSocket
-    /// and hands on the server's ratings. Events come on the socket's thread.</summary>
+    /// and hands on the server's ratings. Events come on a worker thread.</summary>
     public class QasarSocketHandler
     {
         public enum State
@@ -39,17 +40,17 @@ namespace DorneRen
 
         public void SendAudio(byte[] wav)
         {
-            StateChanged += state =>
+            Task.Run(() =>
             {
-                if (state == State.Open)
-                    _socket.SendAsync(wav, null);
-            };
-            _socket.ConnectAsync();
+                _socket.Connect();
+                if (_socket.ReadyState == WebSocketState.Open)
+                    _socket.Send(wav);
+            });
         }
 
         public void Close()
         {
-            _socket.CloseAsync();
+            Task.Run(() => _socket.Close());
         }
 
         private void SetState(State state)
