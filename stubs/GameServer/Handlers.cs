@@ -61,12 +61,14 @@ namespace GameServer
 					return Reply.Json(_sync.Answer(query, form));
 			}
 
+			if (Sharing.Handle(path, form) is Reply shared) return shared;
 			if (Account.Handle(_state, _content, path, query, form) is Reply account) return account;
 			var m = _manifestPath.Match(path);
 			if (m.Success)
 				return Manifest(m.Groups[1].Value, m.Groups[2].Value);
 
 			if (Desk.Handle(_content, _state, path, query, form) is Reply desk) return desk;
+			if (AppUpdate.Handle(_content, path) is Reply update) return update;
 			var file = _content.MediaFileOf(path);
 			if (file != null)
 				return Media.Placeholder(file);

@@ -77,16 +77,16 @@ namespace Dramevio.Common.Caching
             {
                 foreach (var category in lang.Value.categories)
                 {
-                    tableList.Add(category.Key, new DbTableModelCategories()
+                    tableList[category.Key] = new DbTableModelCategories()
                     {
                         Key = category.Key,
                         Value = category.Value.SerializeToString(),
                         Timestamp = response.categoriesByFeaturesTimestamp
-                    });
+                    };
 
                     if (category.Value.subCategories != null)
                     {
-                        catParentDic.Add(category.Key, category.Value.subCategories.ToList());
+                        catParentDic[category.Key] = category.Value.subCategories.ToList();
                     }
                 }
 
@@ -444,13 +444,13 @@ namespace Dramevio.Common.Caching
                 {
                     foreach (var catId in featureCategoryIds.Value)
                     {
-                        catToFeatures.Add(catId, featureCategoryIds.Key);
+                        catToFeatures[catId] = featureCategoryIds.Key;
                     }
 
                     IEnumerable<string> GetCatPackages(string id) => lang.Value.categories[id].packages;
                     foreach (var packId in featureCategoryIds.Value.SelectMany(GetCatPackages))
                     {
-                        packagesToFeatures.Add(packId, featureCategoryIds.Key);
+                        packagesToFeatures[packId] = featureCategoryIds.Key;
                     }
                 }
 
