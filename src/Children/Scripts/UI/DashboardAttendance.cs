@@ -155,6 +155,6 @@ public class DashboardAttendance : DashboardTab
 
     public override void ReportTabChange(bool fromTab)
     {
-        Dramevio.Analitics.SendEvent("DBAttendance", new System.Collections.Generic.Dictionary<string, object> {{"Source", fromTab ? "OnTabTap" : "OnButtonTap"}});
+        Dramevio.AnalyticsService.SendEvent("DBAttendance", new System.Collections.Generic.Dictionary<string, object> {{"Source", fromTab ? "OnTabTap" : "OnButtonTap"}});
     }
 }
