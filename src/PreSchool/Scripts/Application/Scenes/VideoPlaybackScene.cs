@@ -9,6 +9,7 @@ using Dramevio.Core.Video.EasyMovieTexture;
 using Dramevio.Common.Localization;
 using Dramevio.Common.DataManagment;
 using Dramevio.Common.DataManagment.Receivers;
+using Dramevio.Common.Caching;
 using Dramevio.PreSchool;
 using Dramevio.PreSchool.Map;
 using Dramevio.Core.Video;

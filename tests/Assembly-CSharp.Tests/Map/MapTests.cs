@@ -1,0 +1,66 @@
+// D map and lesson select, played as the Player does against the game server stand-in (http_proxy; .ci/run starts it).
+using Dramevio.Core;
+using Dramevio.PreSchool;
+using Dramevio.PreSchool.Map;
+using UnityEngine;
+using Xunit;
+
+public class MapTests
+{
+	// A returning user of SPID 1001 starts the program and taps Play on the main menu.
+	private static void OpenMap(GameFixture game)
+	{
+		AppSettings.Instance.SPID = "1001";
+		game.Player.Open(PlayerHost.StartScene);
+		game.Do("wait 6");
+		game.Do("click _playButton");
+		game.Do("wait 5");
+		Assert.IsType<MapScene>(Scene.Instance);
+	}
+
+	// D1, D2, D5, D6 (old): package 101 opens into its topics; the free topic opens its lessons; back returns to the map.
+	[Fact]
+	public void FreeTopicOpensItsLessonsAndBackReturnsToTheMap()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			OpenMap(game);
+			game.Do("tap package_101");
+			game.Do("wait 3");
+			Assert.Equal(SwipeCamera.CameraMode.topic, SwipeCamera.Instance.CurrCameraMode);
+
+			game.Do("tap topic_container_1");
+			game.Do("wait 4");
+			Assert.IsType<LessonSelectScene>(Scene.Instance);
+			Assert.False(Object.FindObjectOfType<LessonSelectSceneBehaviourNew>().enabled);
+			Assert.NotNull(Host("lesson_1"));
+
+			game.Do("click _backButton");
+			game.Do("wait 4");
+			Assert.IsType<MapScene>(Scene.Instance);
+		}
+	}
+
+	// D1: a topic of a package the user doesn't own asks to buy instead of opening.
+	[Fact]
+	public void NotOwnedTopicAsksToBuy()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			OpenMap(game);
+			game.Do("tap package_101");
+			game.Do("wait 3");
+			game.Do("tap topic_container_2");
+			game.Do("wait 1");
+			game.Do("tap topic_container_2");
+			game.Do("wait 2");
+			Assert.IsType<MapScene>(Scene.Instance);
+			Assert.NotNull(UnitySingleton<App>.Instance.WindowManager.LastWindowInStack);
+		}
+	}
+
+	private static GameObject Host(string name)
+	{
+		return UnityEngine.StandIn.Host.FindAnyByName(name);
+	}
+}
