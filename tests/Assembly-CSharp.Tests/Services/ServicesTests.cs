@@ -1,9 +1,10 @@
-// A3, A5, A6, A8, A11, A13, A14: settings window and toggles, region change, cheats menu, analytics log, LIM launcher,
+// A3, A5, A6, A8, A11, A12, A13, A14: settings window and toggles, region change, cheats menu, analytics log, LIM launcher,
 // music playlists (needs the server stand-in).
 using System.Collections.Generic;
 using System.Linq;
 using Dramevio.Common.DataManagment;
 using Dramevio.Common.DataManagment.Receivers;
+using Dramevio.Common.Requests.Remote;
 using Dramevio.Core;
 using Dramevio.PreSchool;
 using UnityEngine;
@@ -96,6 +97,24 @@ public class ServicesTests
 			MusicPlaylistManager.StartPlaylist(MusicPlaylistManager.LessonSelectorPlaylist);
 			game.Do("wait 2");
 			Assert.StartsWith("lesson_select", music.clip.name);
+		}
+	}
+
+	[Fact]
+	public void UpdateOfferShowsItsDescriptionAndNoGoesOn()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			AccountFlow.StartMainMenu(game, "1108");
+			bool updated = false, cancelled = false;
+			AppVersionResponse.VersionInfo info = new AppVersionResponse.VersionInfo { description = "New lessons", url = "/updates/DramevioPreSchool.apk" };
+			CoroutinesManager.Async(new ApplicationUpdateService().CheckNewAppVersion(info, () => updated = true, () => cancelled = true));
+			game.Do("wait 1");
+			Assert.Equal("New lessons", Text("WindowUpdate/MainText"));
+			Assert.Null(Host.FindAnyByName("WindowUpdate/OkButton"));
+			game.Do("click NoButton");
+			Assert.True(cancelled);
+			Assert.False(updated);
 		}
 	}
 

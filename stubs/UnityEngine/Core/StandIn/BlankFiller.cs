@@ -39,12 +39,11 @@ namespace UnityEngine.StandIn
 			{
 				GameObject asset = PrefabLoader.LoadAsset(file, t.Name);
 				if (asset == null || asset.GetComponent(t) == null) return null;
+				GameObject go = asset;
 				if (root.m_IsAsset)
-				{
-					asset.m_Transform.SetParentRaw(root.m_Transform);
-					return asset.GetComponent(t);
-				}
-				GameObject go = (GameObject)Object.Instantiate(asset, root.m_Transform, false);
+					go.m_Transform.SetParentRaw(root.m_Transform);
+				else
+					go = (GameObject)Object.Instantiate(asset, root.m_Transform, false);
 				go.m_Name = name;
 				return go.GetComponent(t);
 			}
