@@ -7,6 +7,7 @@ using Dramevio;
 using Dramevio.Core;
 using Dramevio.Core.Video.EasyMovieTexture;
 using Dramevio.Common.Localization;
+using Dramevio.Common.Caching;
 using Dramevio.Common.DataManagment;
 using Dramevio.Common.DataManagment.Receivers;
 using Dramevio.PreSchool;

@@ -63,8 +63,8 @@ namespace Dramevio.PreSchool.Network
             
             #region Пока пустой список но метод просит
             var featureIds = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(AppSettings.Instance.Features, f => f.FeatureId));
-            var syncRequests = new System.Collections.Generic.List<ISyncRequest>() { _categoriesRequest = new CategoriesRequest(LocalDbManager.GetResponseTimestamp<DbTableModelCategories>(), featureIds),
-                _packagesRequest = new PackagesRequest(LocalDbManager.GetResponseTimestamp<DbTableModelPackages>(), featureIds), _topicsRequest = new TopicsRequest(topicPostData), _wordsRequest = new WordsRequest(wordsPostData) };
+            var syncRequests = new System.Collections.Generic.List<ISyncRequest>() { (_categoriesRequest = new CategoriesRequest(LocalDbManager.GetResponseTimestamp<DbTableModelCategories>(), featureIds)),
+                (_packagesRequest = new PackagesRequest(LocalDbManager.GetResponseTimestamp<DbTableModelPackages>(), featureIds)), (_topicsRequest = new TopicsRequest(topicPostData)), (_wordsRequest = new WordsRequest(wordsPostData)) };
             #endregion
             _syncRequest = SyncRequestHost.MergeOrCreate(App.Instance.ServerInfo.apiHost,
             AppSettings.Instance.AuthSettings.UserID,
