@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Dramevio.Common.DataManagment;
+using Dramevio.Core;
 
 namespace Dramevio.PreSchool.BestResults
 {
@@ -53,6 +54,7 @@ namespace Dramevio.PreSchool.BestResults
 
                 if (string.IsNullOrEmpty(host) || string.IsNullOrEmpty(url))
                 {
+                    if (loaderShowed) App.Instance.WindowManager.CurrentLoadingSpin.Hide();
                     yield break;
                 }
 
