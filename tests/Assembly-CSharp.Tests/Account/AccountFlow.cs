@@ -22,6 +22,26 @@ public static class AccountFlow
 		TypeWindows();
 	}
 
+	// Signs in as the region's demo user through the username window.
+	public static void SignInDemo(GameFixture game)
+	{
+		StartMainMenu(game, "1108");
+		game.Do("click _loginButton");
+		game.Do("click _usernameButton");
+		game.Do("type UserNameInput demo1108");
+		game.Do("type PasswordInput demo");
+		game.Do("click SubmitButton");
+		game.Do("wait 3");
+	}
+
+	// Shows a window of the main menu's scene (its prefab), as the menu's button does.
+	public static T Show<T>() where T : AnimatedWindow
+	{
+		T window = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(typeof(T).Name), App.Instance.WindowManager.transform).GetComponent<T>();
+		App.Instance.WindowManager.ShowWindow(window);
+		return window;
+	}
+
 	// Fills the sign-in window fields that WindowManager still declares as AnimatedWindow with the window its prefab would hold.
 	static void TypeWindows()
 	{
