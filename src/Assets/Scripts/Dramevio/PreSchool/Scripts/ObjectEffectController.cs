@@ -442,7 +442,7 @@ namespace Dramevio.PreSchool
             StartCoroutine(cor_HideDoneObject(delay));
         }
 
-        public IEnumerator cor_HideDoneObject(float delay, bool isInstant = false)
+        public IEnumerator cor_HideDoneObject(float delay = 0f, bool isInstant = false)
         {
             yield return new WaitForSeconds(delay);
             if (!isInstant)
