@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Dramevio.Common.DataManagment;
+using Dramevio;
 using Dramevio.Common.DataManagment.Receivers;
 using Dramevio.Common.Requests.Remote;
 using Dramevio.Core;
@@ -47,6 +48,7 @@ public class ServicesTests
 			game.Do("click Language/Chinese");
 			game.Do("wait 2");
 			Assert.Equal(LanguageCode.zh_CN, AppSettings.Instance.UserSettings.Language);
+			Assert.Equal("其他国家", Text("RootPanel/Region"));
 
 			game.Do("click RegionSelectButton");
 			game.Do("wait 4");

@@ -8,11 +8,10 @@ namespace Dramevio.Common.Localization
     {
         private readonly Dictionary<string, Dictionary<string, Dictionary<string, string>>> _dictionaries = new Dictionary<string, Dictionary<string, Dictionary<string, string>>>();
         private readonly List<string> _currentSet = new List<string>();
-        private string _currentLanguage;
 
         public string CurrentLanguage
         {
-            get { return _currentLanguage ?? AppSettings.Instance.UserSettings.Language.ToString(); }
+            get { return AppSettings.Instance.UserSettings.Language.ToString(); }
         }
 
         public static string GetString(string dictionaryId, string key)
@@ -64,7 +63,6 @@ namespace Dramevio.Common.Localization
         /// <summary>Makes the language current with the given dictionaries: in place of the current set, or added to it.</summary>
         public void UpdateCurrentSet(string language, List<string> dictionaryIds, bool replace)
         {
-            _currentLanguage = language;
             if (replace)
                 _currentSet.Clear();
             foreach (string dictionaryId in dictionaryIds)
