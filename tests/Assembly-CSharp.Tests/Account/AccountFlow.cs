@@ -27,7 +27,7 @@ public static class AccountFlow
 	{
 		StartMainMenu(game, "1108");
 		game.Do("click _loginButton");
-		game.Do("click _usernameButton");
+		game.Do("click UsernameButton");
 		game.Do("type UserNameInput demo1108");
 		game.Do("type PasswordInput demo");
 		game.Do("click SubmitButton");

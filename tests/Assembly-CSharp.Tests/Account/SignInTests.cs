@@ -18,7 +18,7 @@ public class SignInTests
 			AccountFlow.StartMainMenu(game, "1001");
 			string phone = AccountFlow.NewPhone();
 			game.Do("click _loginButton");
-			game.Do("click _mobileButton");
+			game.Do("click MobileButton");
 			game.Do("type PhoneInput " + phone);
 			game.Do("click ContinueButton");
 			game.Do("wait 2");
@@ -35,7 +35,7 @@ public class SignInTests
 
 			AppSettings.Instance.AuthSettings.UserID = null;
 			game.Do("click _loginButton");
-			game.Do("click _mobileButton");
+			game.Do("click MobileButton");
 			game.Do("type PhoneInput " + phone);
 			game.Do("click ContinueButton");
 			game.Do("wait 2");
@@ -59,7 +59,7 @@ public class SignInTests
 			AccountFlow.StartMainMenu(game, "1108");
 			string name = "kid" + AccountFlow.NewPhone();
 			game.Do("click _loginButton");
-			game.Do("click _emailButton");
+			game.Do("click EmailButton");
 			game.Do("type _emailInputField " + name + "@example.com");
 			game.Do("click _continueButton");
 			game.Do("wait 2");
@@ -84,7 +84,7 @@ public class SignInTests
 		{
 			AccountFlow.StartMainMenu(game, "1108");
 			game.Do("click _loginButton");
-			game.Do("click _usernameButton");
+			game.Do("click UsernameButton");
 			game.Do("click SubmitButton");
 			AccountFlow.AssertShows(game, Text("login_empty_username"));
 			game.Do("click OneButton");
