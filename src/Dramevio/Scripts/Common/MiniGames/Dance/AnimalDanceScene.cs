@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Dramevio.Core;
 using Dramevio.PreSchool;
 
 public class AnimalDanceScene : MiniGameScene
