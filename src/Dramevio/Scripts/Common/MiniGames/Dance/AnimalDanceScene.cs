@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Dramevio.Core;
 using Dramevio.PreSchool;
+using Dramevio.Core;
 
 public class AnimalDanceScene : MiniGameScene
 {
