@@ -69,8 +69,8 @@ public class ServicesTests
 			try
 			{
 				AccountFlow.StartMainMenu(game, "1108");
-				game.Do("click CheatsButton");
-				game.Do("click Time/Set time scale x 2");
+				Assert.Equal("", game.Do("click CheatsButton"));
+				Assert.Equal("", game.Do("click Time/Set time scale x 2"));
 				Assert.Equal(2f, Time.timeScale);
 				game.Do("click Is Birthday");
 				Assert.True(GlobalCheats.ForceBirthday);
@@ -111,7 +111,7 @@ public class ServicesTests
 			bool updated = false, cancelled = false;
 			AppVersionResponse.VersionInfo info = new AppVersionResponse.VersionInfo { description = "New lessons", url = "/updates/DramevioPreSchool.apk" };
 			CoroutinesManager.Async(new ApplicationUpdateService().CheckNewAppVersion(info, () => updated = true, () => cancelled = true));
-			game.Do("wait 1");
+			game.Do("wait 2");
 			Assert.Equal("New lessons", Text("WindowUpdate/MainText"));
 			Assert.Null(Host.FindAnyByName("WindowUpdate/OkButton"));
 			game.Do("click NoButton");
