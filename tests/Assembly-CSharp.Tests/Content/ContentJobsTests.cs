@@ -113,4 +113,40 @@ public class ContentJobsTests
 			Assert.False(string.IsNullOrEmpty(share.Responce.shareSessionId));
 		}
 	}
+
+	[Fact]
+	public void APackagePreloadCachesEveryLessonAndItsSounds()
+	{
+		using (var game = new GameFixture())
+		{
+			MapModel model = Start(game);
+			Load(game, new TopicReceiver(new List<string> { "2003" }));
+			Load(game, new WordsReceiver(model.GetTopic("2003").Words));
+			Assert.Null(LocalDbManager.GetResource("lessons/match_pairs/cards.prefab"));
+
+			bool finished = false;
+			new PackagePreloader().StartPreloading(new List<string> { "102" }, () => finished = true);
+			for (int i = 0; i < 200 && !finished; i++)
+				game.Do("wait 0.05");
+
+			Assert.True(finished);
+			Assert.True(File.Exists(LocalDbManager.GetResource("lessons/match_pairs/cards.prefab").Path));
+			Assert.True(File.Exists(DramevioFileUtils.PersistentDataPath + "/lessonData/words/audios/banana.mp3"));
+		}
+	}
+
+	[Fact]
+	public void TheTPVersionMarksAnOldUserAndTheVocabularyReachesTheModel()
+	{
+		using (var game = new GameFixture())
+		{
+			MapModel model = Start(game);
+			AppSettings.Instance.UserProfile.IsOldUser = false;
+
+			Assert.True(Load(game, new TPVersionReceiver(), new RepetitionVocabularyByFeatureReceiver(1)));
+
+			Assert.True(AppSettings.Instance.UserProfile.IsOldUser);
+			Assert.NotNull(model.RepetitionVocabularyResponse.repetitionVocabulary.features[1].words);
+		}
+	}
 }

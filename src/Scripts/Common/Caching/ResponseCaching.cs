@@ -31,6 +31,7 @@ namespace Dramevio.Common.Caching
             where TResponseType : class
         {
             var type = typeof(TResponseType);
+            userId = string.IsNullOrEmpty(userId) ? "0" : userId;
             if (response != null)
             {
                 if (type == typeof(TopicsResponse))
