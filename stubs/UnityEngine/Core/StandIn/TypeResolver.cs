@@ -18,12 +18,27 @@ namespace UnityEngine.StandIn
 			return 2;
 		}
 
+		static bool s_ReferencesLoaded;
+
+		// The plugin assemblies that the game references load only when first used; a prefab may name their types before that.
+		static void LoadGameReferences()
+		{
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+				if (!s_ReferencesLoaded && a.GetName().Name == "Assembly-CSharp")
+				{
+					s_ReferencesLoaded = true;
+					foreach (AssemblyName r in a.GetReferencedAssemblies())
+						try { Assembly.Load(r); } catch (Exception) { }
+				}
+		}
+
 		public static Type Find(string name)
 		{
 			if (string.IsNullOrEmpty(name)) return null;
 			lock (s_Cache)
 			{
 				if (s_Cache.TryGetValue(name, out Type cached)) return cached;
+				LoadGameReferences();
 				Type best = null;
 				int bestRank = int.MaxValue;
 				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
