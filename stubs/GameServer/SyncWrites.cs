@@ -169,8 +169,8 @@ namespace GameServer
 		private void SetBlockerDuration(Call call, JsonObject r)
 		{
 			var data = call.Report["setProgressBlockerDuration"];
-			var duration = (long)(data?["duration"] ?? -1);
-			var dayLimit = (long)(data?["dayLimit"] ?? -1);
+			var duration = (long?)data?["duration"] ?? 0;
+			var dayLimit = (long?)data?["dayLimit"] ?? 0;
 			_state.Write(d =>
 			{
 				if (d.Users.TryGetValue(call.UserId, out var u))

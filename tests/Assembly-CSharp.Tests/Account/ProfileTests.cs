@@ -14,7 +14,7 @@ public class ProfileTests
 		{
 			AccountFlow.SignInDemo(game);
 			string userId = AppSettings.Instance.AuthSettings.UserID;
-			AccountFlow.Show<UserInformationWindow>();
+			UserInformationWindow profile = AccountFlow.Show<UserInformationWindow>();
 
 			game.Do("click NickButton");
 			game.Do("type EditBox Kiddo");
@@ -22,12 +22,14 @@ public class ProfileTests
 			game.Do("wait 2");
 			Assert.Equal("Kiddo", AppSettings.Instance.UserProfile.NickName);
 
+			App.Instance.WindowManager.ShowWindow(profile);
 			game.Do("click BirthDateButton");
-			game.Do("click _yearPrev");
-			game.Do("click _submitButton");
+			game.Do("click YearPrev");
+			game.Do("click SubmitButton");
 			game.Do("wait 2");
 			Assert.Equal(DateTime.Now.Year - 1, AppSettings.Instance.UserProfile.BirthDate.Value.Year);
 
+			App.Instance.WindowManager.ShowWindow(profile);
 			game.Do("click AddClassButton");
 			game.Do("type EditBox 999");
 			game.Do("click OneButton");

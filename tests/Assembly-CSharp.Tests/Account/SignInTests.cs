@@ -60,13 +60,13 @@ public class SignInTests
 			string name = "kid" + AccountFlow.NewPhone();
 			game.Do("click _loginButton");
 			game.Do("click EmailButton");
-			game.Do("type _emailInputField " + name + "@example.com");
-			game.Do("click _continueButton");
+			game.Do("type EmailInput " + name + "@example.com");
+			game.Do("click ContinueButton");
 			game.Do("wait 2");
-			game.Do("type _phoneCodeInputField " + AccountFlow.SmsCode(name + "@example.com"));
-			game.Do("click _submitPhoneCodeButton");
+			game.Do("type CodeInput " + AccountFlow.SmsCode(name + "@example.com"));
+			game.Do("click SubmitButton");
 			game.Do("wait 2");
-			game.Do("click _submitButton");
+			game.Do("click SubmitButton");
 			game.Do("wait 2");
 			game.Do("type PasswordInput secret");
 			game.Do("type RepeatInput secret");
