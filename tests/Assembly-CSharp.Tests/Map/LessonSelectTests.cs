@@ -58,11 +58,7 @@ public class LessonSelectTests
 			AppSettings.Instance.SPID = "1001";
 			game.Player.Open(PlayerHost.StartScene);
 			game.Do("wait 6");
-			game.Do("click _loginButton");
-			game.Do("type UserNameInput demo1001");
-			game.Do("type PasswordInput demo");
-			game.Do("click SubmitButton");
-			game.Do("wait 3");
+			AppSettings.Instance.AuthSettings.UserID = UnitySingleton<App>.Instance.SpidInfo.demoUser.userId;
 
 			Assert.True(Receive(new WalletBalanceReceiver()));
 			int stars = Wallet.Instance.Stars;
