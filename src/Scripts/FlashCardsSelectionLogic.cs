@@ -4,6 +4,7 @@ using System.Text;
 using System.Collections.Generic;
 using Dramevio.PreSchool.Model;
 using UnityEngine;
+using Dramevio.Core;
 using Dramevio.Common.Requests.Remote;
 
 namespace Dramevio.PreSchool

@@ -135,7 +135,7 @@ namespace Dramevio.PreSchool
             StartCoroutine(LessonVisualUtils.CreateResultAnimation(obj.BestStars, _wheel.BigPictureCenter.position, MaxPointsPerWord));
             yield return new WaitForSeconds(0.4f);
 
-            yield return wObj.EffectController.cor_HideDoneObject();
+            yield return wObj.EffectController.cor_HideDoneObject(0f);
 
             yield return FoxController.Instance.HideSpeechBalloon();
         }
