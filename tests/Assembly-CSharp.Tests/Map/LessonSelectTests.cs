@@ -71,7 +71,7 @@ public class LessonSelectTests
 		}
 	}
 
-	private static bool Receive(IReceiver receiver)
+	public static bool Receive(IReceiver receiver)
 	{
 		bool? loaded = null;
 		receiver.OnReceive += (ok, error, type) => loaded = ok;

@@ -1,7 +1,9 @@
 // D map and lesson select, played as the Player does against the game server stand-in (http_proxy; .ci/run starts it).
+using System;
 using Dramevio.Core;
 using Dramevio.PreSchool;
 using Dramevio.PreSchool.Map;
+using Dramevio.PreSchool.Network;
 using UnityEngine;
 using Xunit;
 
@@ -32,7 +34,7 @@ public class MapTests
 			game.Do("tap topic_container_1");
 			game.Do("wait 4");
 			Assert.IsType<LessonSelectScene>(Scene.Instance);
-			Assert.False(Object.FindObjectOfType<LessonSelectSceneBehaviourNew>().enabled);
+			Assert.False(UnityEngine.Object.FindObjectOfType<LessonSelectSceneBehaviourNew>().enabled);
 			Assert.NotNull(Host("lesson_1"));
 
 			game.Do("click _backButton");
@@ -56,6 +58,24 @@ public class MapTests
 			game.Do("wait 2");
 			Assert.IsType<MapScene>(Scene.Instance);
 			Assert.NotNull(UnitySingleton<App>.Instance.WindowManager.LastWindowInStack);
+		}
+	}
+
+	// D3: the debug cheat's receiver moves the package's start date on the server; the progress read back has it.
+	[Fact]
+	public void PackageStartDateMovesOnTheServer()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			AppSettings.Instance.SPID = "1001";
+			game.Player.Open(PlayerHost.StartScene);
+			game.Do("wait 6");
+			string userId = AppSettings.Instance.AuthSettings.UserID = UnitySingleton<App>.Instance.SpidInfo.demoUser.userId;
+			DateTime date = DateTime.Today.AddDays(-4);
+
+			Assert.True(LessonSelectTests.Receive(new UpdatePackageTimestampReceiver(date, userId, "101")));
+			Assert.True(LessonSelectTests.Receive(new LearningProgressReceiver()));
+			Assert.Equal(date, UnitySingleton<App>.Instance.MapModel.GetPackage("101").StartLearningDate.ToLocalTime().Date);
 		}
 	}
 
