@@ -53,7 +53,7 @@ public class MapTests
 			game.Do("tap package_101");
 			game.Do("wait 3");
 			game.Do("tap topic_container_2");
-			game.Do("wait 1");
+			game.Do("wait 2");
 			game.Do("tap topic_container_2");
 			game.Do("wait 2");
 			Assert.IsType<MapScene>(Scene.Instance);
