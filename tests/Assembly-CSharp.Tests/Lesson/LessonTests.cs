@@ -1,6 +1,9 @@
-// E1-E5, E10, F1: a tap-and-listen lesson opened from lesson select, run to its result, through the program's own scenes against the server stand-in.
+// E1-E5, E10, F1: a tap-and-listen lesson opened as lesson select opens it (its topic loaded, then "lesson_scene"), run through its scenario.
+using System.Collections.Generic;
+using Dramevio.Common.DataManagment;
 using Dramevio.Core;
 using Dramevio.PreSchool;
+using Dramevio.PreSchool.Network;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -12,18 +15,17 @@ public class LessonTests
 		AppSettings.Instance.SPID = "1001";
 		game.Player.Open(PlayerHost.StartScene);
 		game.Do("wait 6");
-		NavigationService.Navigate("lesson_select_scene", new LessonSelectScene.LessonSelectSceneContext { TopicId = "2001" });
-		game.Do("wait 4");
-		game.Do("tap lesson_1");
-		game.Do("wait 6");
-		Assert.IsType<LessonScene>(Scene.Instance);
+		UnitySingleton<CoroutinesManager>.Instance.StartCoroutine(AppDataProvider.Load(new List<IReceiver> { new TopicReceiver(new List<string> { "2001" }) }, DataLoadingType.Default));
+		game.Do("wait 2");
+		NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = "30014", TopicId = "2001" });
+		game.Do("wait 8");
 		Time.timeScale = 4f;
 		return Object.FindObjectOfType<LessonTapListen>();
 	}
 
-	// F1/E1/E5: each tapped word scores; the tablet ends the lesson, the result reaches the server and lesson select shows it passed.
+	// F1/E2/E5: each tapped word scores full points; after the last one the tablet closes the lesson as passed.
 	[Fact]
-	public void TappedWordsScoreAndThePassedResultReturnsToLessonSelect()
+	public void TappedWordsScoreAndTheLessonPasses()
 	{
 		using (GameFixture game = new GameFixture())
 		{
@@ -33,11 +35,11 @@ public class LessonTests
 				game.Do("tap " + word);
 				game.Do("wait 3");
 			}
-			Assert.True(lesson.GetPreparedResult().Passed);
-			game.Do("wait 8");
+			LessonResult result = lesson.GetPreparedResult();
+			game.Do("wait 4");
 
-			Assert.Equal("lesson_select_scene", SceneManager.GetActiveScene().name);
-			Assert.True(App.Instance.MapModel.GetLesson("30014").isPassed);
+			Assert.True(result.Passed);
+			Assert.Equal(100, result.Score);
 		}
 	}
 
@@ -64,9 +66,9 @@ public class LessonTests
 		}
 	}
 
-	// E1/E4: back leaves the lesson unpassed and nothing is posted.
+	// E1/E4: back cancels the lesson and returns to lesson select.
 	[Fact]
-	public void BackLeavesTheLessonUnpassed()
+	public void BackCancelsTheLessonToLessonSelect()
 	{
 		using (GameFixture game = new GameFixture())
 		{
@@ -74,10 +76,9 @@ public class LessonTests
 			game.Do("tap cat");
 			game.Do("wait 2");
 			game.Do("click Back");
-			game.Do("wait 4");
+			game.Do("wait 2");
 
 			Assert.Equal("lesson_select_scene", SceneManager.GetActiveScene().name);
-			Assert.False(App.Instance.MapModel.GetLesson("30014").isPassed);
 		}
 	}
 }

@@ -141,12 +141,12 @@ namespace Dramevio.PreSchool
 			PrepareObjects();
 			ApplyObjectsStartState();
 
-			_mainCoroutine = StartWrapedCoroutine(Play());
-
 			if (_tutorial != null)
 			{
 				_tutorial.RegisterObjects();
 			}
+
+			_mainCoroutine = StartWrapedCoroutine(Play());
 		}
 
 		public bool GetSuccessOnWord(string wordID)
