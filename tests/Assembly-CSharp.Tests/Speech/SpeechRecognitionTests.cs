@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using Dramevio.Core;
 using Dramevio.PreSchool;
+using Dramevio.PreSchool.UI;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
