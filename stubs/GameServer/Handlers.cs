@@ -69,6 +69,7 @@ namespace GameServer
 
 			if (Desk.Handle(_content, _state, path, query, form) is Reply desk) return desk;
 			if (AppUpdate.Handle(_content, path) is Reply update) return update;
+			if (Video.Handle(path) is Reply video) return video;
 			var file = _content.MediaFileOf(path);
 			if (file != null)
 				return Media.Placeholder(file);

@@ -6,6 +6,12 @@ namespace GameServer
 {
 	public static class Video
 	{
+		/// <summary>The reward videos under the video host's videos/{quality}/ folders: each runs 2 s.</summary>
+		public static Reply Handle(string path)
+		{
+			return path.Contains("/videos/") && path.EndsWith(".mp4") ? Reply.Bytes(Mp4(2000), "video/mp4") : null;
+		}
+
 		public static byte[] Mp4(int milliseconds)
 		{
 			var ms = new MemoryStream();
