@@ -16,7 +16,7 @@ public class LessonTests
 		game.Do("wait 4");
 		game.Do("tap lesson_1");
 		game.Do("wait 6");
-		Assert.IsType<LessonScene>(Scene.Instance);
+		Assert.IsType<LessonScene>(Dramevio.Core.Scene.Instance);
 		Time.timeScale = 4f;
 		return Object.FindObjectOfType<LessonTapListen>();
 	}

@@ -25,6 +25,29 @@ public class SpeechRecognitionTests
 		}
 	}
 
+	// E8 in a tap-and-repeat lesson: the tapped object's mic scores the spoken word above the silent one.
+	[Fact]
+	public void TapRepeatLessonScoresSpeechAboveSilence()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			AccountFlow.StartMainMenu(game, "1001");
+			NavigationService.Navigate("lesson_select_scene", new LessonSelectScene.LessonSelectSceneContext { TopicId = "2001" });
+			game.Do("wait 4");
+			NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = "30002", TopicId = "2001" });
+			game.Do("wait 6");
+			LessonTapRepeat lesson = UnityEngine.Object.FindObjectOfType<LessonTapRepeat>();
+			game.Do("say " + Voice(game));
+			game.Do("tap cat");
+			game.Do("wait 6");
+			game.Do("say");
+			game.Do("tap dog");
+			game.Do("wait 9");
+			Assert.True(lesson.GetSuccessOnWord("40001"));
+			Assert.False(lesson.GetSuccessOnWord("40002"));
+		}
+	}
+
 	[Fact]
 	public void ServerFailureOffersRetryThatScores()
 	{
