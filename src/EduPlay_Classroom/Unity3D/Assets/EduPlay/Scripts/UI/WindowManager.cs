@@ -12,27 +12,27 @@ namespace Dramevio.PreSchool.UI
 
         public Dialog WindowDialog;
         public UpdateDialog WindowUpdate;
-        public AnimatedWindow WindowLogin;
-        public AnimatedWindow WindowEnterLogin;
-        public AnimatedWindow WindowEnterPhone;
-        public AnimatedWindow WindowEnterEmail;
-        public AnimatedWindow WindowEnterPassword;
-        public AnimatedWindow WindowCreatePassword;
-        public AnimatedWindow WindowCreateUsername;
-        public AnimatedWindow WindowForgotPassword;
-        public AnimatedWindow WindowEnterLicenseCode;
+        public LoginTypeSelectorWindow WindowLogin;
+        public EnterUsernameWindow WindowEnterLogin;
+        public EnterPhoneWindow WindowEnterPhone;
+        public EnterEmailWindow WindowEnterEmail;
+        public EnterPasswordWindow WindowEnterPassword;
+        public CreatePasswordWindow WindowCreatePassword;
+        public CreateUsernameWindow WindowCreateUsername;
+        public ForgotPassWindow WindowForgotPassword;
+        public InputLicenseWidget WindowEnterLicenseCode;
         public AnimatedWindow WindowLicenseKeyRequest;
-        public AnimatedWindow WindowActivateSinglePackage;
-        public AnimatedWindow WindowActivateSeveralPackage;
+        public ActivateSinglePackageWidget WindowActivateSinglePackage;
+        public ActivateSeveralPackagesWidget WindowActivateSeveralPackage;
         public AnimatedWindow WindowSessionBlocked;
-        public AnimatedWindow WindowUserInfoDialog;
+        public UserInformationDialogue WindowUserInfoDialog;
         public DashboardClassSelector WindowClassSelector;
-        public AnimatedWindow WindowPackageSelector;
+        public PackageSelector WindowPackageSelector;
         public DateSelector WindowDateSelector;
         public DashboardASRDifficultySelector WindowASRDifficultySelector;
-        public AnimatedWindow ChangeBirthdayWindow;
+        public ChangeBirthdayWindow ChangeBirthdayWindow;
         public PrivacyPolicyWindow PrivacyPolicyWindow;
-        public AnimatedWindow WinScreen;
+        public BestResults.WinScreen WinScreen;
 
         private readonly List<AnimatedWindow> _stack = new List<AnimatedWindow>();
 
