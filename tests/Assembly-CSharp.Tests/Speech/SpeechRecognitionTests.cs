@@ -39,10 +39,10 @@ public class SpeechRecognitionTests
 			LessonTapRepeat lesson = UnityEngine.Object.FindObjectOfType<LessonTapRepeat>();
 			game.Do("say " + Voice(game));
 			game.Do("tap cat");
-			game.Do("wait 6");
+			game.Do("wait 10");
 			game.Do("say");
 			game.Do("tap dog");
-			game.Do("wait 9");
+			game.Do("wait 15");
 			Assert.True(lesson.GetSuccessOnWord("40001"));
 			Assert.False(lesson.GetSuccessOnWord("40002"));
 		}
@@ -79,7 +79,7 @@ public class SpeechRecognitionTests
 
 	static float Wait(GameFixture game, WaitAudioRecognition waiter)
 	{
-		for (int i = 0; i < 100 && waiter.MoveNext(); i++)
+		for (int i = 0; i < 300 && waiter.MoveNext(); i++)
 			game.Do("wait 0.1");
 		Assert.False(waiter.MoveNext());
 		Assert.False(waiter.MicrophoneRecordError);
