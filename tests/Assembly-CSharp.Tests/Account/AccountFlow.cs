@@ -19,7 +19,6 @@ public static class AccountFlow
 		AppSettings.Instance.Save();
 		game.Player.Open(PlayerHost.StartScene);
 		game.Do("wait 3");
-		TypeWindows();
 	}
 
 	// Signs in as the region's demo user through the username window.
@@ -42,38 +41,6 @@ public static class AccountFlow
 		return window;
 	}
 
-	// Fills the sign-in window fields that WindowManager still declares as AnimatedWindow with the window its prefab would hold.
-	static void TypeWindows()
-	{
-		WindowManager windows = App.Instance.WindowManager;
-		Use(windows, "WindowLogin", typeof(LoginTypeSelectorWindow));
-		Use(windows, "WindowEnterLogin", typeof(EnterUsernameWindow));
-		Use(windows, "WindowEnterPhone", typeof(EnterPhoneWindow));
-		Use(windows, "WindowEnterEmail", typeof(EnterEmailWindow));
-		Use(windows, "WindowEnterPassword", typeof(EnterPasswordWindow));
-		Use(windows, "WindowCreatePassword", typeof(CreatePasswordWindow));
-		Use(windows, "WindowCreateUsername", typeof(CreateUsernameWindow));
-		Use(windows, "WindowForgotPassword", typeof(ForgotPassWindow));
-		Use(windows, "WindowUserInfoDialog", typeof(UserInformationDialogue));
-	}
-
-	static void Use(WindowManager windows, string field, Type type)
-	{
-		FieldInfo f = typeof(WindowManager).GetField(field);
-		if (type.IsInstanceOfType(f.GetValue(windows)))
-			return;
-		GameObject prefab = Resources.Load<GameObject>(type.Name);
-		GameObject go = prefab != null ? UnityEngine.Object.Instantiate(prefab, windows.transform) : new GameObject(field);
-		if (prefab == null)
-		{
-			go.SetActive(false);
-			go.transform.SetParent(windows.transform);
-			go.AddComponent(type);
-			Host.FillBlankReferences(go);
-		}
-		go.name = field;
-		f.SetValue(windows, go.GetComponent(type));
-	}
 
 	// The state file of the server stand-in that http_proxy names (its SMS codes, as its console shows them).
 	public static JsonNode ServerState()
