@@ -29,7 +29,7 @@ namespace GameServer
 					return Api(0, null, new JsonObject { ["UserId"] = u.Id, ["signId"] = u.Id });
 				}
 				case "/api/social-login":
-					return SocialLogin(state, Field("oauthId"), Field("wechatUnionId"), Uri.UnescapeDataString(Field("nickname") ?? ""), Field("phone"));
+					return SocialLogin(state, Field("oauthId"), Field("wechatUnionId"), Uri.UnescapeDataString((Field("nickname") ?? "").Replace('+', ' ')), Field("phone"));
 				case "/main/autologon/wechat.jsp":
 				{
 					var code = Arg("code");

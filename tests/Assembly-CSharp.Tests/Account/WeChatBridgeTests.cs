@@ -1,4 +1,6 @@
 // C3 WeChat native bridge: the controller on its scene object, answered as the Java side does (SendMessage "OnAuthResponce").
+// C2 WeChat login from the main menu: the WeChat user binds a phone by SMS code and is signed in (needs the server stand-in).
+using Dramevio.Core;
 using Dramevio.WeChat;
 using UnityEngine;
 using Xunit;
@@ -23,6 +25,28 @@ public class WeChatBridgeTests
 			Assert.True(controller.IsWeChatInstalled());
 			Assert.Equal((int)WeChatController.AuthenticateResultCode.ERR_OK, code);
 			Assert.Equal("AUTH-CODE", data);
+		}
+	}
+
+	[Fact]
+	public void WeChatUserBindsAPhoneAndSignsIn()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			AccountFlow.StartMainMenu(game, "1001");
+			string phone = AccountFlow.NewPhone();
+			game.Do("click _loginButton");
+			game.Do("click WeChatButton");
+			game.Do("wait 2");
+			game.Do("type PhoneInput " + phone);
+			game.Do("click ContinueButton");
+			game.Do("wait 2");
+			game.Do("type CodeInput " + AccountFlow.SmsCode("86" + phone));
+			game.Do("click SubmitButton");
+			game.Do("wait 3");
+
+			Assert.Equal(AppSettings.AuthorizationSettings.LoginSources.WeChat, AppSettings.Instance.AuthSettings.LoginSource);
+			Assert.Equal("86" + phone, AccountFlow.ServerState()["Users"][AppSettings.Instance.AuthSettings.UserID]["Phone"].ToString());
 		}
 	}
 }

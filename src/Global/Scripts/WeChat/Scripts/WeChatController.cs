@@ -28,7 +28,7 @@ namespace Dramevio.WeChat
 #elif UNITY_ANDROID
             _weChatPlugin = new WeChatPluginAndroid();
 #else
-            _weChatPlugin = new WeChatPluginEditor();
+            _weChatPlugin = new WeChatPluginAndroid();
 #endif
             _weChatPlugin.Init(appID);
         }
