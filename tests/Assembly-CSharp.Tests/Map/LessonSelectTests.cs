@@ -36,7 +36,8 @@ public class LessonSelectTests
 		}
 	}
 
-	// D6 new: a package split by days shows one day page of lessons (fewer than five lessons make one-lesson pages).
+	// D6 new: a package split by days shows one day page of lessons (fewer than five lessons make one-lesson pages);
+	// a day button turns the page under the clouds, whose animation events clear them again.
 	[Fact]
 	public void SplitByDaysShowsOneDayPage()
 	{
@@ -46,6 +47,12 @@ public class LessonSelectTests
 			Assert.True(Object.FindObjectOfType<LessonSelectSceneBehaviourNew>().enabled);
 			Assert.NotNull(Host.FindAnyByName("lesson_1"));
 			Assert.Null(Host.FindAnyByName("lesson_2"));
+
+			game.Do("click day_2");
+			game.Do("wait 1.5");
+			Assert.NotNull(Host.FindAnyByName("lesson_2"));
+			Assert.Null(Host.FindAnyByName("lesson_1"));
+			Assert.Null(Host.FindAnyByName("Clouds"));
 		}
 	}
 

@@ -2,8 +2,10 @@
 using System;
 using Dramevio.Core;
 using Dramevio.PreSchool;
+using Dramevio.PreSchool.Blocker;
 using Dramevio.PreSchool.Map;
 using Dramevio.PreSchool.Network;
+using Dramevio.PreSchool.UI;
 using UnityEngine;
 using Xunit;
 
@@ -76,6 +78,37 @@ public class MapTests
 			Assert.True(LessonSelectTests.Receive(new UpdatePackageTimestampReceiver(date, userId, "101")));
 			Assert.True(LessonSelectTests.Receive(new LearningProgressReceiver()));
 			Assert.Equal(date, UnitySingleton<App>.Instance.MapModel.GetPackage("101").StartLearningDate.ToLocalTime().Date);
+		}
+	}
+
+	// D4, D9: once today's play time reaches the parent's limit, a free topic and the fun-loop button show the
+	// play-time window and stay on the map; without a limit the fun-loop button opens the fun selection.
+	[Fact]
+	public void PlayTimeLimitStopsTopicsAndTheFunLoop()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			OpenMap(game);
+			WindowManager windows = UnitySingleton<App>.Instance.WindowManager;
+			SessionBlocker.Instance.Clear();
+			SessionBlocker.Instance.SessionBlockTime = 60000;
+			SessionBlocker.Instance.AddCurrentSessionTime(60000);
+			game.Do("tap package_101");
+			game.Do("wait 3");
+			game.Do("tap topic_container_1");
+			game.Do("wait 2");
+			Assert.Same(windows.WindowSessionBlocked, windows.LastWindowInStack);
+			windows.HideWindow();
+			game.Do("click FunLoopButton");
+			game.Do("wait 2");
+			Assert.Same(windows.WindowSessionBlocked, windows.LastWindowInStack);
+			Assert.IsType<MapScene>(Scene.Instance);
+
+			windows.HideWindow();
+			SessionBlocker.Instance.SessionBlockTime = 0;
+			game.Do("click FunLoopButton");
+			game.Do("wait 3");
+			Assert.Equal("fun_selection_scene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		}
 	}
 

@@ -2,6 +2,7 @@
 // getters answer the default, as Unity does for parameters a controller lacks); Play/CrossFade set the current state.
 // The animation events of the clip a trigger starts (controller data) may be given in prefab JSON:
 // "m_TriggerEvents": [{"trigger": "win", "time": 1, "function": "CurrentAnimationEnded"}].
+// An event with the trigger "" belongs to the default state's clip, which plays whenever the Animator is enabled.
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -31,6 +32,8 @@ namespace UnityEngine
 		}
 
 		[SerializeField] private List<TriggerEvent> m_TriggerEvents = new List<TriggerEvent>();
+
+		private void OnEnable() { SetTrigger(""); }
 
 		// Unity calls an animation event's function on every script of the object that has it.
 		public void SetTrigger(string name)
