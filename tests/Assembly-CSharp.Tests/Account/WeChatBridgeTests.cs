@@ -1,5 +1,5 @@
 // C3 WeChat native bridge: the controller on its scene object, answered as the Java side does (SendMessage "OnAuthResponce").
-// C2 WeChat login from the main menu: the WeChat user binds a phone by SMS code and is signed in (needs the server stand-in).
+// C2 WeChat login from the main menu: a new WeChat user binds a phone by SMS code, a known one signs in at once (needs the server stand-in).
 using Dramevio.Core;
 using Dramevio.WeChat;
 using UnityEngine;
@@ -45,8 +45,15 @@ public class WeChatBridgeTests
 			game.Do("click SubmitButton");
 			game.Do("wait 3");
 
+			string userId = AppSettings.Instance.AuthSettings.UserID;
 			Assert.Equal(AppSettings.AuthorizationSettings.LoginSources.WeChat, AppSettings.Instance.AuthSettings.LoginSource);
-			Assert.Equal("86" + phone, AccountFlow.ServerState()["Users"][AppSettings.Instance.AuthSettings.UserID]["Phone"].ToString());
+			Assert.Equal("86" + phone, AccountFlow.ServerState()["Users"][userId]["Phone"].ToString());
+
+			AppSettings.Instance.AuthSettings.UserID = null;
+			game.Do("click _loginButton");
+			game.Do("click WeChatButton");
+			game.Do("wait 3");
+			Assert.Equal(userId, AppSettings.Instance.AuthSettings.UserID);
 		}
 	}
 }
