@@ -1,5 +1,6 @@
 // C3 WeChat native bridge: the controller on its scene object, answered as the Java side does (SendMessage "OnAuthResponce").
-// C2 WeChat login from the main menu: a new WeChat user binds a phone by SMS code, a known one signs in at once (needs the server stand-in).
+// C2 WeChat login from the main menu: a new WeChat user binds a phone by SMS code, a known one signs in at once (needs the server stand-in);
+// the build takes the code's own no-platform plugin (WeChatPluginEditor), so the test answers as the WeChat app does.
 using Dramevio.Core;
 using Dramevio.WeChat;
 using UnityEngine;
@@ -37,6 +38,7 @@ public class WeChatBridgeTests
 			string phone = AccountFlow.NewPhone();
 			game.Do("click _loginButton");
 			game.Do("click WeChatButton");
+			WeChatAgrees("wx-new-user");
 			game.Do("wait 2");
 			game.Do("type PhoneInput " + phone);
 			game.Do("click ContinueButton");
@@ -52,8 +54,14 @@ public class WeChatBridgeTests
 			AppSettings.Instance.AuthSettings.UserID = null;
 			game.Do("click _loginButton");
 			game.Do("click WeChatButton");
+			WeChatAgrees("wx-new-user");
 			game.Do("wait 3");
 			Assert.Equal(userId, AppSettings.Instance.AuthSettings.UserID);
 		}
+	}
+
+	private static void WeChatAgrees(string authCode)
+	{
+		Object.FindObjectOfType<WeChatController>().OnAuthResponce("0," + authCode);
 	}
 }

@@ -19,12 +19,12 @@ namespace UnityEngine
 			_className = className;
 		}
 
-		public void Call(string methodName, params object[] args) { Log(methodName, args); Answer(methodName); }
+		public void Call(string methodName, params object[] args) { Log(methodName, args); }
 
 		public ReturnType Call<ReturnType>(string methodName, params object[] args)
 		{
 			Log(methodName, args);
-			return Answer(methodName) is ReturnType answer ? answer : default(ReturnType);
+			return default(ReturnType);
 		}
 
 		public void CallStatic(string methodName, params object[] args) { Log("static " + methodName, args); }
@@ -32,7 +32,7 @@ namespace UnityEngine
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
 		{
 			Log("static " + methodName, args);
-			return Answer(methodName) is ReturnType answer ? answer : default(ReturnType);
+			return default(ReturnType);
 		}
 
 		public FieldType Get<FieldType>(string fieldName)
@@ -52,12 +52,6 @@ namespace UnityEngine
 		public void SetStatic<FieldType>(string fieldName, FieldType val) { Log("set static " + fieldName, new object[] { val }); }
 
 		public void Dispose() { }
-
-		// The Java classes the device stand-in carries answer for themselves.
-		private object Answer(string methodName)
-		{
-			return _className == WeChatIntegration.ClassName ? WeChatIntegration.Call(this, methodName) : null;
-		}
 
 		private void Log(string what, object[] args)
 		{

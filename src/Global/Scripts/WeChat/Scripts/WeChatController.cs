@@ -28,7 +28,7 @@ namespace Dramevio.WeChat
 #elif UNITY_ANDROID
             _weChatPlugin = new WeChatPluginAndroid();
 #else
-            _weChatPlugin = new WeChatPluginAndroid();
+            _weChatPlugin = new WeChatPluginEditor();
 #endif
             _weChatPlugin.Init(appID);
         }
