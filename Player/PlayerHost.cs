@@ -17,7 +17,7 @@ public class PlayerHost
 {
 	public const string StartScene = "LoadMainMenuScene";
 
-	public const string Usage = "commands: wait SECONDS | tree | click NAME | type NAME TEXT | tap NAME | drag NAME TARGET | say FILE.wav | scene NAME | quit";
+	public const string Usage = "commands: wait SECONDS | tree | click NAME | type NAME TEXT | tap NAME | drag NAME TARGET | say FILE.wav | key KEYCODE | keys TEXT | gui [LABEL] | scene NAME | quit";
 
 	// Seconds of frames run after each command, so that its effects show.
 	public float SecondsAfterCommand = 0.1f;
@@ -165,6 +165,20 @@ public class PlayerHost
 				if (!File.Exists(path))
 					return "no file " + path;
 				Devices.MicrophoneWav = path;
+				break;
+			case "key":
+				KeyCode key;
+				if (!Enum.TryParse(rest, out key))
+					return Usage;
+				Devices.PressKey(key);
+				break;
+			case "keys":
+				Devices.Type(Unquote(rest));
+				break;
+			case "gui":
+				if (rest.Length == 0)
+					return string.Join("\n", Host.GuiTexts.Skip(Math.Max(0, Host.GuiTexts.Count - 20)));
+				Devices.PressGuiButton(Unquote(rest));
 				break;
 			case "scene":
 				if (rest.Length == 0)

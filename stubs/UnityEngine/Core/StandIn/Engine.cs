@@ -11,6 +11,7 @@ namespace UnityEngine.StandIn
 		static readonly List<WeakReference<Object>> s_Others = new List<WeakReference<Object>>();
 		static readonly List<Component> s_Updatables = new List<Component>();
 		static readonly List<Component> s_FixedUpdatables = new List<Component>();
+		static readonly List<Component> s_GUIs = new List<Component>();
 		static List<Component> s_PendingStarts = new List<Component>();
 		static readonly List<KeyValuePair<Object, float>> s_PendingDestroys = new List<KeyValuePair<Object, float>>();
 		static readonly HashSet<GameObject> s_Dying = new HashSet<GameObject>();
@@ -45,6 +46,7 @@ namespace UnityEngine.StandIn
 					k = 0;
 					if (Lifecycle.HasMethod(t, "Update") || Lifecycle.HasMethod(t, "LateUpdate")) k |= 1;
 					if (Lifecycle.HasMethod(t, "FixedUpdate")) k |= 2;
+					if (Lifecycle.HasMethod(t, "OnGUI")) k |= 4;
 					s_UpdateKinds[t] = k;
 				}
 				return k;
@@ -56,6 +58,7 @@ namespace UnityEngine.StandIn
 			int k = UpdateKind(c.GetType());
 			if ((k & 1) != 0) s_Updatables.Add(c);
 			if ((k & 2) != 0) s_FixedUpdatables.Add(c);
+			if ((k & 4) != 0) s_GUIs.Add(c);
 		}
 
 		public static void QueueStart(Component c) { s_PendingStarts.Add(c); }
@@ -295,6 +298,11 @@ namespace UnityEngine.StandIn
 				Scheduler.Tick(false);
 				CallAll(s_Updatables, "LateUpdate");
 				Scheduler.Tick(true);
+				if (s_GUIs.Count > 0)
+				{
+					Event.BeginPass();
+					CallAll(s_GUIs, "OnGUI");
+				}
 				ProcessDestroys();
 				Devices.EndFrame();
 			}
@@ -324,6 +332,7 @@ namespace UnityEngine.StandIn
 			}
 			s_Updatables.Clear();
 			s_FixedUpdatables.Clear();
+			s_GUIs.Clear();
 			s_PendingStarts.Clear();
 			s_PendingDestroys.Clear();
 			Scheduler.Reset();

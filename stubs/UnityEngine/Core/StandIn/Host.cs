@@ -29,6 +29,9 @@ namespace UnityEngine.StandIn
 			set { s_ResourceRoots = value; }
 		}
 
+		// Texts the last immediate-mode GUI pass drew (labels, buttons), in order.
+		public static readonly List<string> GuiTexts = new List<string>();
+
 		// True once Application.Quit was called.
 		public static bool QuitRequested { get { return Application.s_QuitRequested; } }
 

@@ -1,5 +1,7 @@
 // Stand-in for UnityEngine.Event and UnityEngine.EventType (Unity engine): the immediate-mode GUI event; the stand-in
-// runs no GUI passes, so the current event is a Layout event with no key.
+// runs one GUI pass a frame: a KeyDown event for a key the host pressed (Devices), else Repaint.
+using System.Linq;
+
 namespace UnityEngine
 {
 	public sealed class Event
@@ -14,6 +16,14 @@ namespace UnityEngine
 		public Vector2 mousePosition { get; set; }
 
 		public void Use() { type = EventType.Used; }
+
+		internal static void BeginPass()
+		{
+			KeyCode key = StandIn.Devices.Down.FirstOrDefault(k => k < KeyCode.Mouse0);
+			_current.type = key != KeyCode.None ? EventType.KeyDown : EventType.Repaint;
+			_current.keyCode = key;
+			StandIn.Host.GuiTexts.Clear();
+		}
 	}
 
 	public enum EventType

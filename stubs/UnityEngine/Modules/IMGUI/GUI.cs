@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.GUI (Unity engine): immediate-mode GUI calls draw nothing; buttons are never pressed and
-// text fields return their text.
+// Stand-in for UnityEngine.GUI (Unity engine): immediate-mode GUI calls draw nothing (Host.GuiTexts keeps the pass's
+// texts); a button is pressed by Devices.PressGuiButton, a text field gets the typed text (Input.inputString).
 namespace UnityEngine
 {
 	public static class GUI
@@ -25,12 +25,12 @@ namespace UnityEngine
 			set { _skin = value; }
 		}
 
-		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
-		public static bool Button(Rect position, string text) { return false; }
-		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
-		public static string TextField(Rect position, string text) { return text; }
-		public static string TextField(Rect position, string text, GUIStyle style) { return text; }
+		public static void Label(Rect position, string text) { StandIn.Host.GuiTexts.Add(text); }
+		public static void Label(Rect position, string text, GUIStyle style) { Label(position, text); }
+		public static bool Button(Rect position, string text) { Label(position, text); return StandIn.Devices.TakeGuiButton(text); }
+		public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, text); }
+		public static string TextField(Rect position, string text) { return text + Input.inputString; }
+		public static string TextField(Rect position, string text, GUIStyle style) { return TextField(position, text); }
 		public static void SetNextControlName(string name) { }
 		public static void FocusControl(string name) { }
 		public static string GetNameOfFocusedControl() { return ""; }

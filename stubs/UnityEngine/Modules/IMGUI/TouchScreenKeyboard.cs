@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.TouchScreenKeyboard (Unity engine): the on-screen keyboard of a phone; here it keeps its text
-// and is never shown.
+// Stand-in for UnityEngine.TouchScreenKeyboard (Unity engine): the on-screen keyboard of a phone; here it keeps its text;
+// it is shown (active) while the host types (Devices.Type) until the game hides it.
 namespace UnityEngine
 {
 	public class TouchScreenKeyboard
@@ -7,7 +7,7 @@ namespace UnityEngine
 		public enum Status { Visible = 0, Done = 1, Canceled = 2, LostFocus = 3 }
 
 		public string text { get; set; } = "";
-		public bool active { get; set; }
+		public bool active { get { return StandIn.Devices.KeyboardShown; } set { StandIn.Devices.KeyboardShown = value; } }
 		public bool done { get { return status == Status.Done; } }
 		public bool wasCanceled { get { return status == Status.Canceled; } }
 		public Status status { get; set; } = Status.LostFocus;

@@ -13,6 +13,8 @@ namespace UnityEngine.StandIn
 		private static readonly HashSet<KeyCode> _releaseAtEndOfFrame = new HashSet<KeyCode>();
 		private static readonly List<Touch> _touches = new List<Touch>();
 		private static string _microphoneWav;
+		private static string _typed = "";
+		private static string _guiButton;
 
 		// The WAV file the stand-in Microphone hears (null: silence). Setting it (even to the same file) makes a
 		// running recording hear that file from the current moment.
@@ -62,6 +64,19 @@ namespace UnityEngine.StandIn
 			PressKey(KeyCode.Mouse0 + button);
 		}
 
+		// Text typed on the on-screen keyboard (shown while typing): Input.inputString and the focused GUI text field
+		// get it in the next frame.
+		public static void Type(string text)
+		{
+			_typed += text;
+			KeyboardShown = true;
+		}
+
+		// A press of the immediate-mode GUI button with this label: GUI.Button returns true for it in the next GUI pass.
+		public static void PressGuiButton(string label) { _guiButton = label; }
+
+		public static bool KeyboardShown { get; set; }
+
 		// A one-finger tap: phase Began in the next frame, Ended in the frame after.
 		public static void Tap(Vector2 screenPosition)
 		{
@@ -79,6 +94,8 @@ namespace UnityEngine.StandIn
 		{
 			_down.Clear();
 			_up.Clear();
+			_typed = "";
+			_guiButton = null;
 			foreach (KeyCode key in _releaseAtEndOfFrame)
 			{
 				_held.Remove(key);
@@ -109,6 +126,9 @@ namespace UnityEngine.StandIn
 			_touches.Clear();
 			_microphoneWav = null;
 			MicrophoneWavVersion++;
+			_typed = "";
+			_guiButton = null;
+			KeyboardShown = false;
 			MousePosition = Vector3.zero;
 		}
 
@@ -117,5 +137,15 @@ namespace UnityEngine.StandIn
 		internal static bool IsUp(KeyCode key) { return _up.Contains(key); }
 		internal static bool AnyHeld { get { return _held.Count > 0; } }
 		internal static bool AnyDown { get { return _down.Count > 0; } }
+		internal static string Typed { get { return _typed; } }
+		internal static IEnumerable<KeyCode> Down { get { return _down; } }
+
+		// True once for the pressed GUI button's label.
+		internal static bool TakeGuiButton(string label)
+		{
+			if (label == null || label != _guiButton) return false;
+			_guiButton = null;
+			return true;
+		}
 	}
 }

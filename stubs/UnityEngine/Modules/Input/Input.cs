@@ -10,6 +10,7 @@ namespace UnityEngine
 		public static bool multiTouchEnabled { get; set; } = true;
 		public static bool anyKey { get { return StandIn.Devices.AnyHeld; } }
 		public static bool anyKeyDown { get { return StandIn.Devices.AnyDown; } }
+		public static string inputString { get { return StandIn.Devices.Typed; } }
 
 		public static int touchCount { get { return StandIn.Devices.Touches.Count; } }
 
