@@ -4,6 +4,6 @@ namespace Dramevio.PreSchool
     {
         Processed,
         Failed,
-        Success
+        Success = Processed // IAPWidget's name for the paid result that IAPFlow calls Processed
     }
 }
