@@ -1,7 +1,13 @@
-// H1/H8: the dashboard's data as DashboardRoot asks for it (UserDashboardDataReceiver), computed by the server stand-in (needs it, via http_proxy).
+// H1, H2, H6, H8: the dashboard's data as DashboardRoot asks for it (UserDashboardDataReceiver), computed by the server stand-in (needs it,
+// via http_proxy), and the dashboard window redrawn from it on each filter change.
 using System;
+using System.Collections.Generic;
+using Dramevio.Common.Dashboard;
+using Dramevio.Common.DataManagment;
 using Dramevio.Common.DataManagment.Receivers;
 using Dramevio.Core;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 public class DashboardDataTests
@@ -24,6 +30,42 @@ public class DashboardDataTests
 			Assert.Equal(7, data.summary.attendance.periodOfLearning);
 			Assert.Equal(AppSettings.Instance.AuthSettings.UserID, data.ranking.byTotalPoints.values["1"].userId);
 			Assert.Contains(AppSettings.Instance.AuthSettings.UserID, receiver.RequestResult.users.Keys);
+		}
+	}
+
+	static string Text(string path)
+	{
+		return Host.FindAnyByName(path).GetComponent<Text>().text;
+	}
+
+	// The dashboard as its opener shows it (today's data, then the window), then the time and package filters.
+	[Fact]
+	public void DashboardRedrawsEachFilterFromTheServersAnswer()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			AccountFlow.SignInDemo(game);
+			var receiver = new UserDashboardDataReceiver(null, null, "all", "all");
+			CoroutinesManager.Async(AppDataProvider.Load(new List<IReceiver> { receiver }, DataLoadingType.Async));
+			game.Do("wait 2");
+			DashboardRoot dashboard = AccountFlow.Show<DashboardRoot>();
+			dashboard.Init(receiver.RequestResult);
+			game.Do("wait 2");
+
+			game.Do("click AttendanceTab");
+			string today = Text("Attendance/LearningDays");
+			game.Do("click Week");
+			game.Do("wait 2");
+			Assert.NotEqual(today, Text("Attendance/LearningDays"));
+
+			game.Do("click ProgressTab");
+			string allPackages = Text("Progress/Package");
+			game.Do("click PackageButton");
+			game.Do("click package_1");
+			game.Do("click OkButton");
+			game.Do("wait 2");
+			Assert.NotEqual(allPackages, Text("Progress/Package"));
+			Assert.Equal("101", dashboard.selectedPackageID);
 		}
 	}
 }

@@ -1,9 +1,10 @@
-// I1, I3: store purchase on the billing stand-in and licence-key activation, against the game server stand-in (needs it).
+// I1, I2, I3, I4: store purchase on the billing stand-in, licence-key activation and its package rows, against the game server stand-in (needs it).
 using System.Collections.Generic;
 using Dramevio.PreSchool;
 using Dramevio.PreSchool.UI;
 using UnityEngine;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 public class PurchaseAndLicenceTests
@@ -53,6 +54,33 @@ public class PurchaseAndLicenceTests
 		}
 	}
 
+	// The old flow (IAPFlow): payment options from the server, order, a paid store purchase goes on to PayResult, which the server refuses.
+	[Fact]
+	public void PaidPurchaseOfTheOldFlowAsksThePaymentResultAndShowsTheRefusal()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			AccountFlow.StartMainMenu(game, "1001");
+			var log = new List<string>();
+			Application.logMessageReceived += (text, stack, type) => log.Add(text);
+			Billing.Store.AnswerPaid = true;
+			try
+			{
+				bool succeeded = false;
+				CoroutinesManager.Async(IAPFlow.BuyPackage("101", () => succeeded = true));
+				game.Do("wait 3");
+
+				Assert.Contains("ShowResult - Fail", log);
+				Assert.False(succeeded);
+				AccountFlow.AssertShows(game, "iap_purchase_fail");
+			}
+			finally
+			{
+				Billing.Store.AnswerPaid = false;
+			}
+		}
+	}
+
 	[Fact]
 	public void LicenceKeyIsRefused()
 	{
@@ -67,6 +95,26 @@ public class PurchaseAndLicenceTests
 
 			Assert.IsType<Dialog>(App.Instance.WindowManager.LastWindowInStack);
 			AccountFlow.AssertShows(game, "activate_license_error_license_not_exist");
+		}
+	}
+
+	[Fact]
+	public void PackageRowsShowTheAddedDaysAndTakeOnlyTheKeysNumberOfPackages()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			AccountFlow.StartMainMenu(game, "1001");
+			var widget = AccountFlow.Show<ActivateSeveralPackagesWidget>();
+			widget.Init("ABCD-1234", new List<ActivateSeveralPackagesWidget.PackagePurchaseData> { new ActivateSeveralPackagesWidget.PackagePurchaseData("101", 30), new ActivateSeveralPackagesWidget.PackagePurchaseData("102", 30) }, 1);
+			game.Do("click Row(Clone)");
+			ActivatePackageController[] rows = widget.GetComponentsInChildren<ActivatePackageController>();
+
+			Assert.Equal(ActivatePackageController.State.Selected, rows[0].GetState());
+			Assert.False(rows[1].GetComponent<Button>().enabled);
+			AccountFlow.AssertShows(game, "\"+ 30 ");
+			game.Do("click ActivateButton");
+			game.Do("wait 2");
+			AccountFlow.AssertShows(game, "activate_license_error");
 		}
 	}
 }
