@@ -1,4 +1,4 @@
-// H1, H2, H6, H8: the dashboard's data as DashboardRoot asks for it (UserDashboardDataReceiver), computed by the server stand-in (needs it,
+// H1-H8: the dashboard's data as DashboardRoot asks for it (UserDashboardDataReceiver), computed by the server stand-in (needs it,
 // via http_proxy), and the dashboard window redrawn from it on each filter change.
 using System;
 using System.Collections.Generic;
@@ -51,12 +51,21 @@ public class DashboardDataTests
 			DashboardRoot dashboard = AccountFlow.Show<DashboardRoot>();
 			dashboard.Init(receiver.RequestResult);
 			game.Do("wait 2");
+			Assert.Equal("1", Text("Summary/RankByPoints"));
 
 			game.Do("click AttendanceTab");
 			string today = Text("Attendance/LearningDays");
 			game.Do("click Week");
 			game.Do("wait 2");
 			Assert.NotEqual(today, Text("Attendance/LearningDays"));
+
+			game.Do("click CustomRange");
+			game.Do("click Left");
+			game.Do("click D10");
+			game.Do("click D12");
+			game.Do("click ConfirmButton");
+			game.Do("wait 2");
+			Assert.Contains("/3", Text("Attendance/LearningDays"));
 
 			game.Do("click ProgressTab");
 			string allPackages = Text("Progress/Package");
@@ -66,6 +75,12 @@ public class DashboardDataTests
 			game.Do("wait 2");
 			Assert.NotEqual(allPackages, Text("Progress/Package"));
 			Assert.Equal("101", dashboard.selectedPackageID);
+
+			game.Do("click SpeakingTab");
+			game.Do("click DifficultyButton");
+			game.Do("click Hard");
+			game.Do("click SubmitButton");
+			Assert.Equal(AppSettings.ASRDifficulty.Hard, AppSettings.Instance.UserSettings.ASRDifficultyLevel);
 		}
 	}
 }
