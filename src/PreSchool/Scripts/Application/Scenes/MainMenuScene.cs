@@ -69,7 +69,7 @@ namespace Dramevio.PreSchool
             Windows.ClearWindowStack();
             AssignUserName();
             if (newUser)
-                Windows.ShowWindow(Windows.WindowUserInfoDialog);
+                UserInformationDialogue.ShowNicknameEdit();
         }
 
         public void AssignUserName()
