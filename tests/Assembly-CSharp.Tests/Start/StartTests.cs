@@ -1,5 +1,5 @@
 // A1-A4, A9, A10, B1-B4, B7, B8, B16: the program's start from LoadMainMenuScene to the main menu against the server stand-in
-// (first start with the region selector, a restart, a refused start), the window stack and the sign-up's nickname step.
+// (first start with the region selector, a restart, a refused start), the window stack with the back key and the sign-up's nickname step.
 using System.Collections.Generic;
 using Dramevio.Common.Localization;
 using Dramevio.Common.Requests.Core;
@@ -101,7 +101,8 @@ public class StartTests
 			game.Do("click UsernameButton");
 			game.Do("click ForgotButton");
 			Assert.IsType<ForgotPassWindow>(windows.LastWindowInStack);
-			game.Do("click WindowForgotPassword/_closeButton");
+			Devices.PressKey(KeyCode.Escape);
+			game.Do("wait 0.1");
 			Assert.True(windows.WindowEnterLogin.gameObject.activeSelf);
 			Assert.Same(windows.WindowEnterLogin, windows.LastWindowInStack);
 			game.Do("click WindowEnterLogin/_closeButton");
