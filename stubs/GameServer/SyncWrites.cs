@@ -103,7 +103,7 @@ namespace GameServer
 				{
 					if (!d.Wallets.TryGetValue(call.UserId, out var wallet)) d.Wallets[call.UserId] = wallet = new Dictionary<string, int>();
 					wallet.TryGetValue(type.ToString(), out var balance);
-					if (_state.FindUser(call.UserId) == null)
+					if (_state.FindUser(call.UserId) == null && call.UserId != "0") // "0": the game's user before sign-in (SyncRequestHost)
 						Error(answer, 3, "unknown user");
 					else if (!string.Equals(expected, Content.Str(rec, "checksum"), StringComparison.OrdinalIgnoreCase))
 						Error(answer, 2, "bad checksum");
