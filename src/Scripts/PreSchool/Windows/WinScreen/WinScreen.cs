@@ -55,6 +55,7 @@ namespace Dramevio.PreSchool.BestResults {
 
             _title.text = LocalizationManager.GetString("packages", "topicName" + App.Instance.MapModel.GetTopicByLessonId(_lessonId).Id);
             _onFinish = onFinish;
+            OnHide = () => { OnDestroy(); _onFinish = null; }; // the window manager keeps the window: it finishes on hiding
             if (_outroJson != null && _outroJson.resultTeachables != null && _outroJson.resultTeachables.Count > 0) {
                 _averageScore.text = LocalizationManager.GetString("talkingPetsUI", "best_results_average_score") + " " + _outroJson.outroscore;
 
