@@ -4,7 +4,10 @@ using Dramevio.Common.DataManagment;
 using Dramevio.Core;
 using Dramevio.PreSchool;
 using Dramevio.PreSchool.Network;
+using CrazyMinnow.SALSA;
 using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -63,6 +66,33 @@ public class LessonTests
 			game.Do("tap dog");
 			game.Do("wait 2");
 			Assert.True(lesson.GetSuccessOnWord("40002"));
+		}
+	}
+
+	// E6/E7/E11/E12: the finger points at the tutorial word; tapped, it shows its bubble and its accepted mark, then the fox says the tutorial's last phrase.
+	[Fact]
+	public void TutorialWordGetsFingerBubbleMarkAndFoxPhrase()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			OpenTapListenLesson(game);
+			Assert.NotNull(Object.FindObjectOfType<TapFinger>());
+			game.Do("tap cat");
+			List<string> seen = new List<string>();
+			for (int i = 0; i < 200; i++)
+			{
+				Host.Frame();
+				foreach (UBubble bubble in Object.FindObjectsOfType<UBubble>())
+					seen.Add(bubble.GetComponentInChildren<Text>().text);
+				if (Host.FindAnyByName("state_accept(Clone)") != null)
+					seen.Add("accepted");
+				System.Threading.Thread.Sleep(10);
+			}
+
+			Assert.Null(Object.FindObjectOfType<TapFinger>());
+			Assert.Contains("cat", seen);
+			Assert.Contains("accepted", seen);
+			Assert.Equal("tutorialtaplistenfinish", Object.FindObjectOfType<Salsa3D>().audioClip.name);
 		}
 	}
 

@@ -71,7 +71,7 @@ namespace UnityEngine
 		public AudioClip GetAudioClip() { return GetAudioClip(true, false); }
 		public AudioClip GetAudioClip(bool threeD) { return GetAudioClip(threeD, false); }
 
-		// WAV data is decoded; other formats give an empty clip named after the URL.
+		// WAV data is decoded; MP3 gives a silent clip as long as its frames; other formats an empty clip named after the URL.
 		public AudioClip GetAudioClip(bool threeD, bool stream)
 		{
 			byte[] data = bytes;
@@ -87,10 +87,26 @@ namespace UnityEngine
 			}
 			catch (Exception)
 			{
-				AudioClip clip = new AudioClip();
+				AudioClip clip = Mp3(data, name) ?? new AudioClip();
 				clip.name = name;
 				return clip;
 			}
+		}
+
+		// MPEG-1 Layer III frames (1152 samples each), counted from their headers.
+		private static AudioClip Mp3(byte[] data, string name)
+		{
+			int[] kbps = { 0, 32, 40, 48, 56, 64, 80, 96, 112, 128, 160, 192, 224, 256, 320 };
+			int[] rates = { 44100, 48000, 32000 };
+			int frames = 0, rate = 0;
+			for (int i = 0; data != null && i + 4 <= data.Length && data[i] == 0xFF && (data[i + 1] & 0xFE) == 0xFA; frames++)
+			{
+				int b = data[i + 2] >> 4, r = (data[i + 2] >> 2) & 3;
+				if (b == 0 || b == 15 || r == 3) break;
+				rate = rates[r];
+				i += 144000 * kbps[b] / rate + ((data[i + 2] >> 1) & 1);
+			}
+			return frames == 0 ? null : AudioClip.Create(name, frames * 1152, 1, rate, false);
 		}
 
 		public void Dispose() { }
