@@ -6,6 +6,7 @@ using Dramevio.PreSchool;
 using Dramevio.PreSchool.Network;
 using CrazyMinnow.SALSA;
 using UnityEngine;
+using UnityEngine.Playables;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -15,15 +16,20 @@ public class LessonTests
 {
 	private static LessonTapListen OpenTapListenLesson(GameFixture game)
 	{
+		return (LessonTapListen)OpenLesson(game, "30014");
+	}
+
+	private static BaseLesson OpenLesson(GameFixture game, string lessonId)
+	{
 		AppSettings.Instance.SPID = "1001";
 		game.Player.Open(PlayerHost.StartScene);
 		game.Do("wait 6");
 		UnitySingleton<CoroutinesManager>.Instance.StartCoroutine(AppDataProvider.Load(new List<IReceiver> { new TopicReceiver(new List<string> { "2001" }) }, DataLoadingType.Default));
 		game.Do("wait 2");
-		NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = "30014", TopicId = "2001" });
+		NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = lessonId, TopicId = "2001" });
 		game.Do("wait 8");
 		Time.timeScale = 4f;
-		return Object.FindObjectOfType<LessonTapListen>();
+		return Object.FindObjectOfType<BaseLesson>();
 	}
 
 	// F1/E2/E5: each tapped word scores full points; after the last one the tablet closes the lesson as passed.
@@ -93,6 +99,27 @@ public class LessonTests
 			Assert.Contains("cat", seen);
 			Assert.Contains("accepted", seen);
 			Assert.Equal("tutorialtaplistenfinish", Object.FindObjectOfType<Salsa3D>().audioClip.name);
+		}
+	}
+
+	// F1 (animated version): the asset set's own scene plays each tapped word's timeline; all three pass the lesson.
+	[Fact]
+	public void AnimatedSentenceLessonPlaysEachWordsTimeline()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			LessonAnimatedTapListen lesson = (LessonAnimatedTapListen)OpenLesson(game, "30015");
+			int played = 0;
+			foreach (PlayableDirector director in Object.FindObjectsOfType<PlayableDirector>())
+				director.played += d => played++;
+			foreach (string word in new[] { "cat", "dog", "fish" })
+			{
+				game.Do("tap " + word);
+				game.Do("wait 3");
+			}
+
+			Assert.Equal(3, played);
+			Assert.True(lesson.GetPreparedResult().Passed);
 		}
 	}
 

@@ -54,10 +54,11 @@ namespace Dramevio.PreSchool
             }
 
             TopicLesson lesson = Lesson;
-            Instantiate(Resources.Load<GameObject>(LESSONS_PATH + lesson.IntMode));
+            // The asset set's own scene ("<AssetSet>_<IntMode>", as the resource manifest keys it) holding the words' objects, else the IntMode's.
+            GameObject scene = Instantiate(Resources.Load<GameObject>(LESSONS_PATH + AssetSet + "_" + IntMode) ?? Resources.Load<GameObject>(LESSONS_PATH + lesson.IntMode));
             MapModel model = App.Instance.MapModel;
             InteractiveObject[] objects = model.GetWordsForLesson(LessonID)
-                .Select(wordId => new InteractiveObject(wordId, model.WordsList[wordId], new GameObject(model.WordsList[wordId].Title, typeof(BoxCollider))))
+                .Select(wordId => new InteractiveObject(wordId, model.WordsList[wordId], scene.transform.Find(model.WordsList[wordId].Title)?.gameObject ?? new GameObject(model.WordsList[wordId].Title, typeof(BoxCollider))))
                 .ToArray();
             var lessonParams = new LessonParams
             {
