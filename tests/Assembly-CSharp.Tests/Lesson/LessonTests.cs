@@ -10,6 +10,7 @@ using UnityEngine.Playables;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
+using Preschool.Zoomer;
 using Xunit;
 
 public class LessonTests
@@ -120,6 +121,28 @@ public class LessonTests
 
 			Assert.Equal(3, played);
 			Assert.True(lesson.GetPreparedResult().Passed);
+		}
+	}
+
+	// E13: the zoomer, made in a tap-and-repeat lesson as its zoomer mode makes it, shows a copy of a word's object with its title and mic, and takes them away.
+	[Fact]
+	public void ZoomerShowsTheWordWithTitleAndMic()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			OpenLesson(game, "30002");
+			Zoomer zoomer = Zoomer.CreateInstance();
+			zoomer.SetContents(Host.FindAnyByName("cat"));
+			zoomer.SetTitle("cat");
+			Mic mic = zoomer.ShowMic();
+			game.Do("wait 1");
+			Assert.Equal("cat", zoomer.GetComponentInChildren<TransformInZoomer>().name.Replace("(Clone)", ""));
+			Assert.Equal("cat", Object.FindObjectOfType<ZoomerTitle>().Text);
+			Assert.True(mic.gameObject.activeInHierarchy);
+
+			Object.Destroy(zoomer.gameObject);
+			game.Do("wait 1");
+			Assert.Null(Object.FindObjectOfType<ZoomerTitle>());
 		}
 	}
 
