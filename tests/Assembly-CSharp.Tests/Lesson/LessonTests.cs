@@ -1,16 +1,16 @@
-// E1-E5, E10, F1: a tap-and-listen lesson opened as lesson select opens it (its topic loaded, then "lesson_scene"), run through its scenario.
+// E1-E7, E10-E13, F1: lessons opened as lesson select opens them (their topic loaded, then "lesson_scene"), run through their scenario.
 using System.Collections.Generic;
+using CrazyMinnow.SALSA;
 using Dramevio.Common.DataManagment;
 using Dramevio.Core;
 using Dramevio.PreSchool;
 using Dramevio.PreSchool.Network;
-using CrazyMinnow.SALSA;
+using Preschool.Zoomer;
 using UnityEngine;
 using UnityEngine.Playables;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
-using Preschool.Zoomer;
 using Xunit;
 
 public class LessonTests
@@ -88,12 +88,11 @@ public class LessonTests
 			List<string> seen = new List<string>();
 			for (int i = 0; i < 200; i++)
 			{
-				Host.Frame();
+				Host.Run(0.01f);
 				foreach (UBubble bubble in Object.FindObjectsOfType<UBubble>())
 					seen.Add(bubble.GetComponentInChildren<Text>().text);
 				if (Host.FindAnyByName("state_accept(Clone)") != null)
 					seen.Add("accepted");
-				System.Threading.Thread.Sleep(10);
 			}
 
 			Assert.Null(Object.FindObjectOfType<TapFinger>());
