@@ -594,9 +594,9 @@ namespace Dramevio.PreSchool
 			ResetLessonStateAndElements();
 			foreach (var obj in UnDoneObjects)
 			{
-				obj.Success = true;
+				obj.Success = win;
 				obj.BestPoints = win ? MaxPointsPerWord : 0;
-				_attemptData.Add(new AttemptData(obj.WordID, obj.ASRGrammar, 100, DorneRen.ASRResultUtils.GetASRResult(100, CutoffScores, ASRDifficulty), 1, true, string.Empty));
+				_attemptData.Add(new AttemptData(obj.WordID, obj.ASRGrammar, win ? 100 : 0, DorneRen.ASRResultUtils.GetASRResult(win ? 100 : 0, CutoffScores, ASRDifficulty), 1, win, string.Empty));
 			}
 			Complete();
 			Finish();
