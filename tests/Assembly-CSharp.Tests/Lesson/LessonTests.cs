@@ -1,26 +1,36 @@
-// E1-E5, E10, F1: a tap-and-listen lesson opened as lesson select opens it (its topic loaded, then "lesson_scene"), run through its scenario.
+// E1-E7, E10-E13, F1: lessons opened as lesson select opens them (their topic loaded, then "lesson_scene"), run through their scenario.
 using System.Collections.Generic;
+using CrazyMinnow.SALSA;
 using Dramevio.Common.DataManagment;
 using Dramevio.Core;
 using Dramevio.PreSchool;
 using Dramevio.PreSchool.Network;
+using Preschool.Zoomer;
 using UnityEngine;
+using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 public class LessonTests
 {
 	private static LessonTapListen OpenTapListenLesson(GameFixture game)
 	{
+		return (LessonTapListen)OpenLesson(game, "30014");
+	}
+
+	private static BaseLesson OpenLesson(GameFixture game, string lessonId)
+	{
 		AppSettings.Instance.SPID = "1001";
 		game.Player.Open(PlayerHost.StartScene);
 		game.Do("wait 6");
 		UnitySingleton<CoroutinesManager>.Instance.StartCoroutine(AppDataProvider.Load(new List<IReceiver> { new TopicReceiver(new List<string> { "2001" }) }, DataLoadingType.Default));
 		game.Do("wait 2");
-		NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = "30014", TopicId = "2001" });
+		NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = lessonId, TopicId = "2001" });
 		game.Do("wait 8");
 		Time.timeScale = 4f;
-		return Object.FindObjectOfType<LessonTapListen>();
+		return Object.FindObjectOfType<BaseLesson>();
 	}
 
 	// F1/E2/E5: each tapped word scores full points; after the last one the tablet closes the lesson as passed.
@@ -63,6 +73,75 @@ public class LessonTests
 			game.Do("tap dog");
 			game.Do("wait 2");
 			Assert.True(lesson.GetSuccessOnWord("40002"));
+		}
+	}
+
+	// E6/E7/E11/E12: the finger points at the tutorial word; tapped, it shows its bubble and its accepted mark, then the fox says the tutorial's last phrase.
+	[Fact]
+	public void TutorialWordGetsFingerBubbleMarkAndFoxPhrase()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			OpenTapListenLesson(game);
+			Assert.NotNull(Object.FindObjectOfType<TapFinger>());
+			game.Do("tap cat");
+			List<string> seen = new List<string>();
+			for (int i = 0; i < 200; i++)
+			{
+				Host.Run(0.01f);
+				foreach (UBubble bubble in Object.FindObjectsOfType<UBubble>())
+					seen.Add(bubble.GetComponentInChildren<Text>().text);
+				if (Host.FindAnyByName("state_accept(Clone)") != null)
+					seen.Add("accepted");
+			}
+
+			Assert.Null(Object.FindObjectOfType<TapFinger>());
+			Assert.Contains("cat", seen);
+			Assert.Contains("accepted", seen);
+			Assert.Equal("tutorialtaplistenfinish", Object.FindObjectOfType<Salsa3D>().audioClip.name);
+		}
+	}
+
+	// F1 (animated version): the asset set's own scene plays each tapped word's timeline; all three pass the lesson.
+	[Fact]
+	public void AnimatedSentenceLessonPlaysEachWordsTimeline()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			LessonAnimatedTapListen lesson = (LessonAnimatedTapListen)OpenLesson(game, "30015");
+			int played = 0;
+			foreach (PlayableDirector director in Object.FindObjectsOfType<PlayableDirector>())
+				director.played += d => played++;
+			foreach (string word in new[] { "cat", "dog", "fish" })
+			{
+				game.Do("tap " + word);
+				game.Do("wait 3");
+			}
+
+			Assert.Equal(3, played);
+			Assert.True(lesson.GetPreparedResult().Passed);
+		}
+	}
+
+	// E13: the zoomer, made in a tap-and-repeat lesson as its zoomer mode makes it, shows a copy of a word's object with its title and mic, and takes them away.
+	[Fact]
+	public void ZoomerShowsTheWordWithTitleAndMic()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			OpenLesson(game, "30002");
+			Zoomer zoomer = Zoomer.CreateInstance();
+			zoomer.SetContents(Host.FindAnyByName("cat"));
+			zoomer.SetTitle("cat");
+			Mic mic = zoomer.ShowMic();
+			game.Do("wait 1");
+			Assert.Equal("cat", zoomer.GetComponentInChildren<TransformInZoomer>().name.Replace("(Clone)", ""));
+			Assert.Equal("cat", Object.FindObjectOfType<ZoomerTitle>().Text);
+			Assert.True(mic.gameObject.activeInHierarchy);
+
+			Object.Destroy(zoomer.gameObject);
+			game.Do("wait 1");
+			Assert.Null(Object.FindObjectOfType<ZoomerTitle>());
 		}
 	}
 
