@@ -1,0 +1,47 @@
+// F25-F28: the dance, cartoon, song and AR lessons of topic 2004, opened as lesson select opens them, played to their end.
+using System.Collections.Generic;
+using Dramevio.Common.DataManagment;
+using Dramevio.Core;
+using Dramevio.PreSchool;
+using Dramevio.PreSchool.Network;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class MediaLessonTests
+{
+	static void OpenLesson(GameFixture game, string lessonId, string topicId = "2004")
+	{
+		AccountFlow.SignInDemo(game);
+		UnitySingleton<CoroutinesManager>.Instance.StartCoroutine(AppDataProvider.Load(new List<IReceiver> { new TopicReceiver(new List<string> { topicId }) }, DataLoadingType.Default));
+		game.Do("wait 2");
+		NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = lessonId, TopicId = topicId });
+		game.Do("wait 4");
+	}
+
+	static void WaitForLessonSelect(GameFixture game, int seconds)
+	{
+		for (int i = 0; i < seconds * 2 && SceneManager.GetActiveScene().name != "lesson_select_scene"; i++)
+			game.Do("wait 0.5");
+		Assert.Equal("lesson_select_scene", SceneManager.GetActiveScene().name);
+	}
+
+	// F25: the coin is tapped in each round; after the 15th and the final tap the lesson passes with all its words.
+	[Fact]
+	public void DanceIsPlayedThroughItsCoinTaps()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			OpenLesson(game, "30013");
+			Time.timeScale = 2.5f;
+			for (int i = 0; i < 800 && SceneManager.GetActiveScene().name == "lesson_scene"; i++)
+			{
+				game.Do("tap Coin");
+				game.Do("tap FinalFade");
+				game.Do("wait 0.2");
+			}
+			WaitForLessonSelect(game, 10);
+			Assert.True(App.Instance.MapModel.GetLesson("30013").isPassed);
+		}
+	}
+}
