@@ -16,7 +16,6 @@ public class MediaLessonTests
 		UnitySingleton<CoroutinesManager>.Instance.StartCoroutine(AppDataProvider.Load(new List<IReceiver> { new TopicReceiver(new List<string> { topicId }) }, DataLoadingType.Default));
 		game.Do("wait 2");
 		NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = lessonId, TopicId = topicId });
-		game.Do("wait 4");
 	}
 
 	static void WaitForLessonSelect(GameFixture game, int seconds)
@@ -24,6 +23,7 @@ public class MediaLessonTests
 		for (int i = 0; i < seconds * 2 && SceneManager.GetActiveScene().name != "lesson_select_scene"; i++)
 			game.Do("wait 0.5");
 		Assert.Equal("lesson_select_scene", SceneManager.GetActiveScene().name);
+		game.Do("wait 3");
 	}
 
 	// F25: the coin is tapped in each round; after the 15th and the final tap the lesson passes with all its words.
@@ -33,6 +33,7 @@ public class MediaLessonTests
 		using (GameFixture game = new GameFixture())
 		{
 			OpenLesson(game, "30013");
+			game.Do("wait 4");
 			Time.timeScale = 2.5f;
 			for (int i = 0; i < 800 && SceneManager.GetActiveScene().name == "lesson_scene"; i++)
 			{
@@ -42,6 +43,28 @@ public class MediaLessonTests
 			}
 			WaitForLessonSelect(game, 10);
 			Assert.True(App.Instance.MapModel.GetLesson("30013").isPassed);
+		}
+	}
+
+	// F26: the cartoon and the song play their server video with its subtitles, then credit every word.
+	[Theory]
+	[InlineData("30012", "and a dog")]
+	[InlineData("30011", "and bananas")]
+	public void VideoLessonPlaysWithSubtitlesAndPasses(string lessonId, string line)
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			OpenLesson(game, lessonId);
+			bool shown = false;
+			for (int i = 0; i < 80 && SceneManager.GetActiveScene().name != "lesson_select_scene"; i++)
+			{
+				game.Do("wait 0.1");
+				GameObject subtitles = GameObject.Find("Subtitles");
+				shown |= subtitles != null && System.Text.RegularExpressions.Regex.Replace(subtitles.GetComponent<UnityEngine.UI.Text>().text, "<[^>]*>", "") == line;
+			}
+			WaitForLessonSelect(game, 10);
+			Assert.True(shown);
+			Assert.True(App.Instance.MapModel.GetLesson(lessonId).isPassed);
 		}
 	}
 }
