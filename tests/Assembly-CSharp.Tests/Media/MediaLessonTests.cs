@@ -67,4 +67,48 @@ public class MediaLessonTests
 			Assert.True(App.Instance.MapModel.GetLesson(lessonId).isPassed);
 		}
 	}
+
+	// F27 with AR: nothing dances until the ground is tapped; the animal is placed there and dances to the lesson's end.
+	[Fact]
+	public void ArDanceStartsOnAGroundTap()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			AppSettings.Instance.AR.Supported = true;
+			OpenLesson(game, "30050", "2002");
+			game.Do("wait 4");
+			Transform animal = InteractiveObjectsList.Instance.transform;
+			Assert.False(animal.gameObject.activeSelf);
+			game.Do("tap PlaneFinder");
+			Assert.True(animal.gameObject.activeSelf);
+			Assert.Equal(GameObject.Find("GroundPlaneStage").transform, animal.parent);
+			Time.timeScale = 2.5f;
+			WaitForLessonSelect(game, 80);
+			AppSettings.Instance.AR.Supported = false;
+			Assert.True(App.Instance.MapModel.GetLesson("30050").isPassed);
+		}
+	}
+
+	// F28 without AR: the fox sits on its background; an emotion button plays that word with its subtitle; back ends it as won.
+	[Fact]
+	public void EmotionButtonShowsItsWordAndBackWins()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			OpenLesson(game, "30051", "2002");
+			game.Do("wait 4");
+			game.Do("click sad");
+			bool shown = false;
+			for (int i = 0; i < 30 && !shown; i++)
+			{
+				game.Do("wait 0.02");
+				GameObject subtitles = GameObject.Find("Subtitles");
+				shown = subtitles != null && System.Text.RegularExpressions.Regex.Replace(subtitles.GetComponent<UnityEngine.UI.Text>().text, "<[^>]*>", "") == "I am sad.";
+			}
+			Assert.True(shown);
+			game.Do("click Back");
+			WaitForLessonSelect(game, 10);
+			Assert.True(App.Instance.MapModel.GetLesson("30051").isPassed);
+		}
+	}
 }

@@ -68,7 +68,7 @@ namespace Dramevio.PreSchool
                 cutoffScores = lesson.CutoffScores.Split(',').Select(int.Parse).ToArray()
             };
 
-            _localUIObjects.LeftButtonPanel.OnButtonBack += NewScenario.Instance.CancelCurrentLesson;
+            _localUIObjects.LeftButtonPanel.OnButtonBack += NewScenario.Instance.WinOnCancel ? (System.Action)NewScenario.Instance.ForceComplete : NewScenario.Instance.CancelCurrentLesson;
             _localUIObjects.LeftButtonPanel.OnButtonRestart += NewScenario.Instance.RestartCurrentLesson;
             App.Instance.WindowManager.CurrentLoadingScreen.Hide();
             NewScenario.Instance.Initialize(objects, lessonParams, TopicId);
