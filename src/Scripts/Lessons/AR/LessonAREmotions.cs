@@ -239,7 +239,7 @@ namespace Dramevio.PreSchool.AR
                 UnitySingleton<CoroutinesManager>.Instance.StopCoroutine(_emotionRoutine);
             }
 
-            InteractiveObject obj = Array.Find(_objects, item => item.WordID == wordId);
+            InteractiveObject obj = InteractiveObjectsList.Instance.Elements.Find(item => item.WordID == wordId);
             _emotionRoutine = EmotionRoutine(obj);
             UnitySingleton<CoroutinesManager>.Instance.StartCoroutine(_emotionRoutine);
         }

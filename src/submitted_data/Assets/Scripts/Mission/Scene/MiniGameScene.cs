@@ -12,6 +12,9 @@ public class MiniGameScene : global::Dramevio.Core.Scene
     public List<string> AvailableObjects { get { return _availableObjects; } }
 
     [SerializeField]
+    private Dramevio.PreSchool.LocalUIObjects _localUIObjects;
+
+    [SerializeField]
     private bool _isNeedLoading = true;
     public bool IsNeedLoading {  get { return _isNeedLoading; } }
 }

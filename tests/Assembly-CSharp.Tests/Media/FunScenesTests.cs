@@ -1,0 +1,39 @@
+// G3-G6: the fun scenes a reward opens (feeding game, dance floor, video player, gift screen), run as the program opens them.
+using Dramevio.Core;
+using Dramevio.PreSchool;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class FunScenesTests
+{
+	static void WaitForScene(GameFixture game, string scene, int seconds)
+	{
+		for (int i = 0; i < seconds * 5 && SceneManager.GetActiveScene().name != scene; i++)
+			game.Do("wait 0.2");
+		Assert.Equal(scene, SceneManager.GetActiveScene().name);
+	}
+
+	// G4: the reward's animal comes from its downloaded bundle; a tapped coin sends its 20 coins to the bonus bar; back returns to the fun selection.
+	[Fact]
+	public void DanceFloorDancesTheRewardAnimalAndBackReturns()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			AccountFlow.StartMainMenu(game, "1001");
+			NavigationService.Navigate("dance_floor", new AnimalDanceScene.DanceSceneContext { DanceReward = (DancingAnimalReward)UnlockableRewards.Instance.GetRewardsForLesson("30004"),
+				SceneToLoad = AnimalDanceScene.DanceSceneContext.SceneToLoadAfterComplete.FUN_SELECTION_SCENE });
+			Time.timeScale = 2.5f;
+			game.Do("wait 6");
+			ParticlePlayground.PlaygroundParticlesC coins = GameObject.Find("_particlesSpawner").GetComponentInChildren<ParticlePlayground.PlaygroundParticlesC>();
+			for (int i = 0; i < 20 && coins.particleCount == 0; i++)
+			{
+				game.Do("tap Coin");
+				game.Do("wait 0.5");
+			}
+			Assert.Equal(20, coins.particleCount);
+			game.Do("click Back");
+			WaitForScene(game, "fun_selection_scene", 10);
+		}
+	}
+}
