@@ -36,4 +36,19 @@ public class FunScenesTests
 			WaitForScene(game, "fun_selection_scene", 10);
 		}
 	}
+
+	// G5: a reward's video opened from lesson select plays the server's file to its end, then lesson select opens again.
+	[Fact]
+	public void VideoFromLessonSelectPlaysAndReturnsThere()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			AccountFlow.StartMainMenu(game, "1001");
+			NavigationService.Navigate("video_player_scene", new VideoPlaybackScene.VideoPlaybackSceneContext { VideoReward = (VideoReward)UnlockableRewards.Instance.GetRewardsForLesson("30002"),
+				SceneToLoad = VideoPlaybackScene.VideoPlaybackSceneContext.SceneToLoadAfterComplete.LESSON_SELECT, TopicID = "2001", RewardIsNew = true });
+			game.Do("wait 1");
+			Assert.Equal("video_player_scene", SceneManager.GetActiveScene().name);
+			WaitForScene(game, "lesson_select_scene", 10);
+		}
+	}
 }

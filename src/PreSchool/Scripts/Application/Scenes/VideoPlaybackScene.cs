@@ -103,7 +103,7 @@ public class VideoPlaybackScene : Dramevio.Core.Scene
 			NavigationPreviousScene = LessonSelectScene.LessonSelectSceneContext.PreviousScene.REWARD_SCENE,
 			TopicId = _topicID,
 			LessonId = _videoReward.LessonId,
-			State = _sceneContext.RewardIsNew ? LessonSelectScene.LessonSelectSceneContext.LevelResultState.Unlocked : LessonSelectScene.LessonSelectSceneContext.LevelResultState.Complete
+			State = _sceneContext.RewardIsNew ? LessonSelectScene.LessonSelectSceneContext.LevelResultState.Complete : LessonSelectScene.LessonSelectSceneContext.LevelResultState.Unlocked
 		};
 		NavigationService.Navigate(sceneName, context);
 	}
@@ -258,8 +258,8 @@ public class VideoPlaybackScene : Dramevio.Core.Scene
 			LESSON_SELECT_SCENE,
 			FUN_SELECTION_SCENE,
             MAP_SCENE,
-            REWARD,
-            LESSON_SELECT
+            REWARD = LESSON_SELECT_SCENE,
+            LESSON_SELECT = LESSON_SELECT_SCENE
         }
 	}
 }
