@@ -51,4 +51,26 @@ public class FunScenesTests
 			WaitForScene(game, "lesson_select_scene", 10);
 		}
 	}
+
+	// G6: back on lesson select after the lesson with the star-pack gift: the gift screen shows, a tap opens the box, the next sends its stars to the counter, then the map opens.
+	[Fact]
+	public void StarGiftOpensOnTapsAndFliesToTheCounter()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			AccountFlow.StartMainMenu(game, "1001");
+			game.Do("click _playButton");
+			game.Do("wait 4");
+			NavigationService.Navigate("lesson_select_scene", new LessonSelectScene.LessonSelectSceneContext { TopicId = "2001", LessonId = "30003",
+				State = LessonSelectScene.LessonSelectSceneContext.LevelResultState.FirstVictory, NavigationPreviousScene = LessonSelectScene.LessonSelectSceneContext.PreviousScene.LESSON });
+			game.Do("wait 5");
+			GiftBoxController box = Object.FindObjectOfType<GiftBoxController>();
+			Assert.False(box.IsOpened);
+			game.Do("click Fader");
+			game.Do("wait 1");
+			Assert.True(box.IsOpened);
+			game.Do("click Fader");
+			WaitForScene(game, "map", 10);
+		}
+	}
 }
