@@ -1,4 +1,4 @@
-// G3-G6: the fun scenes a reward opens (feeding game, dance floor, video player, gift screen), run as the program opens them.
+// G4-G6: the fun scenes a reward opens (dance floor, video player, gift screen), run as the program opens them.
 using Dramevio.Core;
 using Dramevio.PreSchool;
 using UnityEngine;

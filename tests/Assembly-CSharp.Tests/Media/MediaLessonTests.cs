@@ -1,4 +1,4 @@
-// F25-F28: the dance, cartoon, song and AR lessons of topic 2004, opened as lesson select opens them, played to their end.
+// F25-F28: the dance, cartoon, song and AR lessons, opened as lesson select opens them (topic loaded, then "lesson_scene"), played to their end.
 using System.Collections.Generic;
 using Dramevio.Common.DataManagment;
 using Dramevio.Core;
