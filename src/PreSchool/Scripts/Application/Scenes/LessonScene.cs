@@ -60,6 +60,7 @@ namespace Dramevio.PreSchool
             InteractiveObject[] objects = model.GetWordsForLesson(LessonID)
                 .Select(wordId => new InteractiveObject(wordId, model.WordsList[wordId], scene.transform.Find(model.WordsList[wordId].Title)?.gameObject ?? new GameObject(model.WordsList[wordId].Title, typeof(BoxCollider))))
                 .ToArray();
+            InteractiveObjectsList.Instance.Elements.AddRange(objects);
             var lessonParams = new LessonParams
             {
                 ID = lesson.Id,
@@ -69,7 +70,7 @@ namespace Dramevio.PreSchool
                 cutoffScores = lesson.CutoffScores.Split(',').Select(int.Parse).ToArray()
             };
 
-            _localUIObjects.LeftButtonPanel.OnButtonBack += NewScenario.Instance.CancelCurrentLesson;
+            _localUIObjects.LeftButtonPanel.OnButtonBack += NewScenario.Instance.WinOnCancel ? (System.Action)NewScenario.Instance.ForceComplete : NewScenario.Instance.CancelCurrentLesson;
             _localUIObjects.LeftButtonPanel.OnButtonRestart += NewScenario.Instance.RestartCurrentLesson;
             App.Instance.WindowManager.CurrentLoadingScreen.Hide();
             NewScenario.Instance.Initialize(objects, lessonParams, TopicId);
