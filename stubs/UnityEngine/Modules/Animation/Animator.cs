@@ -41,6 +41,8 @@ namespace UnityEngine
 						if (Lifecycle.FindMethod(mb.GetType(), e.function, 0) != null)
 							Scheduler.AddInvoke(mb, e.function, e.time, -1f);
 		}
+		// The entry state's clip starts whenever the Animator is enabled: its events are given under the trigger "".
+		private void OnEnable() { SetTrigger(""); }
 		public void SetTrigger(int id) { }
 		public void ResetTrigger(string name) { }
 		public void ResetTrigger(int id) { }

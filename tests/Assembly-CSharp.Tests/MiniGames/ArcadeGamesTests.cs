@@ -1,0 +1,99 @@
+// F19-F24: the mini-games opened as lesson select opens them (topic loaded, then "lesson_scene"), played to their end on
+// taps and speech; the result posted for the demo user comes back from the server as the lesson passed.
+using System.Collections.Generic;
+using System.Linq;
+using Dramevio.Common.DataManagment;
+using Dramevio.Core;
+using Dramevio.PreSchool;
+using Dramevio.PreSchool.Network;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+public class ArcadeGamesTests
+{
+	private static T OpenLesson<T>(GameFixture game, string lessonId, string topicId = "2002") where T : BaseLesson
+	{
+		AppSettings.Instance.SPID = "1001";
+		game.Player.Open(PlayerHost.StartScene);
+		game.Do("wait 6");
+		AppSettings.Instance.AuthSettings.UserID = App.Instance.SpidInfo.demoUser.userId;
+		UnitySingleton<CoroutinesManager>.Instance.StartCoroutine(AppDataProvider.Load(new List<IReceiver> { new TopicReceiver(new List<string> { topicId }) }, DataLoadingType.Default));
+		game.Do("wait 2");
+		NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = lessonId, TopicId = topicId });
+		game.Do("wait 8");
+		Time.timeScale = 4f;
+		return Object.FindObjectOfType<T>();
+	}
+
+	private static bool PassedOnServer(string lessonId, string topicId = "2002")
+	{
+		Assert.True(LessonSelectTests.Receive(new LearningProgressReceiver()));
+		return App.Instance.MapModel.GetTopic(topicId).FindTopicLessonById(lessonId).isPassed;
+	}
+
+	private static string FoxWord()
+	{
+		return FoxController.Instance.SpeechBubble.GetComponentInChildren<Text>().text;
+	}
+
+	// F19: each spin lands on an unplayed word and credits it; three spins pass the lesson.
+	[Fact]
+	public void WheelSpinsCreditEachWord()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			LessonWheelOfFortune lesson = OpenLesson<LessonWheelOfFortune>(game, "30037");
+			for (int i = 0; i < 3; i++)
+			{
+				game.Do("tap spin_button");
+				game.Do("wait 5");
+			}
+			Assert.Equal(100, lesson.GetPreparedResult().Score);
+			game.Do("wait 6");
+			Assert.True(PassedOnServer("30037"));
+		}
+	}
+
+	// Runs frames until the condition holds (at most 40 s).
+	private static void WaitFor(GameFixture game, System.Func<bool> condition)
+	{
+		for (int i = 0; i < 160 && !condition(); i++)
+			game.Do("wait 0.25");
+	}
+
+	// F20: a card of another word turns back (no credit); the two cards of the fox's word make a pair, three pairs pass.
+	[Fact]
+	public void MatchedPairsPassAndAWrongCardTurnsBack()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			LessonMatchPairs lesson = OpenLesson<LessonMatchPairs>(game, "30039");
+			System.Func<bool> asking = () => FoxController.Instance.SpeechBalloonIsShown && Object.FindObjectsOfType<MatchPairsCard>().All(c => !c.FaceVisible);
+			for (int round = 0; round < 3; round++)
+			{
+				WaitFor(game, () => round == 0 || Object.FindObjectsOfType<MatchPairsCard>().Any(c => c.FaceVisible));
+				WaitFor(game, asking);
+				string word = FoxWord();
+				var cards = Object.FindObjectsOfType<MatchPairsCard>().ToLookup(c => App.Instance.MapModel.WordsList[c.WordID].Title == word);
+				string wordId = cards[true].First().WordID;
+				if (round == 0)
+				{
+					Host.Tap(cards[false].First().gameObject);
+					game.Do("wait 1");
+					WaitFor(game, asking);
+					Assert.False(lesson.GetSuccessOnWord(wordId));
+				}
+				foreach (MatchPairsCard card in cards[true])
+				{
+					Host.Tap(card.gameObject);
+					game.Do("wait 1");
+				}
+				WaitFor(game, () => lesson.GetSuccessOnWord(wordId));
+			}
+			game.Do("wait 8");
+			Assert.True(PassedOnServer("30039"));
+		}
+	}
+}
