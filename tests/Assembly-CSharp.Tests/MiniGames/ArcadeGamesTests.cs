@@ -96,4 +96,45 @@ public class ArcadeGamesTests
 			Assert.True(PassedOnServer("30039"));
 		}
 	}
+
+	// F21: a shot at another word's card fails (the word stays open); a shot at the named word's card wins it.
+	[Fact]
+	public void ShotAtTheNamedCardWinsAndAMissFails()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			LessonShootingGame lesson = OpenLesson<LessonShootingGame>(game, "30041");
+			for (int round = 0; round < 4; round++)
+			{
+				WaitFor(game, () => FoxController.Instance.SpeechBalloonIsShown && Object.FindObjectsOfType<ShootingGameCard>().Length == 3);
+				string word = FoxWord();
+				var cards = Object.FindObjectsOfType<ShootingGameCard>().ToLookup(c => c.transform.Find("picture").GetChild(0).name.StartsWith(word));
+				string wordId = App.Instance.MapModel.WordsList.First(w => w.Value.Title == word).Key;
+				Host.Tap(cards[round > 0].First().gameObject);
+				game.Do("wait 1");
+				WaitFor(game, () => !FoxController.Instance.SpeechBalloonIsShown);
+				Assert.Equal(round > 0, lesson.GetSuccessOnWord(wordId));
+			}
+			game.Do("wait 8");
+			Assert.True(PassedOnServer("30041"));
+		}
+	}
+
+	// F22: each picture is scratched free by dragging over the easel; three pictures pass.
+	[Fact]
+	public void ScratchedPicturesPass()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			LessonScratchGame lesson = OpenLesson<LessonScratchGame>(game, "30043");
+			for (int i = 0; i < 12; i++)
+			{
+				game.Do("drag molbert_root(Clone) molbert_root(Clone)");
+				game.Do("wait 1.5");
+			}
+			Assert.Equal(100, lesson.GetPreparedResult().Score);
+			game.Do("wait 6");
+			Assert.True(PassedOnServer("30043"));
+		}
+	}
 }
