@@ -137,4 +137,29 @@ public class ArcadeGamesTests
 			Assert.True(PassedOnServer("30043"));
 		}
 	}
+
+	// F23: a silent answer after a tap on the card scores nothing and the card is asked again; spoken words send the kids
+	// into the box one by one.
+	[Fact]
+	public void SpokenWordsSendPenguinsAndSilenceAsksAgain()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			LessonPenguins lesson = OpenLesson<LessonPenguins>(game, "30045");
+			game.Do("say");
+			game.Do("tap card");
+			game.Do("wait 8");
+			Assert.False(lesson.GetSuccessOnWord("40005"));
+			game.Do("say " + SpeechRecognitionTests.Voice(game));
+			for (int i = 0; i < 3; i++)
+			{
+				game.Do("tap card");
+				game.Do("wait 8");
+				if (i == 0)
+					Assert.Single(Object.FindObjectsOfType<KidPenguin>().Where(k => k.transform.parent.name == "penguins_root(Clone)"));
+			}
+			game.Do("wait 6");
+			Assert.True(PassedOnServer("30045"));
+		}
+	}
 }
