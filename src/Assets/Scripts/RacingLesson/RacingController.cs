@@ -50,7 +50,7 @@ namespace Dramevio.PreSchool.RacingLesson
             var scores = new int[wordsCount];
             for (int i = 0; i < scores.Length; i++)
             {
-                scores[i] = Mathf.Max(UnityEngine.Random.Range(pointPerWord - 20, _scoreTopCar + 20),
+                scores[i] = Mathf.Min(UnityEngine.Random.Range(pointPerWord - 20, pointPerWord + 20),
                     pointPerWord * wordsCount);
             }
             scores[scores.Length - 1] = pointPerWord * wordsCount;
