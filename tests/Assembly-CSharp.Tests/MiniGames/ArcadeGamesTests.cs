@@ -110,9 +110,9 @@ public class ArcadeGamesTests
 				string word = FoxWord();
 				var cards = Object.FindObjectsOfType<ShootingGameCard>().ToLookup(c => c.transform.Find("picture").GetChild(0).name.StartsWith(word));
 				string wordId = App.Instance.MapModel.WordsList.First(w => w.Value.Title == word).Key;
-				Host.Tap(cards[round > 0].First().gameObject);
-				game.Do("wait 1");
-				WaitFor(game, () => !FoxController.Instance.SpeechBalloonIsShown);
+				ShootingGameCard shot = cards[round > 0].First();
+				Host.Tap(shot.gameObject);
+				WaitFor(game, () => shot == null);
 				Assert.Equal(round > 0, lesson.GetSuccessOnWord(wordId));
 			}
 			game.Do("wait 8");
