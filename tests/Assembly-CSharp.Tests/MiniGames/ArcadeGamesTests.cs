@@ -71,11 +71,12 @@ public class ArcadeGamesTests
 		{
 			LessonMatchPairs lesson = OpenLesson<LessonMatchPairs>(game, "30039");
 			System.Func<bool> asking = () => FoxController.Instance.SpeechBalloonIsShown && Object.FindObjectsOfType<MatchPairsCard>().All(c => !c.FaceVisible);
+			string word = null;
 			for (int round = 0; round < 3; round++)
 			{
-				WaitFor(game, () => round == 0 || Object.FindObjectsOfType<MatchPairsCard>().Any(c => c.FaceVisible));
-				WaitFor(game, asking);
-				string word = FoxWord();
+				WaitFor(game, () => asking() && FoxWord() != word);
+				game.Do("wait 2");
+				word = FoxWord();
 				var cards = Object.FindObjectsOfType<MatchPairsCard>().ToLookup(c => App.Instance.MapModel.WordsList[c.WordID].Title == word);
 				string wordId = cards[true].First().WordID;
 				if (round == 0)
