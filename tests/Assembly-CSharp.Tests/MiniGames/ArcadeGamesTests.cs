@@ -6,6 +6,7 @@ using Dramevio.Common.DataManagment;
 using Dramevio.Core;
 using Dramevio.PreSchool;
 using Dramevio.PreSchool.Network;
+using Dramevio.PreSchool.RacingLesson;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -161,6 +162,24 @@ public class ArcadeGamesTests
 			}
 			game.Do("wait 6");
 			Assert.True(PassedOnServer("30045"));
+		}
+	}
+
+	// F24 (up to the first question): the tapped colour goes to the player's car, start sets off the race to the first
+	// word's quest box. The stand-in moves no car by animation and has no trigger physics, so the car never reaches it.
+	[Fact]
+	public void PickedColourGoesToThePlayersCarAndStartRaces()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			OpenLesson<LessonRacing>(game, "30046");
+			Material red = Host.FindAnyByName("red").GetComponent<CarMterialHolder>().RacerMaterial;
+			game.Do("tap red");
+			game.Do("tap start");
+			game.Do("wait 3");
+			Assert.Same(red, Host.FindAnyByName("player/racer").GetComponent<SkinnedMeshRenderer>().sharedMaterial);
+			Assert.Null(Object.FindObjectOfType<RacingColorChoice>());
+			Assert.Equal(1, Host.FindAnyByName("quest_box/holder").transform.childCount);
 		}
 	}
 }
