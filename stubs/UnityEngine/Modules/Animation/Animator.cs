@@ -2,6 +2,7 @@
 // getters answer the default, as Unity does for parameters a controller lacks); Play/CrossFade set the current state.
 // The animation events of the clip a trigger starts (controller data) may be given in prefab JSON:
 // "m_TriggerEvents": [{"trigger": "win", "time": 1, "function": "CurrentAnimationEnded"}].
+// An event with the trigger "" belongs to the default state's clip, which plays whenever the Animator is enabled.
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -32,6 +33,8 @@ namespace UnityEngine
 
 		[SerializeField] private List<TriggerEvent> m_TriggerEvents = new List<TriggerEvent>();
 
+		private void OnEnable() { SetTrigger(""); }
+
 		// Unity calls an animation event's function on every script of the object that has it.
 		public void SetTrigger(string name)
 		{
@@ -41,8 +44,6 @@ namespace UnityEngine
 						if (Lifecycle.FindMethod(mb.GetType(), e.function, 0) != null)
 							Scheduler.AddInvoke(mb, e.function, e.time, -1f);
 		}
-		// The entry state's clip starts whenever the Animator is enabled: its events are given under the trigger "".
-		private void OnEnable() { SetTrigger(""); }
 		public void SetTrigger(int id) { }
 		public void ResetTrigger(string name) { }
 		public void ResetTrigger(int id) { }
