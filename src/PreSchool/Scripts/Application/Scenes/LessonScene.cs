@@ -58,7 +58,7 @@ namespace Dramevio.PreSchool
             GameObject scene = Instantiate(Resources.Load<GameObject>(LESSONS_PATH + AssetSet + "_" + IntMode) ?? Resources.Load<GameObject>(LESSONS_PATH + lesson.IntMode));
             MapModel model = App.Instance.MapModel;
             InteractiveObject[] objects = model.GetWordsForLesson(LessonID)
-                .Select(wordId => new InteractiveObject(wordId, model.WordsList[wordId], scene.transform.Find(model.WordsList[wordId].Title)?.gameObject ?? new GameObject(model.WordsList[wordId].Title, typeof(BoxCollider))))
+                .Select(wordId => new InteractiveObject(wordId, model.WordsList[wordId], scene.transform.Find(model.WordsList[wordId].Title)?.gameObject ?? InteractiveObjectsList.Instance.Elements.Find(e => e.WordID == wordId)?.GameObject ?? new GameObject(model.WordsList[wordId].Title, typeof(BoxCollider))))
                 .ToArray();
             InteractiveObjectsList.Instance.Elements.AddRange(objects);
             var lessonParams = new LessonParams
