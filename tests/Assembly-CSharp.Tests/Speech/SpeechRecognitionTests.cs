@@ -87,7 +87,7 @@ public class SpeechRecognitionTests
 	}
 
 	// 0.6 s of a voiced sound (a 180 Hz tone with overtones), then silence.
-	static string Voice(GameFixture game)
+	internal static string Voice(GameFixture game)
 	{
 		string path = Path.Combine(game.DataFolder, "voice.wav");
 		const int rate = 16000;
