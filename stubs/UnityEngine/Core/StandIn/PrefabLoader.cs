@@ -61,7 +61,7 @@ namespace UnityEngine.StandIn
 			if (parent != null) go.m_Transform.SetParentRaw(parent.m_Transform);
 			if (json["active"] != null) go.m_ActiveSelf = (bool)json["active"];
 			if (json["tag"] != null) go.tag = (string)json["tag"];
-			if (json["layer"] != null) go.layer = (int)json["layer"];
+			if (json["layer"] != null) go.layer = json["layer"].Type == JTokenType.String ? LayerMask.NameToLayer((string)json["layer"]) : (int)json["layer"];
 			if (json["components"] is JArray comps)
 			{
 				foreach (JToken c in comps)

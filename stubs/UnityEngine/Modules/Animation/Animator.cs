@@ -2,6 +2,7 @@
 // getters answer the default, as Unity does for parameters a controller lacks); Play/CrossFade set the current state.
 // The animation events of the clip a trigger starts (controller data) may be given in prefab JSON:
 // "m_TriggerEvents": [{"trigger": "win", "time": 1, "function": "CurrentAnimationEnded"}].
+// So may its entry state (full path), the current state until Play/CrossFade: "m_EntryState": "Base.idle".
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -31,6 +32,7 @@ namespace UnityEngine
 		}
 
 		[SerializeField] private List<TriggerEvent> m_TriggerEvents = new List<TriggerEvent>();
+		[SerializeField] private string m_EntryState;
 
 		// Unity calls an animation event's function on every script of the object that has it.
 		public void SetTrigger(string name)
@@ -85,7 +87,10 @@ namespace UnityEngine
 			AnimatorStateInfo info;
 			if (_states.TryGetValue(layerIndex < 0 ? 0 : layerIndex, out info))
 				return info;
-			return default(AnimatorStateInfo);
+			if (string.IsNullOrEmpty(m_EntryState))
+				return default(AnimatorStateInfo);
+			SetState(m_EntryState, layerIndex);
+			return _states[layerIndex < 0 ? 0 : layerIndex];
 		}
 
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return default(AnimatorStateInfo); }
