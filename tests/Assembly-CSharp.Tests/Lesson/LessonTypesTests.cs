@@ -34,7 +34,7 @@ public class LessonTypesTests
 	}
 
 	// The word in the fox's balloon, once it shows.
-	static string Asked(GameFixture game)
+	internal static string Asked(GameFixture game)
 	{
 		GameObject bubble;
 		for (int i = 0; (bubble = Host.FindAnyByName("UBubble(Clone)")) == null && i < 50; i++)
