@@ -266,6 +266,7 @@ namespace Dramevio.PreSchool
 
         public IEnumerator ShowRepeatBaloon(UnityEngine.Events.UnityAction pressRepeatCallback)
         {
+            FindFoxZone();
             _repeatBalloon = LocalUIObjects.Instance.CreateWidget<RepeatBubble>();
 
             var bubblePositionStyle = RepeatBubble.Style.Right;
