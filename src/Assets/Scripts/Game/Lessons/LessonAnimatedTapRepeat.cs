@@ -131,6 +131,7 @@ namespace Dramevio.PreSchool
 
         private IEnumerator SolveObjectBigMicNoBaloon(InteractiveObject obj)
         {
+            _cameraWaiter = null;
             bool zoomCamera = obj.GameObject.GetComponent<CameraZoomParams>() != null;
             if (zoomCamera)
             {
