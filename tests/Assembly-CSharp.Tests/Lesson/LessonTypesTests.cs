@@ -85,6 +85,22 @@ public class LessonTypesTests
 		}
 	}
 
+	// F3 (animated version): each asked object plays its timeline and the lesson passes.
+	[Fact]
+	public void AnimatedShowMePasses()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			Open<Dramevio.PreSchool.LessonAnimatedShowMe>(game, "30018");
+			for (int i = 0; i < 3; i++)
+			{
+				game.Do("tap " + Asked(game));
+				game.Do("wait 4");
+			}
+			Assert.True(PassedOnServer(game, "30018"));
+		}
+	}
+
 	// F4: after play, every word is heard with its subtitle and credited.
 	[Fact]
 	public void ListeningCreditsEveryWord()
@@ -136,6 +152,26 @@ public class LessonTypesTests
 				game.Do("wait 10");
 			}
 			Assert.True(PassedOnServer(game, "30022"));
+		}
+	}
+
+	// F6 (situation version, B): only the second actor's line is spoken and scored; the first actor's lines are heard.
+	[Fact]
+	public void DialogueBScoresTheSecondActorOnly()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			LessonSituationDialogue lesson = Open<LessonSituationDialogue>(game, "30021");
+			game.Do("tap Actor1");
+			game.Do("wait 4");
+			Assert.True(lesson.GetSuccessOnWord("40001"));
+			game.Do("click MicButton");
+			game.Do("wait 10");
+			Assert.False(lesson.GetSuccessOnWord("40002"));
+			game.Do("say " + SpeechRecognitionTests.Voice(game));
+			game.Do("click MicButton");
+			game.Do("wait 10");
+			Assert.True(PassedOnServer(game, "30021"));
 		}
 	}
 
