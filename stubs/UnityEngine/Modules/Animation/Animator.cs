@@ -3,6 +3,7 @@
 // The animation events of the clip a trigger starts (controller data) may be given in prefab JSON:
 // "m_TriggerEvents": [{"trigger": "win", "time": 1, "function": "CurrentAnimationEnded"}].
 // An event with the trigger "" belongs to the default state's clip, which plays whenever the Animator is enabled.
+// So may its entry state (full path), the current state until Play/CrossFade: "m_EntryState": "Base.idle".
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -32,6 +33,7 @@ namespace UnityEngine
 		}
 
 		[SerializeField] private List<TriggerEvent> m_TriggerEvents = new List<TriggerEvent>();
+		[SerializeField] private string m_EntryState;
 
 		private void OnEnable() { SetTrigger(""); }
 
@@ -88,7 +90,10 @@ namespace UnityEngine
 			AnimatorStateInfo info;
 			if (_states.TryGetValue(layerIndex < 0 ? 0 : layerIndex, out info))
 				return info;
-			return default(AnimatorStateInfo);
+			if (string.IsNullOrEmpty(m_EntryState))
+				return default(AnimatorStateInfo);
+			SetState(m_EntryState, layerIndex);
+			return _states[layerIndex < 0 ? 0 : layerIndex];
 		}
 
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return default(AnimatorStateInfo); }
