@@ -2,8 +2,8 @@
 // getters answer the default, as Unity does for parameters a controller lacks); Play/CrossFade set the current state.
 // The animation events of the clip a trigger starts (controller data) may be given in prefab JSON:
 // "m_TriggerEvents": [{"trigger": "win", "time": 1, "function": "CurrentAnimationEnded"}].
-// An event with the trigger "" belongs to the default state's clip, which plays whenever the Animator is enabled.
 // So may its entry state (full path), the current state until Play/CrossFade: "m_EntryState": "Base.idle".
+// An event with the trigger "" belongs to the default state's clip, which plays whenever the Animator is enabled.
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
