@@ -59,6 +59,7 @@ namespace Dramevio.PreSchool
             InteractiveObject[] objects = model.GetWordsForLesson(LessonID)
                 .Select(wordId => new InteractiveObject(wordId, model.WordsList[wordId], new GameObject(model.WordsList[wordId].Title, typeof(BoxCollider))))
                 .ToArray();
+            InteractiveObjectsList.Instance.Elements.AddRange(objects);
             var lessonParams = new LessonParams
             {
                 ID = lesson.Id,

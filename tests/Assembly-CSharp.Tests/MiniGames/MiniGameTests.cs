@@ -1,0 +1,52 @@
+// F12-F18: the mini-games opened as lesson select opens them (topic loaded, then "lesson_scene"), played to their end.
+using System.Collections.Generic;
+using Dramevio.Common.DataManagment;
+using Dramevio.Core;
+using Dramevio.PreSchool;
+using Dramevio.PreSchool.Network;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+public class MiniGameTests
+{
+	private static T Open<T>(GameFixture game, string topicId, string lessonId) where T : BaseLesson
+	{
+		AppSettings.Instance.SPID = "1001";
+		game.Player.Open(PlayerHost.StartScene);
+		game.Do("wait 6");
+		UnitySingleton<CoroutinesManager>.Instance.StartCoroutine(AppDataProvider.Load(new List<IReceiver> { new TopicReceiver(new List<string> { topicId }) }, DataLoadingType.Default));
+		game.Do("wait 2");
+		NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = lessonId, TopicId = topicId });
+		game.Do("wait 8");
+		Time.timeScale = 4f;
+		return Object.FindObjectOfType<T>();
+	}
+
+	// The lesson closes passed and its result reaches the server.
+	private static void AssertPassedOnServer(GameFixture game, BaseLesson lesson, string lessonId)
+	{
+		Assert.True(lesson.IsComplete());
+		Assert.True(lesson.GetPreparedResult().Passed);
+		game.Do("wait 6");
+		Assert.Contains(lessonId, AccountFlow.ServerState()["Results"].ToJsonString());
+	}
+
+	// F18: a tap on a shut hole fails; each tapped smile shows a word, scored.
+	[Fact]
+	public void WhackAMole()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			LessonWhackAMole lesson = Open<LessonWhackAMole>(game, "2002", "30035");
+			game.Do("tap Hole1");
+			for (int i = 0; i < 200 && !lesson.IsComplete(); i++)
+			{
+				GameObject smile = Host.FindAnyByName("Smile(Clone)");
+				if (smile != null) game.Do("tap " + smile.transform.parent.name);
+				game.Do("wait 0.2");
+			}
+			AssertPassedOnServer(game, lesson, "30035");
+		}
+	}
+}
