@@ -49,4 +49,25 @@ public class MiniGameTests
 			AssertPassedOnServer(game, lesson, "30035");
 		}
 	}
+
+	// F15: three words lie on the four-card table; a shown card tapped again is passive; each card shows its word.
+	[Fact]
+	public void LuckyDip()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			LessonLuckyDip lesson = Open<LessonLuckyDip>(game, "2001", "30031");
+			game.Do("tap Card_1");
+			game.Do("wait 4");
+			Assert.Single(lesson.DoneObjects);
+			game.Do("tap Card_1");
+			game.Do("wait 1");
+			Assert.Single(lesson.DoneObjects);
+			game.Do("tap Card_2");
+			game.Do("wait 4");
+			game.Do("tap Card_3");
+			game.Do("wait 4");
+			AssertPassedOnServer(game, lesson, "30031");
+		}
+	}
 }

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Animator (Unity engine): no controller data, so parameters are absent (setters do nothing,
 // getters answer the default, as Unity does for parameters a controller lacks); Play/CrossFade set the current state.
 // The animation events of the clip a trigger starts (controller data) may be given in prefab JSON:
-// "m_TriggerEvents": [{"trigger": "win", "time": 1, "function": "CurrentAnimationEnded"}].
+// "m_TriggerEvents": [{"trigger": "win", "time": 1, "function": "CurrentAnimationEnded"}] ("Entry": the default state, on enable).
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -41,6 +41,8 @@ namespace UnityEngine
 						if (Lifecycle.FindMethod(mb.GetType(), e.function, 0) != null)
 							Scheduler.AddInvoke(mb, e.function, e.time, -1f);
 		}
+		// The default state's clip starts whenever the object is enabled: its events are given under the trigger "Entry".
+		private void OnEnable() { SetTrigger("Entry"); }
 		public void SetTrigger(int id) { }
 		public void ResetTrigger(string name) { }
 		public void ResetTrigger(int id) { }
