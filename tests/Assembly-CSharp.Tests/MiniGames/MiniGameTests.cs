@@ -50,7 +50,7 @@ public class MiniGameTests
 		}
 	}
 
-	// F15: three words lie on the four-card table; a shown card tapped again is passive; each card shows its word.
+	// F15: three words on the table; a shown card tapped again is passive; each card shows its word.
 	[Fact]
 	public void LuckyDip()
 	{

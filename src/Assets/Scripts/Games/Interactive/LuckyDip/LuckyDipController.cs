@@ -63,7 +63,7 @@ namespace Dramevio.PreSchool
                     break;
                 default:
                     Debug.Log("cant position " + _objects.Count + " on screen");
-                    objperformCoordinates = objCount < 4 ? DummiesFor4 : DummiesFor6;
+                    objperformCoordinates = DummiesFor6;
                     break;
             }
 
