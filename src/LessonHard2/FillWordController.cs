@@ -86,6 +86,7 @@ namespace Dramevio.PreSchool
             {
                 _arrow.gameObject.SetActive(false);
                 var interactableLetter = (FillWordInteractableLetterWrapper)waiterDrag.Current;
+                LastResult = waiterDrag.Success ? Result.SUCCESS : Result.FAIL;
                 if (waiterDrag.Success)
                 {
                     yield break;

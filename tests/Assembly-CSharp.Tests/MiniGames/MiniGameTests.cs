@@ -70,4 +70,31 @@ public class MiniGameTests
 			AssertPassedOnServer(game, lesson, "30031");
 		}
 	}
+
+	// F13: a letter dropped on its slot fills it and credits a word; one dropped on a filled slot fails and the letters are dealt again.
+	[Fact]
+	public void FillWord()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			LessonFillWord lesson = Open<LessonFillWord>(game, "2001", "30029");
+			DragLetter(game, "slot_c(Clone)");
+			Assert.Single(lesson.DoneObjects);
+			DragLetter(game, "slot_c(Clone)");
+			Assert.Single(lesson.DoneObjects);
+			DragLetter(game, "slot_a(Clone)");
+			DragLetter(game, "slot_t(Clone)");
+			AssertPassedOnServer(game, lesson, "30029");
+		}
+	}
+
+	private static void DragLetter(GameFixture game, string slot)
+	{
+		Transform place = GameObject.Find("FillWord/Bottom/0").transform;
+		Transform letter = place.GetChild(place.childCount - 1);
+		letter.name = "pick";
+		game.Do("drag pick " + slot);
+		game.Do("wait 2");
+		letter.name = "picked";
+	}
 }

@@ -77,6 +77,8 @@ namespace Dramevio.PreSchool
                 yield return _controller.WaitPlayerInteraction();
                 if (_controller.LastResult == FillWordController.Result.SUCCESS)
                 {
+                    SetSuccessOnWord(wordObj.WordID, true);
+                    SetScoreOnWord(wordObj.WordID, 1, MaxPointsPerWord);
                     if (++wordNum >= _instantiatedObjects.Count) break;
                     wordObj = _instantiatedObjects[wordNum];
                     bottomLetters = GetRandomChars(wordObj.Title);
