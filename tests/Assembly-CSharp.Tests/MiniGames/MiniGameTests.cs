@@ -97,4 +97,36 @@ public class MiniGameTests
 		game.Do("wait 2");
 		letter.name = "picked";
 	}
+
+	// F14: an easy lesson deals 3 letters; a wrong letter on "?" fails the round, the missing one wins it.
+	[Fact]
+	public void ABC()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			LessonABC lesson = Open<LessonABC>(game, "2001", "30030");
+			Assert.Equal(3, GameObject.Find("ABC/Bottom").transform.childCount);
+			game.Do("wait 6");
+			DropLetter(game, false);
+			Assert.Empty(lesson.DoneObjects);
+			for (int i = 1; i <= 3; i++)
+			{
+				DropLetter(game, true);
+				Assert.Equal(i, System.Linq.Enumerable.Count(lesson.DoneObjects));
+			}
+			AssertPassedOnServer(game, lesson, "30030");
+		}
+	}
+
+	private static void DropLetter(GameFixture game, bool right)
+	{
+		string word = GameObject.Find("ABC/Center").transform.GetChild(0).name.Replace("(Clone)", "");
+		foreach (Dramevio.PreSchool.ABCGameLetter letter in GameObject.Find("ABC/Bottom").GetComponentsInChildren<Dramevio.PreSchool.ABCGameLetter>())
+			if (word.Contains(letter.CharSymbol) == right)
+			{
+				game.Do("drag " + letter.name + " question(Clone)");
+				game.Do("wait 8");
+				return;
+			}
+	}
 }

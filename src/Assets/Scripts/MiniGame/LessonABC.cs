@@ -34,7 +34,6 @@ namespace Dramevio.PreSchool
 
 		public override void Execute(InteractiveObject[] interactiveObjects, LessonParams lessonScoringParams, Action<LessonResult> onComplete, bool wasCompleteBefore)
 		{
-			base.Execute(interactiveObjects, lessonScoringParams, onComplete, wasCompleteBefore);
 			var lesson = App.Instance.MapModel.GetLesson(lessonScoringParams.ID);
 			Debug.Log("difficulty " + lesson.Difficulty);
 
@@ -53,6 +52,7 @@ namespace Dramevio.PreSchool
 				_pickableLettersNum = 3;
 				break;
 			}
+			base.Execute(interactiveObjects, lessonScoringParams, onComplete, wasCompleteBefore);
 		}
 
 		protected override void PrepareObjects()

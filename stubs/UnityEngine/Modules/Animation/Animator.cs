@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Animator (Unity engine): no controller data, so parameters are absent (setters do nothing,
 // getters answer the default, as Unity does for parameters a controller lacks); Play/CrossFade set the current state.
 // The animation events of the clip a trigger starts (controller data) may be given in prefab JSON:
-// "m_TriggerEvents": [{"trigger": "win", "time": 1, "function": "CurrentAnimationEnded"}] ("Entry": the default state, on enable).
+// "m_TriggerEvents": [{"trigger": "win", "time": 1, "function": "CurrentAnimationEnded"}] ("Entry": the default state, on enable);
+// {"trigger": "fail", "setBool": "fail_exit"}: the clip's behaviour sets that bool (true until the script sets it false).
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -28,15 +29,19 @@ namespace UnityEngine
 			public string trigger;
 			public float time;
 			public string function;
+			public string setBool;
 		}
 
 		[SerializeField] private List<TriggerEvent> m_TriggerEvents = new List<TriggerEvent>();
+		private readonly HashSet<string> _setBools = new HashSet<string>();
 
 		// Unity calls an animation event's function on every script of the object that has it.
 		public void SetTrigger(string name)
 		{
 			foreach (TriggerEvent e in m_TriggerEvents)
-				if (e.trigger == name)
+				if (e.trigger == name && e.setBool != null)
+					_setBools.Add(e.setBool);
+				else if (e.trigger == name)
 					foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
 						if (Lifecycle.FindMethod(mb.GetType(), e.function, 0) != null)
 							Scheduler.AddInvoke(mb, e.function, e.time, -1f);
@@ -46,14 +51,14 @@ namespace UnityEngine
 		public void SetTrigger(int id) { }
 		public void ResetTrigger(string name) { }
 		public void ResetTrigger(int id) { }
-		public void SetBool(string name, bool value) { }
+		public void SetBool(string name, bool value) { if (!value) _setBools.Remove(name); }
 		public void SetBool(int id, bool value) { }
 		public void SetInteger(string name, int value) { }
 		public void SetInteger(int id, int value) { }
 		public void SetFloat(string name, float value) { }
 		public void SetFloat(int id, float value) { }
 		public void SetFloat(string name, float value, float dampTime, float deltaTime) { }
-		public bool GetBool(string name) { return false; }
+		public bool GetBool(string name) { return _setBools.Contains(name); }
 		public bool GetBool(int id) { return false; }
 		public int GetInteger(string name) { return 0; }
 		public int GetInteger(int id) { return 0; }

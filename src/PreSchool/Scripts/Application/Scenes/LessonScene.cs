@@ -57,7 +57,7 @@ namespace Dramevio.PreSchool
             Instantiate(Resources.Load<GameObject>(LESSONS_PATH + lesson.IntMode));
             MapModel model = App.Instance.MapModel;
             InteractiveObject[] objects = model.GetWordsForLesson(LessonID)
-                .Select(wordId => new InteractiveObject(wordId, model.WordsList[wordId], new GameObject(model.WordsList[wordId].Title, typeof(BoxCollider))))
+                .Select(wordId => new InteractiveObject(wordId, model.WordsList[wordId], new GameObject(model.WordsList[wordId].Title, typeof(BoxCollider), typeof(SpriteRenderer))))
                 .ToArray();
             InteractiveObjectsList.Instance.Elements.AddRange(objects);
             var lessonParams = new LessonParams
