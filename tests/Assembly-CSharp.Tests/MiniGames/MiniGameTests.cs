@@ -129,4 +129,38 @@ public class MiniGameTests
 				return;
 			}
 	}
+
+	// F17: a wrong snail sent through the door fails (the others laugh); the snail of the word in the balloon scores.
+	[Fact]
+	public void Snails()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			LessonSnails lesson = Open<LessonSnails>(game, "2002", "30007");
+			SendSnail(game, false);
+			Assert.Empty(lesson.DoneObjects);
+			for (int i = 1; i <= 3; i++)
+			{
+				SendSnail(game, true);
+				Assert.Equal(i, System.Linq.Enumerable.Count(lesson.DoneObjects));
+			}
+			AssertPassedOnServer(game, lesson, "30007");
+		}
+	}
+
+	private static void SendSnail(GameFixture game, bool right)
+	{
+		string word = GameObject.Find("BigSnail/Balloon").transform.GetChild(0).name.Replace("(Clone)", "");
+		foreach (SmallSnail snail in Object.FindObjectsOfType<SmallSnail>())
+			if ((snail.AttachedWord.Title == word) == right)
+			{
+				snail.name = "picked";
+				game.Do("tap picked");
+				game.Do("wait 2");
+				game.Do("tap Door");
+				game.Do("wait 8");
+				snail.name = "sent";
+				return;
+			}
+	}
 }

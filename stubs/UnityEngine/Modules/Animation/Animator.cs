@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Animator (Unity engine): no controller data, so parameters are absent (setters do nothing,
 // getters answer the default, as Unity does for parameters a controller lacks); Play/CrossFade set the current state.
 // The animation events of the clip a trigger starts (controller data) may be given in prefab JSON:
-// "m_TriggerEvents": [{"trigger": "win", "time": 1, "function": "CurrentAnimationEnded"}] ("Entry": the default state, on enable);
+// "m_TriggerEvents": [{"trigger": "win", "time": 1, "function": "CurrentAnimationEnded"}] ("Entry": the default state, on enable; time 0: at once);
 // {"trigger": "fail", "setBool": "fail_exit"}: the clip's behaviour sets that bool (true until the script sets it false).
 using System;
 using System.Collections.Generic;
@@ -43,7 +43,9 @@ namespace UnityEngine
 					_setBools.Add(e.setBool);
 				else if (e.trigger == name)
 					foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
-						if (Lifecycle.FindMethod(mb.GetType(), e.function, 0) != null)
+						if (Lifecycle.FindMethod(mb.GetType(), e.function, 0) != null && e.time <= 0f)
+							Lifecycle.Invoke(mb, Lifecycle.FindMethod(mb.GetType(), e.function, 0), null);
+						else if (Lifecycle.FindMethod(mb.GetType(), e.function, 0) != null)
 							Scheduler.AddInvoke(mb, e.function, e.time, -1f);
 		}
 		// The default state's clip starts whenever the object is enabled: its events are given under the trigger "Entry".
