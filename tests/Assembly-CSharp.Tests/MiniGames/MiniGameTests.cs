@@ -163,4 +163,45 @@ public class MiniGameTests
 				return;
 			}
 	}
+
+	// F12 (4 words, the fewest it plays): a silent try fails; each spoken word, replayed low-passed by the peach, scores and shoots the egg.
+	[Fact]
+	public void Tesla()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			LessonTesla lesson = Open<LessonTesla>(game, "2001", "30027");
+			game.Do("say");
+			game.Do("tap MicButton");
+			game.Do("wait 8");
+			Assert.Empty(lesson.DoneObjects);
+			game.Do("say " + Voice(game));
+			for (int i = 1; i <= 4; i++)
+			{
+				game.Do("tap MicButton");
+				game.Do("wait 10");
+				Assert.Equal(i, System.Linq.Enumerable.Count(lesson.DoneObjects));
+			}
+			AssertPassedOnServer(game, lesson, "30027");
+		}
+	}
+
+	// 0.6 s of a voiced tone, then silence (16 kHz mono WAV).
+	private static string Voice(GameFixture game)
+	{
+		string path = System.IO.Path.Combine(game.DataFolder, "voice.wav");
+		using (var w = new System.IO.BinaryWriter(System.IO.File.Create(path)))
+		{
+			w.Write("RIFF".ToCharArray());
+			w.Write(36 + 32000);
+			w.Write("WAVEfmt ".ToCharArray());
+			foreach (int v in new[] { 16, 1 << 16 | 1, 16000, 32000, 16 << 16 | 2 })
+				w.Write(v);
+			w.Write("data".ToCharArray());
+			w.Write(32000);
+			for (int i = 0; i < 16000; i++)
+				w.Write((short)(i < 9600 ? 8000 * System.Math.Sin(2 * System.Math.PI * 180 * i / 16000.0) : 0));
+		}
+		return path;
+	}
 }

@@ -26,7 +26,7 @@ namespace Dramevio.PreSchool
             t.localRotation = Quaternion.identity;
             t.Rotate(new Vector3(0, 1), 180f);
 
-            var sprite = cardPictureGameObject.GetComponentInChildren<SpriteRenderer>();
+            var sprite = cardPictureGameObject.GetComponentInChildren<SpriteRenderer>(true);
             var spriteBounds = sprite.bounds;
             var width = spriteBounds.size.x;
             var height = spriteBounds.size.y;
