@@ -186,6 +186,28 @@ public class MiniGameTests
 		}
 	}
 
+	// F16 (IntMode ""): a silent word in the zoomer fails (the enemy attacks); each spoken word shoots the dragon's fire.
+	[Fact]
+	public void MagicCombat()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			LessonMagicCombat lesson = Open<LessonMagicCombat>(game, "2002", "30033");
+			game.Do("say");
+			game.Do("tap NextWord");
+			game.Do("wait 10");
+			Assert.Empty(lesson.DoneObjects);
+			game.Do("say " + Voice(game));
+			for (int i = 1; i <= 3; i++)
+			{
+				game.Do("tap NextWord");
+				game.Do("wait 10");
+				Assert.Equal(i, System.Linq.Enumerable.Count(lesson.DoneObjects));
+			}
+			AssertPassedOnServer(game, lesson, "30033");
+		}
+	}
+
 	// 0.6 s of a voiced tone, then silence (16 kHz mono WAV).
 	private static string Voice(GameFixture game)
 	{
