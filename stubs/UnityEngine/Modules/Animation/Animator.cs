@@ -1,8 +1,9 @@
 // Stand-in for UnityEngine.Animator (Unity engine): no controller data, so parameters are absent (setters do nothing,
 // getters answer the default, as Unity does for parameters a controller lacks); Play/CrossFade set the current state.
 // The animation events of the clip a trigger starts (controller data) may be given in prefab JSON:
-// "m_TriggerEvents": [{"trigger": "win", "time": 1, "function": "CurrentAnimationEnded"}] ("Entry": the default state, on enable; time 0: at once);
+// "m_TriggerEvents": [{"trigger": "win", "time": 1, "function": "CurrentAnimationEnded"}] (time 0: at once);
 // {"trigger": "fail", "setBool": "fail_exit"}: the clip's behaviour sets that bool (true until the script sets it false).
+// An event with the trigger "" belongs to the default state's clip, which plays whenever the Animator is enabled.
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -35,6 +36,8 @@ namespace UnityEngine
 		[SerializeField] private List<TriggerEvent> m_TriggerEvents = new List<TriggerEvent>();
 		private readonly HashSet<string> _setBools = new HashSet<string>();
 
+		private void OnEnable() { SetTrigger(""); }
+
 		// Unity calls an animation event's function on every script of the object that has it.
 		public void SetTrigger(string name)
 		{
@@ -48,8 +51,6 @@ namespace UnityEngine
 						else if (Lifecycle.FindMethod(mb.GetType(), e.function, 0) != null)
 							Scheduler.AddInvoke(mb, e.function, e.time, -1f);
 		}
-		// The default state's clip starts whenever the object is enabled: its events are given under the trigger "Entry".
-		private void OnEnable() { SetTrigger("Entry"); }
 		public void SetTrigger(int id) { }
 		public void ResetTrigger(string name) { }
 		public void ResetTrigger(int id) { }
