@@ -42,8 +42,8 @@ public class UnlockableRewardsTests
 
 			rewards.UnlockRewardsForTopic(2);
 
-			Assert.Equal(new[] { "fox_farm", "apple" }, Fresh("u1").GetUnlockedReward<UnlockableReward>().Select(r => r.Content));
-			Assert.True(UnlockableRewards.Instance.GetFood("apple").IsNew);
+			Assert.Equal(new[] { "fox_farm", "minigames/feeding/apple.prefab" }, Fresh("u1").GetUnlockedReward<UnlockableReward>().Select(r => r.Content));
+			Assert.True(UnlockableRewards.Instance.GetFood("minigames/feeding/apple.prefab").IsNew);
 		}
 	}
 }

@@ -14,8 +14,11 @@ namespace UnityEngine.StandIn
 
 		static Dictionary<string, string> s_TypePrefabs;
 		static readonly HashSet<Type> s_Loading = new HashSet<Type>();
+		// The scene's components that exist before filling (a scene reference to their type points at them), and whether a type prefab is built for the scene.
+		static readonly Dictionary<Type, Component> s_SceneOwn = new Dictionary<Type, Component>();
+		static bool s_ForScene;
 
-		public static void ResetScene() { s_Shared.Clear(); }
+		public static void ResetScene() { s_Shared.Clear(); s_SceneOwn.Clear(); }
 
 		// <Type>.prefab.json anywhere in the Resources folders, by type name: the file.
 		static string TypePrefabFile(Type t)
@@ -35,6 +38,8 @@ namespace UnityEngine.StandIn
 		{
 			string file = TypePrefabFile(t);
 			if (file == null || !s_Loading.Add(t)) return null;
+			bool forScene = s_ForScene;
+			s_ForScene = forScene || !root.m_IsAsset;
 			try
 			{
 				GameObject asset = PrefabLoader.LoadAsset(file, t.Name);
@@ -47,13 +52,16 @@ namespace UnityEngine.StandIn
 				go.m_Name = name;
 				return go.GetComponent(t);
 			}
-			finally { s_Loading.Remove(t); }
+			finally { s_Loading.Remove(t); s_ForScene = forScene; }
 		}
 
 		public static void Fill(GameObject root)
 		{
 			if (root == null) return;
-			Dictionary<Type, Component> shared = root.m_IsAsset ? new Dictionary<Type, Component>() : s_Shared;
+			Dictionary<Type, Component> shared = root.m_IsAsset ? (s_ForScene ? new Dictionary<Type, Component>(s_SceneOwn) : new Dictionary<Type, Component>()) : s_Shared;
+			if (!root.m_IsAsset)
+				foreach (Component c in root.GetComponentsInChildren<Component>(true))
+					if (SerializedFields.IsProjectType(c.GetType()) && s_SceneOwn.TryAdd(c.GetType(), c)) shared.TryAdd(c.GetType(), c);
 			FillTree(root, shared);
 		}
 
