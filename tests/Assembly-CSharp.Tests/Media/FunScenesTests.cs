@@ -1,6 +1,10 @@
-// G4-G6: the fun scenes a reward opens (dance floor, video player, gift screen), run as the program opens them.
+// G3-G6: the fun scenes a reward opens (panda feeding, dance floor, video player, gift screen), run as the program opens them.
+using System.Collections.Generic;
+using System.Linq;
+using Dramevio.Common.DataManagment;
 using Dramevio.Core;
 using Dramevio.PreSchool;
+using Dramevio.PreSchool.Network;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -12,6 +16,29 @@ public class FunScenesTests
 		for (int i = 0; i < seconds * 5 && SceneManager.GetActiveScene().name != scene; i++)
 			game.Do("wait 0.2");
 		Assert.Equal(scene, SceneManager.GetActiveScene().name);
+	}
+
+	// G3: the panda costs a star; the fridge holds the unlocked food (new first) and the default foods from their bundles; back returns to the fun selection.
+	[Fact]
+	public void PandaFeedingIsBoughtWithAStarAndBackReturns()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			AccountFlow.SignInDemo(game);
+			UnlockableRewards.Instance.UnlockRewardForLesson("30007");
+			App.Instance.StartCoroutine(AppDataProvider.Load(new List<IReceiver> { new WalletDepositReceiver(1) }, DataLoadingType.Default, ok => { }));
+			game.Do("wait 2");
+			game.Do("scene fun_selection_scene");
+			game.Do("wait 2");
+			int stars = Wallet.Instance.StarsActual;
+			game.Do("tap PandaButton");
+			WaitForScene(game, "feeding_game", 10);
+			game.Do("wait 3");
+			Assert.Equal(stars - 1, Wallet.Instance.StarsActual);
+			Assert.Contains(FoodsSettings.FoodTypes.Apple, Object.FindObjectsOfType<PickedFood>().Select(f => f.FoodType));
+			game.Do("click Back");
+			WaitForScene(game, "fun_selection_scene", 10);
+		}
 	}
 
 	// G4: the reward's animal comes from its downloaded bundle; a tapped coin sends its 20 coins to the bonus bar; back returns to the fun selection.
