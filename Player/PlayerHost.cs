@@ -57,9 +57,15 @@ public class PlayerHost
 		cameraObject.tag = "MainCamera";
 		cameraObject.AddComponent<Camera>().orthographic = true;
 		new GameObject("EventSystem").AddComponent<EventSystem>();
-		GameObject sceneObject = new GameObject(name);
+		// A scene class with a type prefab (its scene file's objects) is built from it.
+		GameObject prefab = Host.LoadTypePrefab(type);
+		if (prefab != null)
+			prefab.SetActive(false);
+		GameObject sceneObject = prefab != null ? UnityEngine.Object.Instantiate(prefab) : new GameObject(name);
+		sceneObject.name = name;
 		sceneObject.SetActive(false);
-		sceneObject.AddComponent(type);
+		if (prefab == null)
+			sceneObject.AddComponent(type);
 		Host.FillBlankReferences(sceneObject);
 		sceneObject.SetActive(true);
 	}

@@ -41,7 +41,7 @@ public class FunScenesTests
 		}
 	}
 
-	// G4: the reward's animal comes from its downloaded bundle; a tapped coin sends its 20 coins to the bonus bar; back returns to the fun selection.
+	// G4: the reward's animal comes from its downloaded bundle; a tapped coin sends its 20 coins to the bonus bar; after 15 tapped coins the bar fills and the final tap ends the dance; back returns to the fun selection.
 	[Fact]
 	public void DanceFloorDancesTheRewardAnimalAndBackReturns()
 	{
@@ -59,6 +59,17 @@ public class FunScenesTests
 				game.Do("wait 0.5");
 			}
 			Assert.Equal(20, coins.particleCount);
+			Time.timeScale = 10f;
+			GameObject fade = Object.FindObjectOfType<AnimalDanceScene>().transform.Find("FinalFade").gameObject;
+			for (int i = 0; i < 400 && !fade.activeSelf; i++)
+			{
+				game.Do("tap Coin");
+				game.Do("wait 0.2");
+			}
+			Assert.True(fade.activeSelf);
+			game.Do("tap FinalFade");
+			game.Do("wait 1");
+			Assert.False(fade.activeSelf);
 			game.Do("click Back");
 			WaitForScene(game, "fun_selection_scene", 10);
 		}

@@ -33,6 +33,12 @@ namespace UnityEngine.StandIn
 			return s_TypePrefabs.TryGetValue(t.Name, out string file) ? file : null;
 		}
 
+		internal static GameObject TypePrefabAsset(Type t)
+		{
+			string file = TypePrefabFile(t);
+			return file == null ? null : PrefabLoader.LoadAsset(file, t.Name);
+		}
+
 		// A copy of the type's prefab under root (built as part of root when root is an asset): its component of type t.
 		static Component FromTypePrefab(Type t, string name, GameObject root)
 		{

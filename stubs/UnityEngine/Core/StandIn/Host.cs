@@ -93,6 +93,9 @@ namespace UnityEngine.StandIn
 
 		public static void FillBlankReferences(GameObject root) { BlankFiller.Fill(root); }
 
+		// The project class's type prefab (<Type>.prefab.json in a Resources folder) as an asset, or null.
+		public static GameObject LoadTypePrefab(Type type) { return BlankFiller.TypePrefabAsset(type); }
+
 		internal static void ResetBlanks() { BlankFiller.ResetScene(); }
 
 		public static void Tap(GameObject go)
