@@ -1,6 +1,10 @@
-// G4-G6: the fun scenes a reward opens (dance floor, video player, gift screen), run as the program opens them.
+// G3-G6: the fun scenes a reward opens (panda feeding, dance floor, video player, gift screen), run as the program opens them.
+using System.Collections.Generic;
+using System.Linq;
+using Dramevio.Common.DataManagment;
 using Dramevio.Core;
 using Dramevio.PreSchool;
+using Dramevio.PreSchool.Network;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -14,7 +18,30 @@ public class FunScenesTests
 		Assert.Equal(scene, SceneManager.GetActiveScene().name);
 	}
 
-	// G4: the reward's animal comes from its downloaded bundle; a tapped coin sends its 20 coins to the bonus bar; back returns to the fun selection.
+	// G3: the panda costs a star; the fridge holds the unlocked food (new first) and the default foods from their bundles; back returns to the fun selection.
+	[Fact]
+	public void PandaFeedingIsBoughtWithAStarAndBackReturns()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			AccountFlow.SignInDemo(game);
+			UnlockableRewards.Instance.UnlockRewardForLesson("30007");
+			App.Instance.StartCoroutine(AppDataProvider.Load(new List<IReceiver> { new WalletDepositReceiver(1) }, DataLoadingType.Default, ok => { }));
+			game.Do("wait 2");
+			game.Do("scene fun_selection_scene");
+			game.Do("wait 2");
+			int stars = Wallet.Instance.StarsActual;
+			game.Do("tap PandaButton");
+			WaitForScene(game, "feeding_game", 10);
+			game.Do("wait 3");
+			Assert.Equal(stars - 1, Wallet.Instance.StarsActual);
+			Assert.Contains(FoodsSettings.FoodTypes.Apple, Object.FindObjectsOfType<PickedFood>().Select(f => f.FoodType));
+			game.Do("click Back");
+			WaitForScene(game, "fun_selection_scene", 10);
+		}
+	}
+
+	// G4: the reward's animal comes from its downloaded bundle; a tapped coin sends its 20 coins to the bonus bar; after 15 tapped coins the bar fills and the final tap ends the dance; back returns to the fun selection.
 	[Fact]
 	public void DanceFloorDancesTheRewardAnimalAndBackReturns()
 	{
@@ -32,6 +59,17 @@ public class FunScenesTests
 				game.Do("wait 0.5");
 			}
 			Assert.Equal(20, coins.particleCount);
+			Time.timeScale = 10f;
+			GameObject fade = Object.FindObjectOfType<AnimalDanceScene>().transform.Find("FinalFade").gameObject;
+			for (int i = 0; i < 400 && !fade.activeSelf; i++)
+			{
+				game.Do("tap Coin");
+				game.Do("wait 0.2");
+			}
+			Assert.True(fade.activeSelf);
+			game.Do("tap FinalFade");
+			game.Do("wait 1");
+			Assert.False(fade.activeSelf);
 			game.Do("click Back");
 			WaitForScene(game, "fun_selection_scene", 10);
 		}
