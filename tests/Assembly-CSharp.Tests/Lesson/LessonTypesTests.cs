@@ -12,15 +12,15 @@ using Xunit;
 
 public class LessonTypesTests
 {
-	internal static T Open<T>(GameFixture game, string lessonId) where T : BaseLesson
+	internal static T Open<T>(GameFixture game, string lessonId, string topicId = "2001") where T : BaseLesson
 	{
 		AppSettings.Instance.SPID = "1001";
 		game.Player.Open(PlayerHost.StartScene);
 		game.Do("wait 6");
 		AppSettings.Instance.AuthSettings.UserID = UnitySingleton<App>.Instance.SpidInfo.demoUser.userId;
-		UnitySingleton<CoroutinesManager>.Instance.StartCoroutine(AppDataProvider.Load(new List<IReceiver> { new TopicReceiver(new List<string> { "2001" }) }, DataLoadingType.Default));
+		UnitySingleton<CoroutinesManager>.Instance.StartCoroutine(AppDataProvider.Load(new List<IReceiver> { new TopicReceiver(new List<string> { topicId }) }, DataLoadingType.Default));
 		game.Do("wait 2");
-		NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = lessonId, TopicId = "2001" });
+		NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = lessonId, TopicId = topicId });
 		game.Do("wait 8");
 		Time.timeScale = 4f;
 		return Object.FindObjectOfType<T>();
@@ -130,6 +130,28 @@ public class LessonTypesTests
 				game.Do("wait 5");
 			}
 			Assert.True(PassedOnServer(game, "30020"));
+		}
+	}
+
+	// F5 (repeat version): a dropped tool's word is said in the zoomer at the fox's repeat bubble; a silent answer is asked
+	// again, spoken words pass the lesson.
+	[Fact]
+	public void DragRepeatScoresSpeech()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			LessonDragDrop lesson = Open<LessonDragDrop>(game, "30003");
+			game.Do("drag tool_cat cat");
+			game.Do("wait 10");
+			Assert.False(lesson.GetSuccessOnWord("40001"));
+			game.Do("say " + SpeechRecognitionTests.Voice(game));
+			game.Do("wait 10");
+			foreach (string word in new[] { "dog", "fish", "bird" })
+			{
+				game.Do("drag tool_" + word + " " + word);
+				game.Do("wait 10");
+			}
+			Assert.True(PassedOnServer(game, "30003"));
 		}
 	}
 

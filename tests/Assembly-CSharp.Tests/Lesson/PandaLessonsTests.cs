@@ -58,4 +58,25 @@ public class PandaLessonsTests
 			Assert.True(LessonTypesTests.PassedOnServer(game, "30026"));
 		}
 	}
+
+	// F11: an eaten food's word is said in the zoomer at the fox's repeat bubble; a silent answer fails it, spoken words pass.
+	[Fact]
+	public void PandaSpeakScoresSpeech()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			LessonFeedingRepeat lesson = LessonTypesTests.Open<LessonFeedingRepeat>(game, "30010", "2003");
+			game.Do("wait 2");
+			Feed(game, "apple");
+			game.Do("wait 10");
+			Assert.False(lesson.GetSuccessOnWord("40008"));
+			game.Do("say " + SpeechRecognitionTests.Voice(game));
+			foreach (string food in new[] { "apple", "banana", "orange" })
+			{
+				Feed(game, food);
+				game.Do("wait 10");
+			}
+			Assert.True(LessonTypesTests.PassedOnServer(game, "30010"));
+		}
+	}
 }

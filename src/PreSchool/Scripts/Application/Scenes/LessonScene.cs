@@ -40,6 +40,7 @@ namespace Dramevio.PreSchool
             var lessonContext = (LessonSceneContext)context.Params;
             LessonID = lessonContext.LessonId;
             TopicId = lessonContext.TopicId;
+            Canvas.worldCamera = _localUIObjects.UICamera;
             StartCoroutine(Load(lessonContext));
         }
 
