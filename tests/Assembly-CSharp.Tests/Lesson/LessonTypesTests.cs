@@ -101,6 +101,27 @@ public class LessonTypesTests
 		}
 	}
 
+	// F3 (global animated version, the asset set's own scene "502_word_listen_click"): a tap on another word fails the asked
+	// one; the asked ones pass.
+	[Fact]
+	public void AssetSetShowMeCountsOnlyTheAskedWord()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			global::LessonAnimatedShowMe lesson = Open<global::LessonAnimatedShowMe>(game, "30053");
+			string asked = Asked(game);
+			game.Do("tap " + (asked == "cat" ? "dog" : "cat"));
+			game.Do("wait 4");
+			Assert.False(lesson.GetSuccessOnWord("4000" + (System.Array.IndexOf(new[] { "cat", "dog", "fish", "bird" }, asked) + 1)));
+			for (int i = 0; i < 4; i++)
+			{
+				game.Do("tap " + Asked(game));
+				game.Do("wait 4");
+			}
+			Assert.True(PassedOnServer(game, "30053"));
+		}
+	}
+
 	// F4: after play, every word is heard with its subtitle and credited.
 	[Fact]
 	public void ListeningCreditsEveryWord()
