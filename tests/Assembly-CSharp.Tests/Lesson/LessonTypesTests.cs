@@ -12,15 +12,15 @@ using Xunit;
 
 public class LessonTypesTests
 {
-	internal static T Open<T>(GameFixture game, string lessonId) where T : BaseLesson
+	internal static T Open<T>(GameFixture game, string lessonId, string topicId = "2001") where T : BaseLesson
 	{
 		AppSettings.Instance.SPID = "1001";
 		game.Player.Open(PlayerHost.StartScene);
 		game.Do("wait 6");
 		AppSettings.Instance.AuthSettings.UserID = UnitySingleton<App>.Instance.SpidInfo.demoUser.userId;
-		UnitySingleton<CoroutinesManager>.Instance.StartCoroutine(AppDataProvider.Load(new List<IReceiver> { new TopicReceiver(new List<string> { "2001" }) }, DataLoadingType.Default));
+		UnitySingleton<CoroutinesManager>.Instance.StartCoroutine(AppDataProvider.Load(new List<IReceiver> { new TopicReceiver(new List<string> { topicId }) }, DataLoadingType.Default));
 		game.Do("wait 2");
-		NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = lessonId, TopicId = "2001" });
+		NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = lessonId, TopicId = topicId });
 		game.Do("wait 8");
 		Time.timeScale = 4f;
 		return Object.FindObjectOfType<T>();
@@ -101,6 +101,27 @@ public class LessonTypesTests
 		}
 	}
 
+	// F3 (global animated version, the asset set's own scene "502_word_listen_click"): a tap on another word fails the asked
+	// one; the asked ones pass.
+	[Fact]
+	public void AssetSetShowMeCountsOnlyTheAskedWord()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			global::LessonAnimatedShowMe lesson = Open<global::LessonAnimatedShowMe>(game, "30053");
+			string asked = Asked(game);
+			game.Do("tap " + (asked == "cat" ? "dog" : "cat"));
+			game.Do("wait 4");
+			Assert.False(lesson.GetSuccessOnWord("4000" + (System.Array.IndexOf(new[] { "cat", "dog", "fish", "bird" }, asked) + 1)));
+			for (int i = 0; i < 4; i++)
+			{
+				game.Do("tap " + Asked(game));
+				game.Do("wait 4");
+			}
+			Assert.True(PassedOnServer(game, "30053"));
+		}
+	}
+
 	// F4: after play, every word is heard with its subtitle and credited.
 	[Fact]
 	public void ListeningCreditsEveryWord()
@@ -130,6 +151,28 @@ public class LessonTypesTests
 				game.Do("wait 5");
 			}
 			Assert.True(PassedOnServer(game, "30020"));
+		}
+	}
+
+	// F5 (repeat version): a dropped tool's word is said in the zoomer at the fox's repeat bubble; a silent answer is asked
+	// again, spoken words pass the lesson.
+	[Fact]
+	public void DragRepeatScoresSpeech()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			LessonDragDrop lesson = Open<LessonDragDrop>(game, "30003");
+			game.Do("drag tool_cat cat");
+			game.Do("wait 10");
+			Assert.False(lesson.GetSuccessOnWord("40001"));
+			game.Do("say " + SpeechRecognitionTests.Voice(game));
+			game.Do("wait 10");
+			foreach (string word in new[] { "dog", "fish", "bird" })
+			{
+				game.Do("drag tool_" + word + " " + word);
+				game.Do("wait 10");
+			}
+			Assert.True(PassedOnServer(game, "30003"));
 		}
 	}
 
