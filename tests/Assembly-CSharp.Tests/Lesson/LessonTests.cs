@@ -17,20 +17,7 @@ public class LessonTests
 {
 	private static LessonTapListen OpenTapListenLesson(GameFixture game)
 	{
-		return (LessonTapListen)OpenLesson(game, "30014");
-	}
-
-	private static BaseLesson OpenLesson(GameFixture game, string lessonId)
-	{
-		AppSettings.Instance.SPID = "1001";
-		game.Player.Open(PlayerHost.StartScene);
-		game.Do("wait 6");
-		UnitySingleton<CoroutinesManager>.Instance.StartCoroutine(AppDataProvider.Load(new List<IReceiver> { new TopicReceiver(new List<string> { "2001" }) }, DataLoadingType.Default));
-		game.Do("wait 2");
-		NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = lessonId, TopicId = "2001" });
-		game.Do("wait 8");
-		Time.timeScale = 4f;
-		return Object.FindObjectOfType<BaseLesson>();
+		return (LessonTapListen)LessonTypesTests.Open<BaseLesson>(game, "30014", "2001", false);
 	}
 
 	// F1/E2/E5: each tapped word scores full points; after the last one the tablet closes the lesson as passed.
@@ -108,7 +95,7 @@ public class LessonTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonAnimatedTapListen lesson = (LessonAnimatedTapListen)OpenLesson(game, "30015");
+			LessonAnimatedTapListen lesson = (LessonAnimatedTapListen)LessonTypesTests.Open<BaseLesson>(game, "30015", "2001", false);
 			int played = 0;
 			foreach (PlayableDirector director in Object.FindObjectsOfType<PlayableDirector>())
 				director.played += d => played++;
@@ -129,7 +116,7 @@ public class LessonTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			OpenLesson(game, "30002");
+			LessonTypesTests.Open<BaseLesson>(game, "30002", "2001", false);
 			Zoomer zoomer = Zoomer.CreateInstance();
 			zoomer.SetContents(Host.FindAnyByName("cat"));
 			zoomer.SetTitle("cat");

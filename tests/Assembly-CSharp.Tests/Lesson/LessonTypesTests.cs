@@ -12,12 +12,14 @@ using Xunit;
 
 public class LessonTypesTests
 {
-	internal static T Open<T>(GameFixture game, string lessonId, string topicId = "2001") where T : BaseLesson
+	// Opens the lesson as lesson select does (its topic loaded, then "lesson_scene"), for the SPID's demo user unless signedIn is false.
+	internal static T Open<T>(GameFixture game, string lessonId, string topicId = "2001", bool signedIn = true) where T : BaseLesson
 	{
 		AppSettings.Instance.SPID = "1001";
 		game.Player.Open(PlayerHost.StartScene);
 		game.Do("wait 6");
-		AppSettings.Instance.AuthSettings.UserID = UnitySingleton<App>.Instance.SpidInfo.demoUser.userId;
+		if (signedIn)
+			AppSettings.Instance.AuthSettings.UserID = UnitySingleton<App>.Instance.SpidInfo.demoUser.userId;
 		UnitySingleton<CoroutinesManager>.Instance.StartCoroutine(AppDataProvider.Load(new List<IReceiver> { new TopicReceiver(new List<string> { topicId }) }, DataLoadingType.Default));
 		game.Do("wait 2");
 		NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = lessonId, TopicId = topicId });

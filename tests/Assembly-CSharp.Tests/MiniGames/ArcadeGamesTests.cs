@@ -14,20 +14,6 @@ using Xunit;
 
 public class ArcadeGamesTests
 {
-	private static T OpenLesson<T>(GameFixture game, string lessonId, string topicId = "2002") where T : BaseLesson
-	{
-		AppSettings.Instance.SPID = "1001";
-		game.Player.Open(PlayerHost.StartScene);
-		game.Do("wait 6");
-		AppSettings.Instance.AuthSettings.UserID = App.Instance.SpidInfo.demoUser.userId;
-		UnitySingleton<CoroutinesManager>.Instance.StartCoroutine(AppDataProvider.Load(new List<IReceiver> { new TopicReceiver(new List<string> { topicId }) }, DataLoadingType.Default));
-		game.Do("wait 2");
-		NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = lessonId, TopicId = topicId });
-		game.Do("wait 8");
-		Time.timeScale = 4f;
-		return Object.FindObjectOfType<T>();
-	}
-
 	private static bool PassedOnServer(string lessonId, string topicId = "2002")
 	{
 		Assert.True(LessonSelectTests.Receive(new LearningProgressReceiver()));
@@ -45,7 +31,7 @@ public class ArcadeGamesTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonWheelOfFortune lesson = OpenLesson<LessonWheelOfFortune>(game, "30037");
+			LessonWheelOfFortune lesson = LessonTypesTests.Open<LessonWheelOfFortune>(game, "30037", "2002");
 			for (int i = 0; i < 3; i++)
 			{
 				game.Do("tap spin_button");
@@ -70,7 +56,7 @@ public class ArcadeGamesTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonMatchPairs lesson = OpenLesson<LessonMatchPairs>(game, "30039");
+			LessonMatchPairs lesson = LessonTypesTests.Open<LessonMatchPairs>(game, "30039", "2002");
 			System.Func<bool> asking = () => FoxController.Instance.SpeechBalloonIsShown && Object.FindObjectsOfType<MatchPairsCard>().All(c => !c.FaceVisible);
 			string word = null;
 			for (int round = 0; round < 3; round++)
@@ -105,7 +91,7 @@ public class ArcadeGamesTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonShootingGame lesson = OpenLesson<LessonShootingGame>(game, "30041");
+			LessonShootingGame lesson = LessonTypesTests.Open<LessonShootingGame>(game, "30041", "2002");
 			for (int round = 0; round < 4; round++)
 			{
 				WaitFor(game, () => FoxController.Instance.SpeechBalloonIsShown && Object.FindObjectsOfType<ShootingGameCard>().Length == 3);
@@ -128,7 +114,7 @@ public class ArcadeGamesTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonScratchGame lesson = OpenLesson<LessonScratchGame>(game, "30043");
+			LessonScratchGame lesson = LessonTypesTests.Open<LessonScratchGame>(game, "30043", "2002");
 			for (int i = 0; i < 12; i++)
 			{
 				game.Do("drag molbert_root(Clone) molbert_root(Clone)");
@@ -147,7 +133,7 @@ public class ArcadeGamesTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonPenguins lesson = OpenLesson<LessonPenguins>(game, "30045");
+			LessonPenguins lesson = LessonTypesTests.Open<LessonPenguins>(game, "30045", "2002");
 			game.Do("say");
 			game.Do("tap card");
 			game.Do("wait 8");
@@ -172,7 +158,7 @@ public class ArcadeGamesTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			OpenLesson<LessonRacing>(game, "30046");
+			LessonTypesTests.Open<LessonRacing>(game, "30046", "2002");
 			Material red = Host.FindAnyByName("red").GetComponent<CarMterialHolder>().RacerMaterial;
 			game.Do("tap red");
 			game.Do("tap start");

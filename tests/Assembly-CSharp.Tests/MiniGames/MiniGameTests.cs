@@ -1,28 +1,12 @@
 // F12-F18: the mini-games opened as lesson select opens them (topic loaded, then "lesson_scene"), played to their end.
-using System.Collections.Generic;
-using Dramevio.Common.DataManagment;
 using Dramevio.Core;
 using Dramevio.PreSchool;
-using Dramevio.PreSchool.Network;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
 public class MiniGameTests
 {
-	private static T Open<T>(GameFixture game, string topicId, string lessonId) where T : BaseLesson
-	{
-		AppSettings.Instance.SPID = "1001";
-		game.Player.Open(PlayerHost.StartScene);
-		game.Do("wait 6");
-		UnitySingleton<CoroutinesManager>.Instance.StartCoroutine(AppDataProvider.Load(new List<IReceiver> { new TopicReceiver(new List<string> { topicId }) }, DataLoadingType.Default));
-		game.Do("wait 2");
-		NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = lessonId, TopicId = topicId });
-		game.Do("wait 8");
-		Time.timeScale = 4f;
-		return Object.FindObjectOfType<T>();
-	}
-
 	// The lesson closes passed and its result reaches the server.
 	private static void AssertPassedOnServer(GameFixture game, BaseLesson lesson, string lessonId)
 	{
@@ -38,7 +22,7 @@ public class MiniGameTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonWhackAMole lesson = Open<LessonWhackAMole>(game, "2002", "30035");
+			LessonWhackAMole lesson = LessonTypesTests.Open<LessonWhackAMole>(game, "30035", "2002", false);
 			game.Do("tap Hole1");
 			for (int i = 0; i < 200 && !lesson.IsComplete(); i++)
 			{
@@ -56,7 +40,7 @@ public class MiniGameTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonLuckyDip lesson = Open<LessonLuckyDip>(game, "2001", "30031");
+			LessonLuckyDip lesson = LessonTypesTests.Open<LessonLuckyDip>(game, "30031", "2001", false);
 			game.Do("tap Card_1");
 			game.Do("wait 4");
 			Assert.Single(lesson.DoneObjects);
@@ -77,7 +61,7 @@ public class MiniGameTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonFillWord lesson = Open<LessonFillWord>(game, "2001", "30029");
+			LessonFillWord lesson = LessonTypesTests.Open<LessonFillWord>(game, "30029", "2001", false);
 			DragLetter(game, "slot_c(Clone)");
 			Assert.Single(lesson.DoneObjects);
 			DragLetter(game, "slot_c(Clone)");
@@ -104,7 +88,7 @@ public class MiniGameTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonABC lesson = Open<LessonABC>(game, "2001", "30030");
+			LessonABC lesson = LessonTypesTests.Open<LessonABC>(game, "30030", "2001", false);
 			Assert.Equal(3, GameObject.Find("ABC/Bottom").transform.childCount);
 			game.Do("wait 6");
 			DropLetter(game, false);
@@ -136,7 +120,7 @@ public class MiniGameTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonSnails lesson = Open<LessonSnails>(game, "2002", "30007");
+			LessonSnails lesson = LessonTypesTests.Open<LessonSnails>(game, "30007", "2002", false);
 			SendSnail(game, false);
 			Assert.Empty(lesson.DoneObjects);
 			for (int i = 1; i <= 3; i++)
@@ -170,12 +154,12 @@ public class MiniGameTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonTesla lesson = Open<LessonTesla>(game, "2001", "30027");
+			LessonTesla lesson = LessonTypesTests.Open<LessonTesla>(game, "30027", "2001", false);
 			game.Do("say");
 			game.Do("tap MicButton");
 			game.Do("wait 8");
 			Assert.Empty(lesson.DoneObjects);
-			game.Do("say " + Voice(game));
+			game.Do("say " + SpeechRecognitionTests.Voice(game));
 			for (int i = 1; i <= 4; i++)
 			{
 				game.Do("tap MicButton");
@@ -192,12 +176,12 @@ public class MiniGameTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonMagicCombat lesson = Open<LessonMagicCombat>(game, "2002", "30033");
+			LessonMagicCombat lesson = LessonTypesTests.Open<LessonMagicCombat>(game, "30033", "2002", false);
 			game.Do("say");
 			game.Do("tap NextWord");
 			game.Do("wait 10");
 			Assert.Empty(lesson.DoneObjects);
-			game.Do("say " + Voice(game));
+			game.Do("say " + SpeechRecognitionTests.Voice(game));
 			for (int i = 1; i <= 3; i++)
 			{
 				game.Do("tap NextWord");
@@ -206,24 +190,5 @@ public class MiniGameTests
 			}
 			AssertPassedOnServer(game, lesson, "30033");
 		}
-	}
-
-	// 0.6 s of a voiced tone, then silence (16 kHz mono WAV).
-	private static string Voice(GameFixture game)
-	{
-		string path = System.IO.Path.Combine(game.DataFolder, "voice.wav");
-		using (var w = new System.IO.BinaryWriter(System.IO.File.Create(path)))
-		{
-			w.Write("RIFF".ToCharArray());
-			w.Write(36 + 32000);
-			w.Write("WAVEfmt ".ToCharArray());
-			foreach (int v in new[] { 16, 1 << 16 | 1, 16000, 32000, 16 << 16 | 2 })
-				w.Write(v);
-			w.Write("data".ToCharArray());
-			w.Write(32000);
-			for (int i = 0; i < 16000; i++)
-				w.Write((short)(i < 9600 ? 8000 * System.Math.Sin(2 * System.Math.PI * 180 * i / 16000.0) : 0));
-		}
-		return path;
 	}
 }
