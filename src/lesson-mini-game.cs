@@ -180,6 +180,7 @@ namespace Dramevio.PreSchool.RacingLesson
                 int points;
                 int stars;
                 ApplyRecognitionResultToObject(obj, _recognitionWaiter.Current, time, out success, out points, out stars, _recognitionWaiter.RecognizedFileURL);
+                SetScoreOnWord(obj.WordID, stars, points);
                 
                 Destroy(_zoomer.gameObject);
                 _zoomer = null;

@@ -51,7 +51,7 @@ public class ContentJobsTests
 		{
 			MapModel model = Start(game);
 
-			Assert.Equal(new[] { "2001", "2002" }, model.GetPackage("101").TopicsList.Select(t => t.Id));
+			Assert.Equal(new[] { "2001", "2002", "2005" }, model.GetPackage("101").TopicsList.Select(t => t.Id));
 			Assert.True(model.GetTopic("2001").IsOwned);
 			Assert.False(model.GetTopic("2002").IsOwned);
 			Assert.True(Load(game, new TopicReceiver(new List<string> { "2001" })));

@@ -14,7 +14,7 @@ using Xunit;
 
 public class ArcadeGamesTests
 {
-	private static bool PassedOnServer(string lessonId, string topicId = "2002")
+	private static bool PassedOnServer(string lessonId, string topicId = "2005")
 	{
 		Assert.True(LessonSelectTests.Receive(new LearningProgressReceiver()));
 		return App.Instance.MapModel.GetTopic(topicId).FindTopicLessonById(lessonId).isPassed;
@@ -31,7 +31,7 @@ public class ArcadeGamesTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonWheelOfFortune lesson = LessonTypesTests.Open<LessonWheelOfFortune>(game, "30037", "2002");
+			LessonWheelOfFortune lesson = LessonTypesTests.Open<LessonWheelOfFortune>(game, "30037", "2005");
 			for (int i = 0; i < 3; i++)
 			{
 				game.Do("tap spin_button");
@@ -56,7 +56,7 @@ public class ArcadeGamesTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonMatchPairs lesson = LessonTypesTests.Open<LessonMatchPairs>(game, "30039", "2002");
+			LessonMatchPairs lesson = LessonTypesTests.Open<LessonMatchPairs>(game, "30039", "2005");
 			System.Func<bool> asking = () => FoxController.Instance.SpeechBalloonIsShown && Object.FindObjectsOfType<MatchPairsCard>().All(c => !c.FaceVisible);
 			string word = null;
 			for (int round = 0; round < 3; round++)
@@ -91,7 +91,7 @@ public class ArcadeGamesTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonShootingGame lesson = LessonTypesTests.Open<LessonShootingGame>(game, "30041", "2002");
+			LessonShootingGame lesson = LessonTypesTests.Open<LessonShootingGame>(game, "30041", "2005");
 			for (int round = 0; round < 4; round++)
 			{
 				WaitFor(game, () => FoxController.Instance.SpeechBalloonIsShown && Object.FindObjectsOfType<ShootingGameCard>().Length == 3);
@@ -114,7 +114,7 @@ public class ArcadeGamesTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonScratchGame lesson = LessonTypesTests.Open<LessonScratchGame>(game, "30043", "2002");
+			LessonScratchGame lesson = LessonTypesTests.Open<LessonScratchGame>(game, "30043", "2005");
 			for (int i = 0; i < 12; i++)
 			{
 				game.Do("drag molbert_root(Clone) molbert_root(Clone)");
@@ -133,7 +133,7 @@ public class ArcadeGamesTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonPenguins lesson = LessonTypesTests.Open<LessonPenguins>(game, "30045", "2002");
+			LessonPenguins lesson = LessonTypesTests.Open<LessonPenguins>(game, "30045", "2005");
 			game.Do("say");
 			game.Do("tap card");
 			game.Do("wait 8");
@@ -151,21 +151,28 @@ public class ArcadeGamesTests
 		}
 	}
 
-	// F24 (up to the first question): the tapped colour goes to the player's car, start sets off the race to the first
-	// word's quest box. The stand-in moves no car by animation and has no trigger physics, so the car never reaches it.
+	// F24: the tapped colour goes to the player's car; start sets off the race to each word's quest box. A silent answer
+	// scores nothing and the word comes again; spoken words take the car over the finish line and pass the lesson.
 	[Fact]
-	public void PickedColourGoesToThePlayersCarAndStartRaces()
+	public void PickedColourRacesAndSpokenWordsFinish()
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonTypesTests.Open<LessonRacing>(game, "30046", "2002");
+			LessonRacing lesson = LessonTypesTests.Open<LessonRacing>(game, "30046", "2005");
 			Material red = Host.FindAnyByName("red").GetComponent<CarMterialHolder>().RacerMaterial;
+			game.Do("say");
 			game.Do("tap red");
 			game.Do("tap start");
-			game.Do("wait 3");
+			game.Do("wait 10");
 			Assert.Same(red, Host.FindAnyByName("player/racer").GetComponent<SkinnedMeshRenderer>().sharedMaterial);
-			Assert.Null(Object.FindObjectOfType<RacingColorChoice>());
 			Assert.Equal(1, Host.FindAnyByName("quest_box/holder").transform.childCount);
+			Assert.Equal(0, lesson.GetPreparedResult().Score);
+			game.Do("say " + SpeechRecognitionTests.Voice(game));
+			game.Do("wait 40");
+			LessonResult result = lesson.GetPreparedResult();
+			Assert.True(result.Passed);
+			Assert.Equal(4, result.Attempts.Count);
+			Assert.True(PassedOnServer("30046"));
 		}
 	}
 }

@@ -22,7 +22,7 @@ public class MiniGameTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonWhackAMole lesson = LessonTypesTests.Open<LessonWhackAMole>(game, "30035", "2002", false);
+			LessonWhackAMole lesson = LessonTypesTests.Open<LessonWhackAMole>(game, "30035", "2005", false);
 			game.Do("tap Hole1");
 			for (int i = 0; i < 200 && !lesson.IsComplete(); i++)
 			{
@@ -120,7 +120,7 @@ public class MiniGameTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonSnails lesson = LessonTypesTests.Open<LessonSnails>(game, "30007", "2002", false);
+			LessonSnails lesson = LessonTypesTests.Open<LessonSnails>(game, "30007", "2005", false);
 			SendSnail(game, false);
 			Assert.Empty(lesson.DoneObjects);
 			for (int i = 1; i <= 3; i++)
@@ -176,7 +176,7 @@ public class MiniGameTests
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			LessonMagicCombat lesson = LessonTypesTests.Open<LessonMagicCombat>(game, "30033", "2002", false);
+			LessonMagicCombat lesson = LessonTypesTests.Open<LessonMagicCombat>(game, "30033", "2005", false);
 			game.Do("say");
 			game.Do("tap NextWord");
 			game.Do("wait 10");

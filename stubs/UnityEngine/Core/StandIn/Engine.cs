@@ -59,6 +59,7 @@ namespace UnityEngine.StandIn
 			if ((k & 1) != 0) s_Updatables.Add(c);
 			if ((k & 2) != 0) s_FixedUpdatables.Add(c);
 			if ((k & 4) != 0) s_GUIs.Add(c);
+			if (c is Collider collider) Physics.Register(collider);
 		}
 
 		public static void QueueStart(Component c) { s_PendingStarts.Add(c); }
@@ -292,6 +293,7 @@ namespace UnityEngine.StandIn
 					Time.fixedTime += Time.fixedDeltaTime;
 					steps++;
 					if (s_FixedUpdatables.Count > 0) CallAll(s_FixedUpdatables, "FixedUpdate");
+					Physics.SendTriggerMessages();
 				}
 				if (steps == 10 && Time.fixedTime + Time.fixedDeltaTime <= Time.time) Time.fixedTime = Time.time;
 				CallAll(s_Updatables, "Update");
@@ -337,6 +339,7 @@ namespace UnityEngine.StandIn
 			s_PendingDestroys.Clear();
 			Scheduler.Reset();
 			Devices.Reset();
+			Physics.Reset();
 		}
 	}
 }

@@ -5,6 +5,8 @@
 // {"trigger": "fail", "setBool": "fail_exit"}: the clip's behaviour sets that bool (true until the script sets it false).
 // So may its entry state (full path), the current state until Play/CrossFade: "m_EntryState": "Base.idle".
 // An event with the trigger "" belongs to the default state's clip, which plays whenever the Animator is enabled.
+// A clip may move its object: {"trigger": "go", "move": [20, 0, 0]} drives it by that local velocity (units a second)
+// until another trigger's clip moves it (a "move" of [0, 0, 0] stops it); a trigger ending in "*" matches by prefix.
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -32,19 +34,34 @@ namespace UnityEngine
 			public float time;
 			public string function;
 			public string setBool;
+			public float[] move;
+
+			public bool Matches(string name)
+			{
+				return trigger == name || trigger != null && trigger.EndsWith("*") && name.StartsWith(trigger.TrimEnd('*'));
+			}
 		}
 
 		[SerializeField] private List<TriggerEvent> m_TriggerEvents = new List<TriggerEvent>();
 		[SerializeField] private string m_EntryState;
 		private readonly HashSet<string> _setBools = new HashSet<string>();
+		private Vector3 _move;
 
 		private void OnEnable() { SetTrigger(""); }
+
+		private void Update()
+		{
+			if (_move != Vector3.zero)
+				transform.localPosition += _move * (speed * Time.deltaTime);
+		}
 
 		// Unity calls an animation event's function on every script of the object that has it.
 		public void SetTrigger(string name)
 		{
 			foreach (TriggerEvent e in m_TriggerEvents)
-				if (e.trigger == name && e.setBool != null)
+				if (e.Matches(name) && e.move != null)
+					_move = new Vector3(e.move[0], e.move[1], e.move[2]);
+				else if (e.trigger == name && e.setBool != null)
 					_setBools.Add(e.setBool);
 				else if (e.trigger == name)
 					foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())

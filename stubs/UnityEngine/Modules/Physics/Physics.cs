@@ -1,6 +1,9 @@
 // Stand-in for UnityEngine.Physics (Unity engine): ray casts and overlap tests against the colliders of active
-// objects (boxes and spheres exactly, other shapes by their bounds); no simulation.
+// objects (boxes and spheres exactly, other shapes by their bounds); no simulation but trigger messages: after each
+// fixed step, OnTriggerEnter(other) goes to the scripts of both objects when a trigger starts to overlap another
+// collider (by bounds), one of the two having a Rigidbody, as in Unity.
 using System.Collections.Generic;
+using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -10,6 +13,8 @@ namespace UnityEngine
 		public const int AllLayers = -1;
 
 		public static bool queriesHitTriggers { get; set; } = true;
+		static readonly List<Collider> s_Colliders = new List<Collider>();
+		static HashSet<(Collider, Collider)> s_Contacts = new HashSet<(Collider, Collider)>();
 		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
 		public static bool Raycast(Ray ray) { RaycastHit hit; return Raycast(ray, out hit, Mathf.Infinity, DefaultRaycastLayers); }
@@ -86,6 +91,44 @@ namespace UnityEngine
 					continue;
 				yield return collider;
 			}
+		}
+
+		internal static void Register(Collider collider) { s_Colliders.Add(collider); }
+
+		internal static void Reset()
+		{
+			s_Colliders.Clear();
+			s_Contacts.Clear();
+		}
+
+		internal static void SendTriggerMessages()
+		{
+			s_Colliders.RemoveAll(c => c.m_Destroyed);
+			var contacts = new HashSet<(Collider, Collider)>();
+			if (s_Colliders.Exists(c => c.isTrigger))
+			{
+				List<Collider> live = s_Colliders.FindAll(c => c.enabled && !c.gameObject.m_IsAsset && c.gameObject.activeInHierarchy);
+				for (int i = 0; i < live.Count; i++)
+					for (int j = i + 1; j < live.Count; j++)
+					{
+						Collider a = live[i], b = live[j];
+						if (!a.isTrigger && !b.isTrigger || a.attachedRigidbody == null && b.attachedRigidbody == null || !a.bounds.Intersects(b.bounds))
+							continue;
+						contacts.Add((a, b));
+						if (s_Contacts.Contains((a, b)))
+							continue;
+						Send(a, b);
+						Send(b, a);
+					}
+			}
+			s_Contacts = contacts;
+		}
+
+		static void Send(Collider to, Collider other)
+		{
+			foreach (MonoBehaviour mb in to.GetComponents<MonoBehaviour>())
+				if (!mb.m_Destroyed && Lifecycle.FindMethod(mb.GetType(), "OnTriggerEnter", 1) != null)
+					Lifecycle.Invoke(mb, Lifecycle.FindMethod(mb.GetType(), "OnTriggerEnter", 1), new object[] { other });
 		}
 	}
 
