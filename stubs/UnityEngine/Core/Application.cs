@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Application (Unity engine): paths, platform (Linux player), log events, OpenURL/Quit logged.
+// Stand-in for UnityEngine.Application (Unity engine): paths, platform (Linux player, or the RuntimePlatform named by
+// DRAMEVIO_PLATFORM, e.g. Android), log events, OpenURL/Quit logged.
 using System;
 using System.IO;
 
@@ -69,7 +70,14 @@ namespace UnityEngine
 
 		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		public static RuntimePlatform platform
+		{
+			get
+			{
+				RuntimePlatform named;
+				return Enum.TryParse(Environment.GetEnvironmentVariable("DRAMEVIO_PLATFORM"), out named) ? named : RuntimePlatform.LinuxPlayer;
+			}
+		}
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 		public static bool isMobilePlatform { get { return false; } }

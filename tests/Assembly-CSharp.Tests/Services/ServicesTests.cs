@@ -120,6 +120,34 @@ public class ServicesTests
 		}
 	}
 
+	// A12 on an Android device: "yes" downloads the update file from the server and hands it to the native installer.
+	[Fact]
+	public void UpdateYesDownloadsAndInstallsOnAndroid()
+	{
+		System.Environment.SetEnvironmentVariable("DRAMEVIO_PLATFORM", "Android");
+		try
+		{
+			using (GameFixture game = new GameFixture())
+			{
+				AccountFlow.StartMainMenu(game, "1108");
+				List<string> log = Log();
+				bool updated = false;
+				AppVersionResponse.VersionInfo info = new AppVersionResponse.VersionInfo { description = "New lessons", url = "/updates/DramevioPreSchool.apk" };
+				CoroutinesManager.Async(new ApplicationUpdateService().CheckNewAppVersion(info, () => updated = true, () => { }));
+				game.Do("wait 2");
+				game.Do("click YesButton");
+				game.Do("wait 3");
+				Assert.True(updated);
+				Assert.True(System.IO.File.Exists(Application.persistentDataPath + "/talkingpets.apk"));
+				Assert.Contains("ApplicationUpdaterNative: installing update " + Application.persistentDataPath + "/talkingpets.apk", log);
+			}
+		}
+		finally
+		{
+			System.Environment.SetEnvironmentVariable("DRAMEVIO_PLATFORM", null);
+		}
+	}
+
 	[Fact]
 	public void LimVersionCheckOpensLimWithTheSpidIntent()
 	{
