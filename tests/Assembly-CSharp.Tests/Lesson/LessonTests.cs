@@ -1,5 +1,6 @@
 // E1-E7, E10-E13, F1: lessons opened as lesson select opens them (their topic loaded, then "lesson_scene"), run through their scenario.
 using System.Collections.Generic;
+using System.Linq;
 using CrazyMinnow.SALSA;
 using Dramevio.Common.DataManagment;
 using Dramevio.Core;
@@ -89,7 +90,8 @@ public class LessonTests
 		}
 	}
 
-	// F1 (animated version): the asset set's own scene plays each tapped word's timeline; all three pass the lesson.
+	// F1 (animated version) and A16: the asset set's own scene plays each tapped word's timeline, whose word audio track
+	// says the word; all three pass the lesson.
 	[Fact]
 	public void AnimatedSentenceLessonPlaysEachWordsTimeline()
 	{
@@ -103,6 +105,7 @@ public class LessonTests
 			{
 				game.Do("tap " + word);
 				game.Do("wait 3");
+				Assert.Contains(word, Object.FindObjectsOfType<AudioSource>().Where(s => s.clip != null).Select(s => s.clip.name));
 			}
 
 			Assert.Equal(3, played);

@@ -96,8 +96,16 @@ namespace UnityEngine.StandIn
 				Debug.LogError("Resources: bad asset file " + file + ": " + e.Message);
 				return null;
 			}
-			ScriptableObject so = ScriptableObject.CreateUnawoken(type);
+			return SubAsset(json, type, name, file);
+		}
+
+		// An asset, or a sub-asset written in place of a reference (as a timeline holds its tracks): "type" names its
+		// class when the field's type is a base class.
+		static ScriptableObject SubAsset(JObject json, Type type, string name, string file)
+		{
+			ScriptableObject so = ScriptableObject.CreateUnawoken(json["type"] != null ? TypeResolver.Find((string)json["type"]) : type);
 			so.m_Name = name;
+			json.Remove("type");
 			SetMembers(so, json, null, file);
 			ScriptableObject.Wake(so);
 			return so;
@@ -162,6 +170,7 @@ namespace UnityEngine.StandIn
 				return t.IsValueType ? Activator.CreateInstance(t) : null;
 			if (typeof(Object).IsAssignableFrom(t))
 			{
+				if (tok is JObject sub && typeof(ScriptableObject).IsAssignableFrom(t)) return SubAsset(sub, t, t.Name, file);
 				if (tok.Type != JTokenType.String) return null;
 				return ResolveReference((string)tok, t, root, file);
 			}

@@ -1,4 +1,6 @@
-// Stand-in for UnityEngine.Timeline.TrackAsset (Unity engine): a timeline track; its mixer is made on request.
+// Stand-in for UnityEngine.Timeline.TrackAsset (Unity engine): a timeline track and its clips; its mixer is made on
+// request.
+using System.Collections.Generic;
 using UnityEngine.Playables;
 
 namespace UnityEngine.Timeline
@@ -6,6 +8,7 @@ namespace UnityEngine.Timeline
 	public abstract class TrackAsset : PlayableAsset
 	{
 		public bool muted { get; set; }
+		[SerializeField] internal List<TimelineClip> m_Clips = new List<TimelineClip>();
 
 		public virtual Playable CreateTrackMixer(PlayableGraph graph, GameObject go, int inputCount)
 		{
