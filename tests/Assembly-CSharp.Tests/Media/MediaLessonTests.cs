@@ -1,7 +1,6 @@
 // F25-F28: the dance, cartoon, song and AR lessons, opened as lesson select opens them (topic loaded, then "lesson_scene"), played to their end.
 using System.Collections.Generic;
 using Dramevio.Common.DataManagment;
-using Dramevio.Common.Requests.Auth;
 using Dramevio.Core;
 using Dramevio.PreSchool;
 using Dramevio.PreSchool.Network;
@@ -13,15 +12,7 @@ public class MediaLessonTests
 {
 	static void OpenLesson(GameFixture game, string lessonId, string topicId = "2004")
 	{
-		AccountFlow.StartMainMenu(game, "1108");
-		LoginRequest login = new LoginRequest(App.Instance.ServerInfo.apiHost, "demo1108", "demo");
-		login.OnResponseSuccess += (sender, response) =>
-		{
-			AppSettings.Instance.AuthSettings.UserID = ((LoginResponse)response).UserId;
-			AppSettings.Instance.AuthSettings.SigninID = ((LoginResponse)response).SigninId;
-		};
-		login.Execute();
-		game.Do("wait 2");
+		FunSelectionTests.SignIn(game);
 		UnitySingleton<CoroutinesManager>.Instance.StartCoroutine(AppDataProvider.Load(new List<IReceiver> { new TopicReceiver(new List<string> { topicId }) }, DataLoadingType.Default));
 		game.Do("wait 2");
 		NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = lessonId, TopicId = topicId });

@@ -2,10 +2,7 @@
 // taps and speech; the result posted for the demo user comes back from the server as the lesson passed.
 using System.Collections.Generic;
 using System.Linq;
-using Dramevio.Common.DataManagment;
-using Dramevio.Core;
 using Dramevio.PreSchool;
-using Dramevio.PreSchool.Network;
 using Dramevio.PreSchool.RacingLesson;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -14,12 +11,6 @@ using Xunit;
 
 public class ArcadeGamesTests
 {
-	private static bool PassedOnServer(string lessonId, string topicId = "2005")
-	{
-		Assert.True(LessonSelectTests.Receive(new LearningProgressReceiver()));
-		return App.Instance.MapModel.GetTopic(topicId).FindTopicLessonById(lessonId).isPassed;
-	}
-
 	private static string FoxWord()
 	{
 		return FoxController.Instance.SpeechBubble.GetComponentInChildren<Text>().text;
@@ -39,7 +30,7 @@ public class ArcadeGamesTests
 			}
 			Assert.Equal(100, lesson.GetPreparedResult().Score);
 			game.Do("wait 6");
-			Assert.True(PassedOnServer("30037"));
+			Assert.True(LessonTypesTests.PassedOnServer(game, "30037"));
 		}
 	}
 
@@ -81,7 +72,7 @@ public class ArcadeGamesTests
 				WaitFor(game, () => lesson.GetSuccessOnWord(wordId));
 			}
 			game.Do("wait 8");
-			Assert.True(PassedOnServer("30039"));
+			Assert.True(LessonTypesTests.PassedOnServer(game, "30039"));
 		}
 	}
 
@@ -104,7 +95,7 @@ public class ArcadeGamesTests
 				Assert.Equal(round > 0, lesson.GetSuccessOnWord(wordId));
 			}
 			game.Do("wait 8");
-			Assert.True(PassedOnServer("30041"));
+			Assert.True(LessonTypesTests.PassedOnServer(game, "30041"));
 		}
 	}
 
@@ -122,7 +113,7 @@ public class ArcadeGamesTests
 			}
 			Assert.Equal(100, lesson.GetPreparedResult().Score);
 			game.Do("wait 6");
-			Assert.True(PassedOnServer("30043"));
+			Assert.True(LessonTypesTests.PassedOnServer(game, "30043"));
 		}
 	}
 
@@ -147,7 +138,7 @@ public class ArcadeGamesTests
 					Assert.Single(Object.FindObjectsOfType<KidPenguin>().Where(k => k.transform.parent.name == "penguins_root(Clone)"));
 			}
 			game.Do("wait 6");
-			Assert.True(PassedOnServer("30045"));
+			Assert.True(LessonTypesTests.PassedOnServer(game, "30045"));
 		}
 	}
 
@@ -172,7 +163,7 @@ public class ArcadeGamesTests
 			LessonResult result = lesson.GetPreparedResult();
 			Assert.True(result.Passed);
 			Assert.Equal(4, result.Attempts.Count);
-			Assert.True(PassedOnServer("30046"));
+			Assert.True(LessonTypesTests.PassedOnServer(game, "30046"));
 		}
 	}
 }

@@ -22,7 +22,7 @@ public class FunSelectionTests
 	}
 
 	// Signs in the region's demo user with the request the username window sends, keeping what the window keeps.
-	static void SignIn(GameFixture game)
+	internal static void SignIn(GameFixture game)
 	{
 		AccountFlow.StartMainMenu(game, "1108");
 		LoginRequest login = new LoginRequest(App.Instance.ServerInfo.apiHost, "demo1108", "demo");

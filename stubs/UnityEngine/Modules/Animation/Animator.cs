@@ -61,9 +61,9 @@ namespace UnityEngine
 			foreach (TriggerEvent e in m_TriggerEvents)
 				if (e.Matches(name) && e.move != null)
 					_move = new Vector3(e.move[0], e.move[1], e.move[2]);
-				else if (e.trigger == name && e.setBool != null)
+				else if (e.Matches(name) && e.setBool != null)
 					_setBools.Add(e.setBool);
-				else if (e.trigger == name)
+				else if (e.Matches(name))
 					foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
 						if (Lifecycle.FindMethod(mb.GetType(), e.function, 0) != null && e.time <= 0f)
 							Lifecycle.Invoke(mb, Lifecycle.FindMethod(mb.GetType(), e.function, 0), null);

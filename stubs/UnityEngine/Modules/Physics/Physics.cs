@@ -117,18 +117,11 @@ namespace UnityEngine
 						contacts.Add((a, b));
 						if (s_Contacts.Contains((a, b)))
 							continue;
-						Send(a, b);
-						Send(b, a);
+						Lifecycle.SendMessage(a.gameObject, "OnTriggerEnter", b);
+						Lifecycle.SendMessage(b.gameObject, "OnTriggerEnter", a);
 					}
 			}
 			s_Contacts = contacts;
-		}
-
-		static void Send(Collider to, Collider other)
-		{
-			foreach (MonoBehaviour mb in to.GetComponents<MonoBehaviour>())
-				if (!mb.m_Destroyed && Lifecycle.FindMethod(mb.GetType(), "OnTriggerEnter", 1) != null)
-					Lifecycle.Invoke(mb, Lifecycle.FindMethod(mb.GetType(), "OnTriggerEnter", 1), new object[] { other });
 		}
 	}
 
