@@ -18,7 +18,7 @@ namespace GameServer
 			switch (path)
 			{
 				case "/api/login":
-					return Login(state.FindUserByName(Field("username") ?? ""), Field("password"));
+					return Login(state, state.FindUserByName(Field("username") ?? ""), Field("password"));
 				case "/api/register":
 					return Register(state, Field("username"), Field("phone"), Field("email"), Field("password"));
 				case "/api/update-user-profile":
@@ -110,14 +110,15 @@ namespace GameServer
 			return c;
 		}
 
-		private static Reply Login(User u, string password)
+		private static Reply Login(StateStore state, User u, string password)
 		{
 			if (u == null) return Api(1, "user does not exist");
 			if (u.Password != password) return Api(2, "password incorrect");
+			NewSignin(state, u);
 			return Api(0, null, new JsonObject
 			{
 				["UserId"] = u.Id, ["username"] = u.UserName, ["nickName"] = u.NickName, ["email"] = u.Email,
-				["phoneVerified"] = u.PhoneVerified, ["emailVerified"] = u.EmailVerified, ["verificationRequired"] = 0, ["signinId"] = u.Id
+				["phoneVerified"] = u.PhoneVerified, ["emailVerified"] = u.EmailVerified, ["verificationRequired"] = 0, ["signinId"] = u.SigninId
 			});
 		}
 
@@ -134,7 +135,14 @@ namespace GameServer
 				u.Email = email;
 				u.EmailVerified = email != null ? 1 : 0;
 			});
-			return Api(0, null, new JsonObject { ["UserId"] = u.Id, ["signinId"] = u.Id, ["verificationRequired"] = 0 });
+			NewSignin(state, u);
+			return Api(0, null, new JsonObject { ["UserId"] = u.Id, ["signinId"] = u.SigninId, ["verificationRequired"] = 0 });
+		}
+
+		/// <summary>Each sign-in gets a new id; the user's latest is kept (checkSignIn tells an earlier one).</summary>
+		private static void NewSignin(StateStore state, User u)
+		{
+			state.Write(d => u.SigninId = Guid.NewGuid().ToString("N"));
 		}
 
 		private static Reply SocialLogin(StateStore state, string openId, string unionId, string nickname, string phone)
@@ -146,7 +154,7 @@ namespace GameServer
 				u.NickName = string.IsNullOrEmpty(u.NickName) || u.NickName == u.UserName ? nickname : u.NickName;
 				if (phone != null) { u.Phone = phone; u.PhoneVerified = 1; }
 			});
-			return Login(u, u.Password);
+			return Login(state, u, u.Password);
 		}
 
 		private static Reply PhoneCheck(StateStore state, string phone)

@@ -80,10 +80,10 @@ namespace GameServer
 			r["repetitionVocabularyTimestamp"] = StateStore.NowMs;
 		}
 
-		/// <summary>CheckSignInResponse: 0 = no such user, 1 = signed in.</summary>
+		/// <summary>CheckSignInResponse: 0 = no such user, 1 = signed in, 2 = signed in elsewhere since (not the user's latest sign-in).</summary>
 		private void CheckSignIn(Call call, JsonObject r)
 		{
-			r["checkSignInStatus"] = call.User == null ? 0 : 1;
+			r["checkSignInStatus"] = call.User == null ? 0 : call.User.SigninId != null && call.Arg("checkSignInId") != call.User.SigninId ? 2 : 1;
 		}
 	}
 

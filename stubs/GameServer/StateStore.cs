@@ -33,6 +33,7 @@ namespace GameServer
 		public long BlockerDayLimit { get; set; } = -1;
 		public bool IsDemo { get; set; }
 		public string UnionId { get; set; }
+		public string SigninId { get; set; }
 	}
 
 	public sealed class SmsCode

@@ -1,12 +1,39 @@
-// C12, C13: the profile changes the nickname and the birthday on the server and joins a class by its id (needs the server stand-in).
+// C12, C13: the main menu's login button opens the profile of a signed-in user; the profile changes the nickname and the birthday on the server and joins a class by its id (needs the server stand-in).
 using System;
 using System.Linq;
 using Dramevio.Common.Localization;
 using Dramevio.Core;
+using Dramevio.PreSchool.UI;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 public class ProfileTests
 {
+	[Fact]
+	public void LoginButtonOpensTheSignedInUsersProfileAndTheAnonymousUsersSignIn()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			AccountFlow.SignInDemo(game);
+			game.Do("click _loginButton");
+			Assert.IsType<UserInformationWindow>(App.Instance.WindowManager.LastWindowInStack);
+			AccountFlow.AssertShows(game, "UserName [RectTransform, CanvasRenderer, Text] \"demo1108\"");
+
+			game.Do("click NickButton");
+			game.Do("type EditBox Kiddo");
+			game.Do("click OneButton");
+			game.Do("wait 2");
+			Assert.Equal("Kiddo", AccountFlow.ServerState()["Users"][AppSettings.Instance.AuthSettings.UserID]["NickName"].ToString());
+			Assert.Equal("Kiddo", Host.FindAnyByName("_userName").GetComponent<Text>().text);
+
+			App.Instance.WindowManager.ClearWindowStack();
+			AppSettings.Instance.AuthSettings.IsAnonUser = true;
+			game.Do("click _loginButton");
+			Assert.IsType<LoginTypeSelectorWindow>(App.Instance.WindowManager.LastWindowInStack);
+		}
+	}
+
 	[Fact]
 	public void ProfileEditsReachTheServerAndAClassIsJoined()
 	{
@@ -14,22 +41,14 @@ public class ProfileTests
 		{
 			AccountFlow.SignInDemo(game);
 			string userId = AppSettings.Instance.AuthSettings.UserID;
-			UserInformationWindow profile = AccountFlow.Show<UserInformationWindow>();
-
-			game.Do("click NickButton");
-			game.Do("type EditBox Kiddo");
-			game.Do("click OneButton");
-			game.Do("wait 2");
-			Assert.Equal("Kiddo", AppSettings.Instance.UserProfile.NickName);
-
-			App.Instance.WindowManager.ShowWindow(profile);
+			game.Do("click _loginButton");
 			game.Do("click BirthDateButton");
 			game.Do("click YearPrev");
 			game.Do("click SubmitButton");
 			game.Do("wait 2");
 			Assert.Equal(DateTime.Now.Year - 1, AppSettings.Instance.UserProfile.BirthDate.Value.Year);
 
-			App.Instance.WindowManager.ShowWindow(profile);
+			game.Do("click _loginButton");
 			game.Do("click AddClassButton");
 			game.Do("type EditBox 999");
 			game.Do("click OneButton");
@@ -44,7 +63,6 @@ public class ProfileTests
 			game.Do("wait 2");
 
 			var user = AccountFlow.ServerState()["Users"][userId];
-			Assert.Equal("Kiddo", user["NickName"].ToString());
 			Assert.StartsWith((DateTime.Now.Year - 1) + "-", user["BirthDate"].ToString());
 			Assert.Contains(userId, AccountFlow.ServerState()["Classes"]["5001"]["Members"].AsArray().Select(m => m.ToString()));
 		}

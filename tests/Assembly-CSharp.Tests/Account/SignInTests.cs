@@ -1,6 +1,8 @@
-// C4-C8, C10: registering by phone and by e-mail, signing in by password and by username, forgotten passwords (needs the server stand-in).
+// C4-C8, C10: registering by phone and by e-mail, signing in by password and by username, forgotten passwords, a sign-in on another device since (needs the server stand-in).
 using Dramevio.Common.Localization;
+using Dramevio.Common.Requests.Auth;
 using Dramevio.Core;
+using Dramevio.PreSchool;
 using Xunit;
 
 public class SignInTests
@@ -109,6 +111,22 @@ public class SignInTests
 			game.Do("click SubmitButton");
 			game.Do("wait 3");
 			Assert.Equal("demo1108", AppSettings.Instance.UserProfile.UserName);
+		}
+	}
+
+	[Fact]
+	public void LessonOfAnEarlierSignInSendsBackToTheMainMenuWithTheMessage()
+	{
+		using (GameFixture game = new GameFixture())
+		{
+			AccountFlow.SignInDemo(game);
+			// The same user signs in on another device.
+			new LoginRequest(App.Instance.ServerInfo.apiHost, "demo1108", "demo").Execute();
+			game.Do("wait 2");
+			NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = "30002", TopicId = "2001" });
+			game.Do("wait 4");
+			Assert.IsType<MainMenuScene>(Scene.Instance);
+			AccountFlow.AssertShows(game, Text("multi_login_error"));
 		}
 	}
 }

@@ -7,17 +7,19 @@ using UnityEngine.UI;
 
 namespace Dramevio.PreSchool
 {
-    /// <summary>The main menu: loads the app's data behind the loading screen, then offers the map and the sign-in window.</summary>
+    /// <summary>The main menu: loads the app's data behind the loading screen, then offers the map and the sign-in window (the profile for a signed-in user).</summary>
     public class MainMenuScene : Scene
     {
         public const string OPEN_LOGIN_WINDOW = "open_login_window";
         public const string NOT_EXIST_MICROPHONE = "not_exist_microphone";
+        public const string MULTI_LOGIN_ERROR = "multi_login_error";
 
         [SerializeField] private Button _playButton;
         [SerializeField] private Button _loginButton;
         [SerializeField] private Text _userName;
         [SerializeField] private Button _settingsButton;
         [SerializeField] private SettingsWindow _settingsWindow;
+        [SerializeField] private UserInformationWindow _userInformationWindow;
 
         private WindowManager Windows
         {
@@ -28,7 +30,7 @@ namespace Dramevio.PreSchool
         {
             base.DidLoad(context);
             _playButton.onClick.AddListener(() => NavigationService.Navigate("map"));
-            _loginButton.onClick.AddListener(() => Windows.ShowWindow(Windows.WindowLogin));
+            _loginButton.onClick.AddListener(() => Windows.ShowWindow(AppSettings.Instance.AuthSettings.IsUserReady && !AppSettings.Instance.AuthSettings.IsAnonUser ? _userInformationWindow : (AnimatedWindow)Windows.WindowLogin));
             _settingsButton.onClick.AddListener(() => Windows.ShowWindow(_settingsWindow));
             StartCoroutine(Load(context.Params as string));
         }
@@ -44,9 +46,9 @@ namespace Dramevio.PreSchool
             {
                 Windows.ShowWindow(Windows.WindowLogin);
             }
-            else if (param == NOT_EXIST_MICROPHONE)
+            else if (param == NOT_EXIST_MICROPHONE || param == MULTI_LOGIN_ERROR)
             {
-                Dialog.ShowMessageDialog(LocalizationManager.GetString("talkingPetsUI", NOT_EXIST_MICROPHONE), Dialog.WindowStyle.Red, Dialog.ButtonType.Ok, () => Windows.HideWindow());
+                Dialog.ShowMessageDialog(LocalizationManager.GetString("talkingPetsUI", param), Dialog.WindowStyle.Red, Dialog.ButtonType.Ok, () => Windows.HideWindow());
             }
         }
 
