@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using Dramevio.PreSchool.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -17,7 +18,7 @@ public class PlayerHost
 {
 	public const string StartScene = "LoadMainMenuScene";
 
-	public const string Usage = "commands: wait SECONDS | tree | click NAME | type NAME TEXT | tap NAME | drag NAME TARGET | say FILE.wav | key KEYCODE | keys TEXT | gui [LABEL] | scene NAME | quit";
+	public const string Usage = "commands: wait SECONDS | tree | click NAME | type NAME TEXT | tap NAME | drag NAME TARGET | say FILE.wav | key KEYCODE | keys TEXT | gui [LABEL] | show WINDOWCLASS | scene NAME | quit";
 
 	// Seconds of frames run after each command, so that its effects show.
 	public float SecondsAfterCommand = 0.1f;
@@ -57,17 +58,31 @@ public class PlayerHost
 		cameraObject.tag = "MainCamera";
 		cameraObject.AddComponent<Camera>().orthographic = true;
 		new GameObject("EventSystem").AddComponent<EventSystem>();
-		// A scene class with a type prefab (its scene file's objects) is built from it.
+		Build(type, name).SetActive(true);
+	}
+
+	// An inactive object of the class as a scene file holds it: a copy of its type prefab, else the class on a blank object; unset references filled.
+	private static GameObject Build(Type type, string name)
+	{
 		GameObject prefab = Host.LoadTypePrefab(type);
 		if (prefab != null)
 			prefab.SetActive(false);
-		GameObject sceneObject = prefab != null ? UnityEngine.Object.Instantiate(prefab) : new GameObject(name);
-		sceneObject.name = name;
-		sceneObject.SetActive(false);
+		GameObject built = prefab != null ? UnityEngine.Object.Instantiate(prefab) : new GameObject(name);
+		built.name = name;
+		built.SetActive(false);
 		if (prefab == null)
-			sceneObject.AddComponent(type);
-		Host.FillBlankReferences(sceneObject);
-		sceneObject.SetActive(true);
+			built.AddComponent(type);
+		Host.FillBlankReferences(built);
+		return built;
+	}
+
+	// Puts a window of the class into the running scene and shows it through the game's WindowManager, as a scene's button does.
+	public AnimatedWindow ShowWindow(string className)
+	{
+		Type type = FindSceneClass(className);
+		if (type == null || !typeof(AnimatedWindow).IsAssignableFrom(type))
+			return null;
+		return App.Instance.WindowManager.ShowWindow((AnimatedWindow)Build(type, type.Name).GetComponent(type));
 	}
 
 	// The MonoBehaviour class named `name` (full or short name), else the one whose `const string SceneName` is `name`.
@@ -185,6 +200,10 @@ public class PlayerHost
 				if (rest.Length == 0)
 					return string.Join("\n", Host.GuiTexts.Skip(Math.Max(0, Host.GuiTexts.Count - 20)));
 				Devices.PressGuiButton(Unquote(rest));
+				break;
+			case "show":
+				if (ShowWindow(Unquote(rest)) == null)
+					return "no window class " + rest;
 				break;
 			case "scene":
 				if (rest.Length == 0)

@@ -1,12 +1,8 @@
 // C: the main menu with the sign-in windows, as a user reaches them, and the SMS codes the server stand-in sends.
 using System;
 using System.IO;
-using System.Reflection;
 using System.Text.Json.Nodes;
 using Dramevio.Core;
-using Dramevio.PreSchool.UI;
-using UnityEngine;
-using UnityEngine.StandIn;
 using Xunit;
 
 public static class AccountFlow
@@ -31,14 +27,6 @@ public static class AccountFlow
 		game.Do("type PasswordInput demo");
 		game.Do("click SubmitButton");
 		game.Do("wait 3");
-	}
-
-	// Shows a window of the main menu's scene (its prefab), as the menu's button does.
-	public static T Show<T>() where T : AnimatedWindow
-	{
-		T window = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(typeof(T).Name), App.Instance.WindowManager.transform).GetComponent<T>();
-		App.Instance.WindowManager.ShowWindow(window);
-		return window;
 	}
 
 

@@ -13,7 +13,7 @@ public class FeedbackAndLimitsTests
 		using (GameFixture game = new GameFixture())
 		{
 			AccountFlow.StartMainMenu(game, "1108");
-			AccountFlow.Show<FeedbackWidget>();
+			game.Do("show FeedbackWidget");
 			game.Do("click SubmitButton");
 			AccountFlow.AssertShows(game, LocalizationManager.GetString("talkingPetsUI", "feedback_wnd_fail_empty_message"));
 			game.Do("click OneButton");
@@ -25,19 +25,23 @@ public class FeedbackAndLimitsTests
 	}
 
 	[Fact]
-	public void TimeLimitIsSavedOnTheServer()
+	public void SessionAndProgressLimitsAreSavedOnTheServer()
 	{
 		using (GameFixture game = new GameFixture())
 		{
 			AccountFlow.SignInDemo(game);
-			AccountFlow.Show<LearningControlWindow>();
-			game.Do("type SessionHour 1");
+			game.Do("show LearningControlWindow");
+			game.Do("type SessionHour 0");
 			game.Do("type SessionMinute 30");
+			game.Do("type ProgressHour 1");
+			game.Do("type ProgressMinute 15");
 			game.Do("click SessionSetButton");
 			game.Do("wait 2");
 
-			Assert.Equal(5400000, SessionBlocker.Instance.SessionBlockTime);
-			Assert.Equal(5400000, (long)AccountFlow.ServerState()["Users"][AppSettings.Instance.AuthSettings.UserID]["BlockerDayLimit"]);
+			Assert.Equal(1800000, SessionBlocker.Instance.SessionBlockTime);
+			var user = AccountFlow.ServerState()["Users"][AppSettings.Instance.AuthSettings.UserID];
+			Assert.Equal(1800000, (long)user["BlockerDayLimit"]);
+			Assert.Equal(4500000, (long)user["BlockerDuration"]);
 		}
 	}
 

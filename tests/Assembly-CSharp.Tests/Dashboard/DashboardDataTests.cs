@@ -48,7 +48,8 @@ public class DashboardDataTests
 			var receiver = new UserDashboardDataReceiver(null, null, "all", "all");
 			CoroutinesManager.Async(AppDataProvider.Load(new List<IReceiver> { receiver }, DataLoadingType.Async));
 			game.Do("wait 2");
-			DashboardRoot dashboard = AccountFlow.Show<DashboardRoot>();
+			game.Do("show DashboardRoot");
+			DashboardRoot dashboard = (DashboardRoot)App.Instance.WindowManager.LastWindowInStack;
 			dashboard.Init(receiver.RequestResult);
 			game.Do("wait 2");
 			Assert.Equal("1", Text("Summary/RankByPoints"));

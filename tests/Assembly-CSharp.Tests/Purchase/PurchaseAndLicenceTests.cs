@@ -1,29 +1,13 @@
-// I1, I2, I3, I4: store purchase on the billing stand-in, licence-key activation and its package rows, against the game server stand-in (needs it).
+// I1, I2, I3, I4, C11: store purchase on the billing stand-in, a phone bind leading to licence-key activation and its package rows, against the game server stand-in (needs it).
 using System.Collections.Generic;
 using Dramevio.PreSchool;
 using Dramevio.PreSchool.UI;
 using UnityEngine;
-using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
 public class PurchaseAndLicenceTests
 {
-	// A window of the stack built from its type prefab (or blank), as the WindowManager prefab would hold it.
-	internal static T Window<T>() where T : Component
-	{
-		GameObject prefab = Resources.Load<GameObject>(typeof(T).Name);
-		GameObject go = prefab != null ? Object.Instantiate(prefab, App.Instance.WindowManager.transform) : new GameObject(typeof(T).Name);
-		if (prefab == null)
-		{
-			go.SetActive(false);
-			go.AddComponent<T>();
-			Host.FillBlankReferences(go);
-		}
-		go.name = typeof(T).Name;
-		return go.GetComponent<T>();
-	}
-
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
@@ -37,8 +21,8 @@ public class PurchaseAndLicenceTests
 			{
 				var results = new List<PurchaseResult>();
 				IAPManager.Instance.OnIAPStateChanged += (r, receipt) => results.Add(r);
-				IAPWidget widget = Window<IAPWidget>();
-				widget.gameObject.SetActive(true);
+				game.Do("show IAPWidget");
+				IAPWidget widget = (IAPWidget)App.Instance.WindowManager.LastWindowInStack;
 				widget.OnClick(new LicenceInfo { optionId = "1", venderId = "1", productId = "package_101_1", duration = "30" });
 				game.Do("wait 2");
 
@@ -82,13 +66,21 @@ public class PurchaseAndLicenceTests
 	}
 
 	[Fact]
-	public void LicenceKeyIsRefused()
+	public void PhoneBindLeadsToTheLicenceWindowWhichRefusesAKey()
 	{
 		using (GameFixture game = new GameFixture())
 		{
-			AccountFlow.StartMainMenu(game, "1001");
-			App.Instance.WindowManager.ShowWindow(Window<InputLicenseWidget>());
-			game.Do("wait 0.5");
+			AccountFlow.SignInDemo(game);
+			string phone = AccountFlow.NewPhone();
+			game.Do("show PhoneBindWindow");
+			game.Do("click _bindButton");
+			game.Do("type PhoneInput " + phone);
+			game.Do("click ContinueButton");
+			game.Do("wait 2");
+			game.Do("type CodeInput " + AccountFlow.SmsCode("86" + phone));
+			game.Do("click SubmitButton");
+			game.Do("wait 2");
+			Assert.IsType<InputLicenseWidget>(App.Instance.WindowManager.LastWindowInStack);
 			game.Do("type LicenseKey ABCD-1234");
 			game.Do("click SubmitButton");
 			game.Do("wait 2");
@@ -104,7 +96,8 @@ public class PurchaseAndLicenceTests
 		using (GameFixture game = new GameFixture())
 		{
 			AccountFlow.StartMainMenu(game, "1001");
-			var widget = AccountFlow.Show<ActivateSeveralPackagesWidget>();
+			game.Do("show ActivateSeveralPackagesWidget");
+			var widget = (ActivateSeveralPackagesWidget)App.Instance.WindowManager.LastWindowInStack;
 			widget.Init("ABCD-1234", new List<ActivateSeveralPackagesWidget.PackagePurchaseData> { new ActivateSeveralPackagesWidget.PackagePurchaseData("101", 30), new ActivateSeveralPackagesWidget.PackagePurchaseData("102", 30) }, 1);
 			game.Do("click Row(Clone)");
 			ActivatePackageController[] rows = widget.GetComponentsInChildren<ActivatePackageController>();
