@@ -1,4 +1,5 @@
-// Stand-in for EasyTouch (Hedgehog Team): the gestures come from the host's taps and drags (UnityEngine.StandIn.Host.Tapped/Dragged).
+// Stand-in for EasyTouch (Hedgehog Team): the gestures come from the host's taps and drags (UnityEngine.StandIn.Host.Tapped/Dragged);
+// a drag starts on the picked object, moves once to the target's screen point (On_Drag) and ends there.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -9,12 +10,14 @@ public class EasyTouch : MonoBehaviour
 	public delegate void DoubleTapHandler(Gesture gesture);
 	public delegate void DoubleTap2FingersHandler(Gesture gesture);
 	public delegate void DragStartHandler(Gesture gesture);
+	public delegate void DragHandler(Gesture gesture);
 	public delegate void DragEndHandler(Gesture gesture);
 
 	public static event SimpleTapHandler On_SimpleTap;
 	public static event DoubleTapHandler On_DoubleTap;
 	public static event DoubleTap2FingersHandler On_DoubleTap2Fingers;
 	public static event DragStartHandler On_DragStart;
+	public static event DragHandler On_Drag;
 	public static event DragEndHandler On_DragEnd;
 
 	// Two taps on one object within this time make a double tap.
@@ -74,6 +77,8 @@ public class EasyTouch : MonoBehaviour
 			return;
 		if (On_DragStart != null)
 			On_DragStart(new Gesture(picked, picked));
+		if (On_Drag != null)
+			On_Drag(new Gesture(picked, target));
 		if (On_DragEnd != null)
 			On_DragEnd(new Gesture(picked, target));
 	}

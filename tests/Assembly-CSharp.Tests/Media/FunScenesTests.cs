@@ -18,7 +18,8 @@ public class FunScenesTests
 		Assert.Equal(scene, SceneManager.GetActiveScene().name);
 	}
 
-	// G3: the panda costs a star; the fridge holds the unlocked food (new first) and the default foods from their bundles; back returns to the fun selection.
+	// G3: the panda costs a star; the fridge holds the unlocked food (new first) and the default foods from their bundles; a new food dragged to the
+	// panda is eaten, one let go away from it is not; back returns to the fun selection.
 	[Fact]
 	public void PandaFeedingIsBoughtWithAStarAndBackReturns()
 	{
@@ -36,6 +37,12 @@ public class FunScenesTests
 			game.Do("wait 3");
 			Assert.Equal(stars - 1, Wallet.Instance.StarsActual);
 			Assert.Contains(FoodsSettings.FoodTypes.Apple, Object.FindObjectsOfType<PickedFood>().Select(f => f.FoodType));
+			int tomatoes = Object.FindObjectsOfType<PickedFood>().Count(f => f.FoodType == FoodsSettings.FoodTypes.Tomato);
+			game.Do("drag apple Panda");
+			game.Do("drag tomato _fridge");
+			game.Do("wait 1");
+			Assert.DoesNotContain(FoodsSettings.FoodTypes.Apple, Object.FindObjectsOfType<PickedFood>().Select(f => f.FoodType));
+			Assert.Equal(tomatoes, Object.FindObjectsOfType<PickedFood>().Count(f => f.FoodType == FoodsSettings.FoodTypes.Tomato));
 			game.Do("click Back");
 			WaitForScene(game, "fun_selection_scene", 10);
 		}

@@ -11,7 +11,19 @@ public class ObjectDrag : MonoBehaviour
     void Start()
     {
         _camera = Camera.main;
+        EasyTouch.On_DragStart += OnDragStart;
+        EasyTouch.On_Drag += OnDrag;
+        EasyTouch.On_DragEnd += OnDragEnd;
     }
+    void OnDestroy()
+    {
+        EasyTouch.On_DragStart -= OnDragStart;
+        EasyTouch.On_Drag -= OnDrag;
+        EasyTouch.On_DragEnd -= OnDragEnd;
+    }
+    void OnDragStart(Gesture gesture) { OnDragStart(); }
+    void OnDrag(Gesture gesture) { OnDrag(gesture.position); }
+    void OnDragEnd(Gesture gesture) { OnDragEnd(); }
     public void OnDragStart()
     {
         _col.enabled = false;
