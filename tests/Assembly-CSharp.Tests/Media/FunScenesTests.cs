@@ -18,6 +18,11 @@ public class FunScenesTests
 		Assert.Equal(scene, SceneManager.GetActiveScene().name);
 	}
 
+	static int Foods(FoodsSettings.FoodTypes type)
+	{
+		return Object.FindObjectsOfType<PickedFood>().Count(f => f.FoodType == type);
+	}
+
 	// G3: the panda costs a star; the fridge holds the unlocked food (new first) and the default foods from their bundles; a new food dragged to the
 	// panda is eaten, one let go away from it is not; back returns to the fun selection.
 	[Fact]
@@ -37,12 +42,12 @@ public class FunScenesTests
 			game.Do("wait 3");
 			Assert.Equal(stars - 1, Wallet.Instance.StarsActual);
 			Assert.Contains(FoodsSettings.FoodTypes.Apple, Object.FindObjectsOfType<PickedFood>().Select(f => f.FoodType));
-			int tomatoes = Object.FindObjectsOfType<PickedFood>().Count(f => f.FoodType == FoodsSettings.FoodTypes.Tomato);
+			int apples = Foods(FoodsSettings.FoodTypes.Apple), tomatoes = Foods(FoodsSettings.FoodTypes.Tomato);
 			game.Do("drag apple Panda");
 			game.Do("drag tomato _fridge");
 			game.Do("wait 1");
-			Assert.DoesNotContain(FoodsSettings.FoodTypes.Apple, Object.FindObjectsOfType<PickedFood>().Select(f => f.FoodType));
-			Assert.Equal(tomatoes, Object.FindObjectsOfType<PickedFood>().Count(f => f.FoodType == FoodsSettings.FoodTypes.Tomato));
+			Assert.Equal(apples - 1, Foods(FoodsSettings.FoodTypes.Apple));
+			Assert.Equal(tomatoes, Foods(FoodsSettings.FoodTypes.Tomato));
 			game.Do("click Back");
 			WaitForScene(game, "fun_selection_scene", 10);
 		}
