@@ -57,6 +57,17 @@ public static class AccountFlow
 		return ServerState()["SmsCodes"][contact]["Code"].ToString();
 	}
 
+	// In the phone window: the phone, then the SMS code the server stand-in sent to it.
+	public static void EnterPhoneAndCode(GameFixture game, string phone)
+	{
+		game.Do("type PhoneInput " + phone);
+		game.Do("click ContinueButton");
+		game.Do("wait 2");
+		game.Do("type CodeInput " + SmsCode("86" + phone));
+		game.Do("click SubmitButton");
+		game.Do("wait 2");
+	}
+
 	public static string NewPhone()
 	{
 		return "139" + (DateTime.UtcNow.Ticks % 100000000).ToString("D8");

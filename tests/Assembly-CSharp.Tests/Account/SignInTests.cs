@@ -21,12 +21,7 @@ public class SignInTests
 			string phone = AccountFlow.NewPhone();
 			game.Do("click _loginButton");
 			game.Do("click MobileButton");
-			game.Do("type PhoneInput " + phone);
-			game.Do("click ContinueButton");
-			game.Do("wait 2");
-			game.Do("type CodeInput " + AccountFlow.SmsCode("86" + phone));
-			game.Do("click SubmitButton");
-			game.Do("wait 2");
+			AccountFlow.EnterPhoneAndCode(game, phone);
 			game.Do("type PasswordInput pw-" + phone);
 			game.Do("type RepeatInput pw-" + phone);
 			game.Do("click SubmitButton");

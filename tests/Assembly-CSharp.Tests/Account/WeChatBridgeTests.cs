@@ -40,12 +40,8 @@ public class WeChatBridgeTests
 			game.Do("click WeChatButton");
 			WeChatAgrees("wx-new-user");
 			game.Do("wait 2");
-			game.Do("type PhoneInput " + phone);
-			game.Do("click ContinueButton");
-			game.Do("wait 2");
-			game.Do("type CodeInput " + AccountFlow.SmsCode("86" + phone));
-			game.Do("click SubmitButton");
-			game.Do("wait 3");
+			AccountFlow.EnterPhoneAndCode(game, phone);
+			game.Do("wait 1");
 
 			string userId = AppSettings.Instance.AuthSettings.UserID;
 			Assert.Equal(AppSettings.AuthorizationSettings.LoginSources.WeChat, AppSettings.Instance.AuthSettings.LoginSource);

@@ -74,12 +74,7 @@ public class PurchaseAndLicenceTests
 			string phone = AccountFlow.NewPhone();
 			game.Do("show PhoneBindWindow");
 			game.Do("click _bindButton");
-			game.Do("type PhoneInput " + phone);
-			game.Do("click ContinueButton");
-			game.Do("wait 2");
-			game.Do("type CodeInput " + AccountFlow.SmsCode("86" + phone));
-			game.Do("click SubmitButton");
-			game.Do("wait 2");
+			AccountFlow.EnterPhoneAndCode(game, phone);
 			Assert.IsType<InputLicenseWidget>(App.Instance.WindowManager.LastWindowInStack);
 			game.Do("type LicenseKey ABCD-1234");
 			game.Do("click SubmitButton");
