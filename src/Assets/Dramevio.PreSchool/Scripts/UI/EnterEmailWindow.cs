@@ -171,7 +171,7 @@ namespace Dramevio.PreSchool.UI
                 DataLoadingType.Sync, success =>
                 {
                     App.Instance.WindowManager.CurrentLoadingSpin.Hide();
-                    if (success)
+                    if (success && smsSendReceiver.Response.Result == "Success")
                     {
                         _resendButtonActivationTime = DateTime.Now.AddSeconds(121);
                     }
