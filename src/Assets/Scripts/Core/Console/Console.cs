@@ -103,9 +103,12 @@ namespace Dramevio.Core
 			string className = type.Name;
 			str = string.Format("[{0}] {1}", className, str);
 
-			_output.Enqueue(new LogElement { Message = str, type = logType});
-			while (_output.Count > 2000)
-				_output.Dequeue();
+			lock (_output)
+			{
+				_output.Enqueue(new LogElement { Message = str, type = logType});
+				while (_output.Count > 2000)
+					_output.Dequeue();
+			}
 		}
 
 		public void HandleLog(string text, string notWorkingStackTrace, LogType logType)
@@ -125,7 +128,8 @@ namespace Dramevio.Core
 
 		public void Clear()
 		{
-			_output.Clear();
+			lock (_output)
+				_output.Clear();
 		}
 
 		private void Update()
@@ -142,7 +146,8 @@ namespace Dramevio.Core
 
 		private string CommandClr(string[] commandParams)
 		{
-			_output.Clear();
+			lock (_output)
+				_output.Clear();
 			return string.Empty;
 		}
 
@@ -416,7 +421,10 @@ namespace Dramevio.Core
 		{
 			_scrollPosition = GUILayout.BeginScrollView(_scrollPosition, GUILayout.MaxWidth(Screen.width - _textEditOsffset), GUILayout.MaxHeight(Screen.height - _textEditHeight - _textEditOsffset * 4));
 			
-			foreach (LogElement log in _output.ToArray())
+			LogElement[] logs;
+			lock (_output)
+				logs = _output.ToArray();
+			foreach (LogElement log in logs)
 			{
 				switch (log.type)
 				{
@@ -462,7 +470,7 @@ namespace Dramevio.Core
 
 				txt.normal.textColor = Color.white;
 				string temp = GUI.TextField(new Rect(_textEditOsffset, Screen.height - _textEditHeight - _textEditOsffset, Screen.width - _textEditOsffset * 2, _textEditHeight), _command, txt);
-				if ((_mobileKeyboard != null) && (_mobileKeyboard.active) && (!_mobileKeyboard.done))
+				if ((_mobileKeyboard == null) || (!_mobileKeyboard.active) || (!_mobileKeyboard.done))
 				{
 					_command = temp;
 				}
