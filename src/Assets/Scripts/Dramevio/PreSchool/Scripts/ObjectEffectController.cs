@@ -539,8 +539,10 @@ namespace Dramevio.PreSchool
                 _isBusy = true;
             else
             {
-                if (_onObjectActivityEnd != null)
-                    _onObjectActivityEnd();
+                var onActivityEnd = _onObjectActivityEnd;
+                _onObjectActivityEnd = null;
+                if (onActivityEnd != null)
+                    onActivityEnd();
                 _isBusy = false;
             }
         }
@@ -553,7 +555,7 @@ namespace Dramevio.PreSchool
                     onFinished();
                 return;
             }
-            _onObjectActivityEnd = onFinished;
+            _onObjectActivityEnd += onFinished;
         }
         #endregion
 
