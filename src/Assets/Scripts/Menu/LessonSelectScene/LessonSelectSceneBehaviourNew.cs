@@ -557,6 +557,10 @@ public class LessonSelectSceneBehaviourNew : MonoBehaviour
             {
                 onSuccessHandler();
             }
+            else
+            {
+                EnableInput(true);
+            }
         }));
     }
 
