@@ -48,7 +48,7 @@ public class LessonCartoon : LessonMiniGame
 
 		var subsRes = Resources.Load<GameObject>(MINIGAME_SUBS_PREFAB_PATH);
 		var subsInst = Object.Instantiate(subsRes);
-		subsInst.transform.SetParent(Dramevio.Core.Scene.Instance.Canvas.transform, true);
+		subsInst.transform.SetParent(Dramevio.Core.Scene.Instance.Canvas.transform, false);
 
 		_subtitles = subsInst.GetComponentInChildren<UnityEngine.UI.Text>();
 
