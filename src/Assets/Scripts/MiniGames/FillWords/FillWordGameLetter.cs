@@ -30,8 +30,8 @@ namespace Dramevio.PreSchool
             {
                 return new Rect()
                 {
-                    center = _boxCollider.center,
-                    size = _boxCollider.size
+                    size = _boxCollider.size,
+                    center = _boxCollider.center
                 };
             }
         }
