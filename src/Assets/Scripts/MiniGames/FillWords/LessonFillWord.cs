@@ -99,7 +99,7 @@ namespace Dramevio.PreSchool
         {
             var centralLetter = word[UnityEngine.Random.Range(0, word.Length)];
             var shuffled = vowels.Union(consonants).OrderBy(item=> Guid.NewGuid()).Take(_guessLettersNum - 1).ToList();
-            shuffled.Insert(UnityEngine.Random.Range(0, shuffled.Count - 1), centralLetter);
+            shuffled.Insert(UnityEngine.Random.Range(0, shuffled.Count + 1), centralLetter);
             return shuffled.ToArray();
         }
 
