@@ -150,6 +150,7 @@ namespace Dramevio.PreSchool
 			}
 			else if (_recognitionWaiter.MicrophoneRecordError)
 			{
+				_lastRecognitionSuccess = false;
 				Destroy(_zoomer.gameObject);
 				_zoomer = null;
 				yield break;
