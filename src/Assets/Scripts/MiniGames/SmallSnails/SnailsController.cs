@@ -161,7 +161,7 @@ namespace Dramevio.PreSchool
         #endregion
         private IEnumerator HandlingDrag(bool success, Draggable draggable)
         {
-            SmallSnail smallSnail = draggable.GetComponent<SmallSnail>();
+            SmallSnail smallSnail = draggable != null ? draggable.GetComponent<SmallSnail>() : null;
             if (smallSnail)
             {
                 DeactivateSmallSnails();
