@@ -28,17 +28,31 @@ public class AnimatorController : MonoBehaviour
     {
         var info = _animator.GetCurrentAnimatorStateInfo(0);
         var initialStateNameHash = info.fullPathHash;
+        var playingSameState = info.IsName(stateName);
 
         _animator.CrossFade(stateName, 0f, 0);
 
-        while (_animator.GetCurrentAnimatorStateInfo(0).fullPathHash == initialStateNameHash) 
+        if (playingSameState)
         {
             yield return null;
+
+            while (_animator.GetCurrentAnimatorStateInfo(0).fullPathHash == initialStateNameHash &&
+                   _animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1f)
+            {
+                yield return null;
+            }
         }
-        
-        while (_animator.GetCurrentAnimatorStateInfo(0).fullPathHash != initialStateNameHash)
+        else
         {
-            yield return null;
+            while (_animator.GetCurrentAnimatorStateInfo(0).fullPathHash == initialStateNameHash) 
+            {
+                yield return null;
+            }
+            
+            while (_animator.GetCurrentAnimatorStateInfo(0).fullPathHash != initialStateNameHash)
+            {
+                yield return null;
+            }
         }
 
         if(OnFinish != null)
