@@ -13,7 +13,7 @@ namespace Dramevio.Common.Requests.Dashboard
         {
             string start = string.Format("{0}-{1}-{2}", startDate.Year, startDate.Month, startDate.Day);
             string end = string.Format("{0}-{1}-{2}", endDate.Year, endDate.Month, endDate.Day);
-            string timezone = string.Format("GMT{0:zzz}", DateTime.UtcNow);
+            string timezone = UrlEncode(string.Format("GMT{0:zzz}", DateTime.UtcNow));
             RequestUrl = string.Format(apiHost + _URL_FORMAT, userId, managerId, managerSigninId, spid,apiVersion, timezone, start, end, lang);
         }
 

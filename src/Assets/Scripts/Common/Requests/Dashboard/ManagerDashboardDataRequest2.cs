@@ -13,7 +13,7 @@ namespace  Dramevio.Common.Requests.Dashboard
             string reportType = "history";
             string dateStart = string.Format("{0}-{1}-{2}", startDate.Year, startDate.Month, startDate.Day);
             string dateEnd = string.Format("{0}-{1}-{2}", endDate.Year, endDate.Month, endDate.Day);
-            string timezone = string.Format("GMT{0:zzz}", DateTime.UtcNow);
+            string timezone = UrlEncode(string.Format("GMT{0:zzz}", DateTime.UtcNow));
 
             RequestUrl = string.Format(apiHost + _MANAGER_DASHBOARD_URL_FORMAT, dateStart, dateEnd, reportType, categoryId, packageId, lang, timezone, featureId, spid, "all", userId);
         }
@@ -23,7 +23,7 @@ namespace  Dramevio.Common.Requests.Dashboard
             string reportType = "history";
             string dateStart = string.Format("{0}-{1}-{2}", startDate.Year, startDate.Month, startDate.Day);
             string dateEnd = string.Format("{0}-{1}-{2}", endDate.Year, endDate.Month, endDate.Day);
-            string timezone = string.Format("GMT{0:zzz}", DateTime.UtcNow);
+            string timezone = UrlEncode(string.Format("GMT{0:zzz}", DateTime.UtcNow));
             string hotel = "&hotelId=" + hotelId;
 
             RequestUrl = string.Format(apiHost + _MANAGER_DASHBOARD_URL_FORMAT, dateStart, dateEnd, reportType, categoryId, packageId, lang, timezone, featureId, spid, departmentId, userId);
@@ -36,7 +36,7 @@ namespace  Dramevio.Common.Requests.Dashboard
             string reportType = "history";
             string dateStart = string.Format("{0}-{1}-{2}", startDate.Year, startDate.Month, startDate.Day);
             string dateEnd = string.Format("{0}-{1}-{2}", endDate.Year, endDate.Month, endDate.Day);
-            string timezone = string.Format("GMT{0:zzz}", DateTime.UtcNow);
+            string timezone = UrlEncode(string.Format("GMT{0:zzz}", DateTime.UtcNow));
             string hotel = "&classId=" + classId;
 
             RequestUrl = string.Format(apiHost + _MANAGER_DASHBOARD_URL_FORMAT, dateStart, dateEnd, reportType, categoryId, packageId, lang, timezone, featureId, spid, departmentId, userId);

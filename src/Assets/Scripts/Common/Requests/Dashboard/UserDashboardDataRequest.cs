@@ -32,7 +32,7 @@ namespace Dramevio.Common.Requests.Dashboard
 
             var dateStart = string.Format("{0}-{1}-{2}", startDate.Year, startDate.Month, startDate.Day);
             var dateEnd = string.Format("{0}-{1}-{2}", endDate.Year, endDate.Month, endDate.Day);
-            var timezone = string.Format("GMT{0:zzz}", DateTime.UtcNow);
+            var timezone = UrlEncode(string.Format("GMT{0:zzz}", DateTime.UtcNow));
             RequestUrl = string.Format(apiHost + _USER_DASHBOARD_URL_FORMAT, dateStart, dateEnd, packageId, categoryId, lang, timezone, featureId, spid, reportType, string.Empty, userId);      
         }
 
@@ -42,7 +42,7 @@ namespace Dramevio.Common.Requests.Dashboard
             string reportType = "history";
             var dateStart = string.Format("{0}-{1}-{2}", startDate.Year, startDate.Month, startDate.Day);
             var dateEnd = string.Format("{0}-{1}-{2}", endDate.Year, endDate.Month, endDate.Day);
-            var timezone = string.Format("GMT{0:zzz}", DateTime.UtcNow);
+            var timezone = UrlEncode(string.Format("GMT{0:zzz}", DateTime.UtcNow));
 
             RequestUrl = string.Format(apiHost + _USER_DASHBOARD_URL_FORMAT, dateStart, dateEnd, packageId, categoryId, lang, timezone, featureId, spid, reportType, classId, userId);
         }
