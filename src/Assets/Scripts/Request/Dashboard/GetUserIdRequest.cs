@@ -9,7 +9,7 @@ namespace Dramevio.Common.Requests.Dashboard
         public GetUserIdRequest(string username, string apiHost, string spid, int apiVersion)
             : base(string.Empty)
         {
-            RequestUrl = string.Format(apiHost + _URL_FORMAT, username, spid, apiVersion);
+            RequestUrl = string.Format(apiHost + _URL_FORMAT, UrlEncode(username), spid, apiVersion);
         }
     }
 }
