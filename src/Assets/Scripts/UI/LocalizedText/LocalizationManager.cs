@@ -56,7 +56,7 @@ namespace Dramevio.Common.Localization
                 _dictionaries[language][dictionaryId] = new Dictionary<string, string>(strings ?? new Dictionary<string, string>());
                 return;
             }
-            foreach (KeyValuePair<string, string> pair in strings)
+            foreach (KeyValuePair<string, string> pair in strings ?? new Dictionary<string, string>())
                 held[pair.Key] = pair.Value;
         }
 
