@@ -339,7 +339,7 @@ namespace Dramevio.PreSchool.UI
                 (isSuccess) =>
                 {
                     App.Instance.WindowManager.CurrentLoadingSpin.Hide();
-                    if (isSuccess)
+                    if (isSuccess && smsSendReceiver.Response.Result == "Success")
                     {
                         _resendButtonActivationTime = DateTime.Now.AddSeconds(121);
                     }
