@@ -124,6 +124,7 @@ namespace Dramevio.Core.Video.EasyMovieTexture
         {
             if (invokeStopCallback && CurrentState == State.Playing)
             {
+                _internalPlayer.Stop();
                 OnVideoErrorHandlerInternal(MediaPlayerCtrl.MEDIAPLAYER_ERROR.MEDIA_ERROR_UNKNOWN, MediaPlayerCtrl.MEDIAPLAYER_ERROR.MEDIA_ERROR_UNSUPPORTED);
             }
 
