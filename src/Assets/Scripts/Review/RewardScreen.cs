@@ -110,6 +110,7 @@ public class RewardScreen : MonoBehaviour {
             _funLoopButton.SetupAttentionSeeker();
 
             SwipeCamera.Instance.InputLocked = false;
+            IsRewardFlying = false;
             if (_onFinish != null) { _onFinish(); }
 
 			Destroy(_giftBoxController.gameObject);

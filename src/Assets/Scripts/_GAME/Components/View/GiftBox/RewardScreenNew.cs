@@ -102,6 +102,7 @@ public class RewardScreenNew : MonoBehaviour
         _flyController.StartFlying(_giftBoxController, null, () =>
         {
             SwipeCamera.Instance.InputLocked = false;
+            IsRewardFlying = false;
             if (_onFinish != null)
             {
                 _onFinish.Invoke();
