@@ -38,6 +38,7 @@ namespace Dramevio.Core.Audio {
 			}
 			else {
 				Debug.LogWarning("AudioClip was not found! Track name is 'Null or Empty' or audio clip is null");
+				return;
 			}
 			HaltIfExists(_fader);
 			Source.volume = 0;
