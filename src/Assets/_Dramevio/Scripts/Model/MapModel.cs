@@ -138,7 +138,7 @@ namespace Dramevio.PreSchool.Model
 					MapPackageModel firstPackageLater = null;
 					if (j < category.PackagesList.Count - 1) {
 						firstPackageLater = category.PackagesList[j + 1];
-					} else if (firstCategoryLater != null) {
+					} else if (firstCategoryLater != null && firstCategoryLater.PackagesList.Count > 0) {
 						firstPackageLater = firstCategoryLater.PackagesList[0];
 					}
 
@@ -148,7 +148,7 @@ namespace Dramevio.PreSchool.Model
 							if (n < package.TopicsList.Count - 1) {
 								return package.TopicsList[n + 1];
 							}
-							if (firstPackageLater != null) { // переходим в следующий пакет
+							if (firstPackageLater != null && firstPackageLater.TopicsList.Count > 0) { // переходим в следующий пакет
 								return firstPackageLater.TopicsList[0];
 							}
 							return null;
@@ -284,6 +284,8 @@ namespace Dramevio.PreSchool.Model
 				{
 					DateTime today = (new DateTime(1970, 1, 1) + TimeSpan.FromMilliseconds(Blocker.ProgressBlocker.Instance.LastServerTime)).ToLocalTime().Date;
 					DateTime startDate = mapPackage.StartLearningDate.ToLocalTime().Date;
+					if (startDate.Year < 2000)
+						startDate = today;
 					int delta = (today - startDate).Days;
 					return delta / 5 + 1;
 				}
