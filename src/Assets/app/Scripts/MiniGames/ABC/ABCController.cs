@@ -430,6 +430,7 @@ namespace Dramevio.PreSchool
                 _availableLettersPlaceholder.Translate(leftScreenBorder - allBounds.min.x - translationX, 0, 0);
             }
 
+            symbols = Array.FindAll(symbols, item => item != null);
             _pickableSymbols.AddRange(symbols);
             _interactableLetters = new InteractableLetterWrapper[symbols.Length]; ;
             for (var i = 0; i < symbols.Length; i++)
