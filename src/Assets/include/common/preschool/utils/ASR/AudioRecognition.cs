@@ -132,7 +132,7 @@ namespace Dramevio.PreSchool.ASR
                 Elapsed = seconds / MaxSeconds;
                 yield return null;
             }
-            recorded = Microphone.GetPosition(null);
+            recorded = Microphone.IsRecording(null) ? Microphone.GetPosition(null) : clip.samples;
             clip.GetData(samples, 0);
             Microphone.End(null);
             Level = 0f;
