@@ -64,7 +64,7 @@ public class DashboardAttendance : DashboardTab
         var learnedTime = TimeSpan.FromMilliseconds(
             int.Parse(
                 data.ranking.byDuration.values.FirstOrDefault(d =>
-                    d.Value.userId == Dramevio.Core.AppSettings.Instance.AuthSettings.UserID).Value.value));
+                    d.Value.userId == Dramevio.Core.AppSettings.Instance.AuthSettings.UserID).Value?.value ?? "0"));
         var needTime = TimeSpan.FromMinutes(data.summary.attendance.periodOfLearning * _DEFAULT_SESSION_TIME);
         SetSliderValues(_totalStudyingTime, _totalStudyingSlider, _totalStudyingSliderFill,
             learnedTime, needTime, _totalStudyingTimeOver,
@@ -72,7 +72,7 @@ public class DashboardAttendance : DashboardTab
             _totalStudyingTimeOverGO);
 
         var raw = learnedTime.TotalMinutes / data.summary.attendance.periodOfLearning;
-        var averageTime = TimeSpan.FromMinutes(Double.IsNaN(raw) ? 0 : raw);
+        var averageTime = TimeSpan.FromMinutes(Double.IsNaN(raw) || Double.IsInfinity(raw) ? 0 : raw);
         var needAverageTime = TimeSpan.FromMinutes(_DEFAULT_SESSION_TIME);
         SetSliderValues(_avarageSessionLength, _avarageSessionSlider, _avarageSessionSliderFill,
             averageTime, needAverageTime, _avarageSessionLengthOver,
