@@ -29,7 +29,9 @@ namespace Dramevio.AnalyticsSystem
             Flurry.Instance.LogEvent("UserName", new Dictionary<string, string>{ { "UserName", username } });
             Flurry.Instance.LogEvent("Email", new Dictionary<string, string> { { "Email", email } });
             Flurry.Instance.LogEvent("Phone", new Dictionary<string, string>{ { "Phone", phone } });
-            Flurry.Instance.LogUserAge(birthDate.Value.Year);
+            int age = DateTime.Today.Year - birthDate.Value.Year;
+            if (birthDate.Value.Date > DateTime.Today.AddYears(-age)) age--;
+            Flurry.Instance.LogUserAge(age);
 
             UserGender flurryGender = UserGender.Unspecified;
             if (gender == UnityEngine.Analytics.Gender.Male)
