@@ -22,7 +22,7 @@ namespace Dramevio.AnalyticsSystem
             UnityAnalytics.CustomEvent("Email", new Dictionary<string, object>()  { { "Email", email } });
             UnityAnalytics.CustomEvent("Phone", new Dictionary<string, object>() { { "Phone", phone } });
             UnityAnalytics.SetUserBirthYear(birthDate.Value.Year);
-            UnityAnalytics.SetUserGender(gender.Value); //Still not implemented on Editor.
+            if (gender.HasValue) UnityAnalytics.SetUserGender(gender.Value); //Still not implemented on Editor.
         }
 
         public void LessonStart(string lessonId, Dictionary<string, object> data)
