@@ -115,7 +115,7 @@ public class ResourcesManifestManager
             if (resDescriptor != null)
             {
                 result.Add(resDescriptor);
-                analyticsParams.Add(resDescriptor.key, resDescriptor.path);
+                analyticsParams[resDescriptor.key] = resDescriptor.path;
             }
             else
             {
