@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using BestHTTP;
@@ -12,6 +13,7 @@ namespace Dramevio.Common.DataManagment.Receivers
     {
         protected ResourceDescriptor _descriptor;
         private readonly string _savePath;
+        private WWW _cachedWww;
 
         public ResourceReceiver(string name, string url, ResourceType type, string savePath = null) : base(true)
         {
@@ -54,7 +56,7 @@ namespace Dramevio.Common.DataManagment.Receivers
         {
             if (IsCached)
             {
-                Register(LoadCached());
+                CoroutinesManager.Async(RegisterCached());
                 return;
             }
             var request = new HTTPRequest(new Uri(_descriptor.path), HTTPMethods.Get, OnDownloaded);
@@ -69,7 +71,17 @@ namespace Dramevio.Common.DataManagment.Receivers
                 return;
             }
             SaveToCache(response.Data);
-            Register(IsCached ? LoadCached() : CreateResource(response));
+            if (IsCached)
+                CoroutinesManager.Async(RegisterCached());
+            else
+                Register(CreateResource(response));
+        }
+
+        private IEnumerator RegisterCached()
+        {
+            _cachedWww = new WWW(GetWWWCachePath);
+            yield return _cachedWww;
+            Register(LoadCached());
         }
 
         private void Register(Resource resource)
@@ -80,7 +92,7 @@ namespace Dramevio.Common.DataManagment.Receivers
 
         private Resource LoadCached()
         {
-            var www = new WWW(GetWWWCachePath);
+            var www = _cachedWww;
             object data;
             switch (_descriptor.type)
             {
