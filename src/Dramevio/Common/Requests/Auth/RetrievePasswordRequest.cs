@@ -8,7 +8,7 @@ namespace Dramevio.Common.Requests.Auth
 
         public RetrievePasswordRequest(string apiHost, string mail, string locale) : base(string.Empty)
         {
-            RequestUrl = string.Format(apiHost + _RESET_URL_FORMAT, mail, locale);
+            RequestUrl = string.Format(apiHost + _RESET_URL_FORMAT, UrlEncode(mail), locale);
             UnityEngine.Debug.Log(RequestUrl);
         }
     }
