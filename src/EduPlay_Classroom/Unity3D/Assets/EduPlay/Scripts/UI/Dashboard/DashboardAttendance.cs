@@ -88,14 +88,14 @@ namespace Dramevio.Common.Dashboard
             TimeSpan plannedLearning = TimeSpan.FromDays(featureDashboardData.summary.attendance.periodOfLearning);
             SetSliderValues(_learningDays, _learningDaysSlider, _learningDaysSliderFill, attendLearning, plannedLearning, null, _learningDaysGoodCheck, _learningDaysGoodBack, null, null, null);
 
-            var durationValue = featureDashboardData.ranking.byDuration.values.FirstOrDefault(d => d.Value.userId == AppSettings.Instance.AuthSettings.UserID).Value.value;
+            var durationValue = featureDashboardData.ranking.byDuration.values.FirstOrDefault(d => d.Value.userId == AppSettings.Instance.AuthSettings.UserID).Value?.value ?? "0";
 
             var totalSessionTime = TimeSpan.FromMilliseconds(int.Parse(durationValue));
             TimeSpan plannedSessionTime = TimeSpan.FromMinutes(featureDashboardData.summary.attendance.periodOfLearning * _DEFAULT_SESSION_TIME);
             SetSliderValues(_totalStudyingTime, _totalStudyingSlider, _totalStudyingSliderFill, totalSessionTime, plannedSessionTime, _totalStudyingTimeOver, _totalStudyingGoodCheck, _totalStudyingGoodBack, _totalStudyingBadAttention, _totalStudyingGoodAttention, _totalStudyingTimeOverGO);
 
             var averageValue = totalSessionTime.TotalMinutes / featureDashboardData.summary.attendance.periodOfLearning;
-            TimeSpan averageSessionTime = TimeSpan.FromMinutes(Double.IsNaN(averageValue) ? 0 : averageValue);
+            TimeSpan averageSessionTime = TimeSpan.FromMinutes(Double.IsNaN(averageValue) || Double.IsInfinity(averageValue) ? 0 : averageValue);
             TimeSpan plannedAverageSessionTime = TimeSpan.FromMinutes(15);
             SetSliderValues(_avarageSessionLength, _avarageSessionSlider, _avarageSessionSliderFill, averageSessionTime, plannedAverageSessionTime, _avarageSessionLengthOver, _avarageSessiongGoodCheck, _avarageSessiongGoodBack, _avarageSessiongBadAttention, _avarageSessiongGoodAttention, _avarageSessionLengthOverGO);
         }
