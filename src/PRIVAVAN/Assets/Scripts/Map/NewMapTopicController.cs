@@ -157,6 +157,7 @@ namespace Dramevio.PreSchool.Map
                 case TopicState.Blocker:
                     _clockAudioClip = App.Instance.SoundPlayer.PlaySound("sfx/map_timer", true);
                     _topicStateAnimator.SetTrigger("clocked");
+                    _updateBlockerText = true;
                     break;
             }
 
