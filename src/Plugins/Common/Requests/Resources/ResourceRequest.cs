@@ -211,6 +211,12 @@ namespace Dramevio.Common.Requests.Resources
                         _wasTimeout = true;
                         Abort();
                         Debug.LogWarning(string.Format("Request {0} timeout", RequestImpl.Uri));
+                        if (IsStreaming)
+                        {
+                            Error = new DataError(DataErrorType.ConnectionError, "Web request timeout");
+                            OnPostExecute(null);
+                            yield break;
+                        }
                     }
 
                     timeoutStartTime = Time.time;
@@ -270,6 +276,7 @@ namespace Dramevio.Common.Requests.Resources
                 }
 
                 State = RequestState.Idle;
+                _requestCompleted = true;
                 OnPostExecute(null);
                 return;
             }
@@ -278,6 +285,7 @@ namespace Dramevio.Common.Requests.Resources
             {
                 this.Error = new DataError();
                 State = RequestState.Idle;
+                _requestCompleted = true;
                 if (_downloadOffset > 0)
                 {
                     _isReloading = true;
@@ -292,6 +300,7 @@ namespace Dramevio.Common.Requests.Resources
                 this.Error = new DataError(DataErrorType.ServerError,
                     string.Format("Server error: - {0}! Url - {1}", response.StatusCode, RequestUrl));
                 State = RequestState.Idle;
+                _requestCompleted = true;
                 if (response.StatusCode == _BAD_RANGE_HEADER)
                 {
                     ClearTempCache();
@@ -328,6 +337,7 @@ namespace Dramevio.Common.Requests.Resources
             {
                 Debug.Log("No partial support! Reloading full");
                 ClearTempCache();
+                _downloadOffset = 0;
                 _isReloading = false;
             }
 
@@ -381,6 +391,7 @@ namespace Dramevio.Common.Requests.Resources
                     "Partial download caching failed!\n" + RequestUrl + "\n" + e.Message);
                 Debug.LogError(this.Error.error);
                 State = RequestState.Idle;
+                _requestCompleted = true;
                 if (_downloadOffset > 0)
                 {
                     _isReloading = true;
