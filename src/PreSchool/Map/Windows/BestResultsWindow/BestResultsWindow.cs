@@ -140,6 +140,7 @@ namespace Dramevio.PreSchool.BestResults
 			_tab2Content.SetActive(false);
 
 			_shareButton.gameObject.SetActive(WeChatEnabled());
+			_shareButton.onClick.RemoveListener(Share);
 			_shareButton.onClick.AddListener(Share);
 			
 			_topicIcon.texture = MapIconsData.Instance.GetTopicData(UnitySingleton<App>.Instance.MapModel.GetTopicByLessonId(_lessonId).Id).TopicIcon;
@@ -336,7 +337,7 @@ namespace Dramevio.PreSchool.BestResults
 							yield return new WaitForSeconds(0.3f);
 						}
 						yield return PlaySound(clipName);
-						if (_showAnimation)
+						if (animatedImage != null)
 						{
 							animatedImage.FinishShowingAnimation();
 							yield return new WaitForSeconds(0.3f);
@@ -394,6 +395,8 @@ namespace Dramevio.PreSchool.BestResults
 
 		private void Share()
 		{
+			if (_getLessonResultResponse == null || _getLessonResultResponse.lessonResults == null || _getLessonResultResponse.lessonResults.Count == 0)
+				return;
 			var topicId = UnitySingleton<App>.Instance.MapModel.GetTopicByLessonId(_lessonId).Id;
 			var packageId = UnitySingleton<App>.Instance.MapModel.GetPackageByTopic(topicId).Id;
 
