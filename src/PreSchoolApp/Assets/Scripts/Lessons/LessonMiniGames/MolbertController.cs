@@ -17,6 +17,7 @@ namespace Dramevio.PreSchool
         [SerializeField] private float _scratchPerDrag = 0.25f;
 
         private float _cleared;
+        private bool _dragCounted;
 
         public bool ScratchingEnabled { get; set; }
 
@@ -104,10 +105,18 @@ namespace Dramevio.PreSchool
             _animator.SetBool("finished", true);
         }
 
+        private void OnMouseDown()
+        {
+            _dragCounted = false;
+        }
+
         private void OnMouseDrag()
         {
-            if (ScratchingEnabled)
+            if (ScratchingEnabled && !_dragCounted)
+            {
+                _dragCounted = true;
                 _cleared += _scratchPerDrag;
+            }
         }
     }
 }
