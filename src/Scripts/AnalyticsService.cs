@@ -296,7 +296,7 @@ namespace Dramevio
         public static void WeChatAutoLogonEvent(RequestResultTemplate result, string token = null)
         {
             var data = new Dictionary<string, object>();
-            if (!string.IsNullOrEmpty(token)) data.Add("Token:", token);
+            if (!string.IsNullOrEmpty(token)) data.Add("Token:", "Provided");
 
             UserRequestEvent(WECHAT_AUTOLOGON, result, data);
         }
