@@ -161,6 +161,7 @@ namespace Dramevio.Common.Caching
             }
 
             LocalDbManager.AddOrUpdateResponse<DbTableModelTopics>(tableList);
+            _topicsList = null;
         }
 
         public static void SaveToCache(WordsResponse response)
@@ -448,7 +449,7 @@ namespace Dramevio.Common.Caching
                         catToFeatures[catId] = featureCategoryIds.Key;
                     }
 
-                    IEnumerable<string> GetCatPackages(string id) => lang.Value.categories[id].packages;
+                    IEnumerable<string> GetCatPackages(string id) => lang.Value.categories[id].packages ?? Enumerable.Empty<string>();
                     foreach (var packId in featureCategoryIds.Value.SelectMany(GetCatPackages))
                     {
                         packagesToFeatures[packId] = featureCategoryIds.Key;
