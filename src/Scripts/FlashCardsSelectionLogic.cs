@@ -308,7 +308,7 @@ namespace Dramevio.PreSchool
 
         private static int WordsDataSorter(WordData a, WordData b)
         {
-            return (a.Score >= b.Score) ? 1 : -1;
+            return a.Score.CompareTo(b.Score);
         }
 
         private static int WordsDataNewSorter(WordData a, WordData b)
@@ -316,12 +316,9 @@ namespace Dramevio.PreSchool
             bool aNew = a.FailCount == 0 && a.SuccessCount == 0;
             bool bNew = b.FailCount == 0 && b.SuccessCount == 0;
 
-            if (aNew)
+            if (aNew == bNew)
             {
-                if (bNew)
-                {
-                    return 0;
-                }
+                return WordsDataSorter(a, b);
             }
 
             return aNew? -1 : 1;
