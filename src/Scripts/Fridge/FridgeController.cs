@@ -164,6 +164,7 @@ public class FridgeController : MonoBehaviour
 			_contentContainer.localPosition = Vector3.Lerp(oldPos, newPos, step);
 			yield return new WaitForSeconds(SCROLL_TIME / steps);
 		}
+		_contentContainer.localPosition = newPos;
 		UpdateHints();
 
 		_isScrolling = false;
