@@ -750,6 +750,10 @@ public class LessonSelectSceneBehaviourOld : MonoBehaviour
             {
                 onSuccessHandler();
             }
+            else
+            {
+                EnableInput(true);
+            }
         }));
     }
 }
