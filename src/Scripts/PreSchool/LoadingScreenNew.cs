@@ -80,7 +80,8 @@ public class LoadingScreenNew : MonoBehaviour
         _progressBar.fillAmount = 1.0f;
         _percentsText.text = "100%";
         yield return null; //just one frame for UI update
-        gameObject.SetActive(false);
+        if (!_showed)
+            gameObject.SetActive(false);
     }
 
     void Update()
