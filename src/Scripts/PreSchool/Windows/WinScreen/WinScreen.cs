@@ -75,7 +75,8 @@ namespace Dramevio.PreSchool.BestResults {
 
             _topicIcon.texture = MapIconsData.Instance.GetTopicData(App.Instance.MapModel.GetTopicByLessonId(_lessonId).Id).TopicIcon;
 
-            _shareButton.gameObject.SetActive(WeChatEnabled());
+            _shareButton.gameObject.SetActive(WeChatEnabled() && _outroJson != null);
+            _shareButton.onClick.RemoveListener(Share);
             _shareButton.onClick.AddListener(Share);
 
             StartCoroutine(PlayingAudio());
