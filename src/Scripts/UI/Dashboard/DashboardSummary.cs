@@ -108,10 +108,10 @@ namespace Dramevio.PreSchool.UI
             // Practice time
             Dictionary<string, UserDashboardDataResponse.DashboardData.Ranking.RankingBy.RankingUserData> rankingByDurationData = _userDashboardData.featureDashboardData[AppSettings.Instance.Features[0].FeatureId.ToString()].ranking.byDuration.values;
             KeyValuePair<string, UserDashboardDataResponse.DashboardData.Ranking.RankingBy.RankingUserData> currentUser = rankingByDurationData.FirstOrDefault(d => d.Value.userId == AppSettings.Instance.AuthSettings.UserID);
-            string duration = currentUser.Value.value;
+            string duration = currentUser.Value != null ? currentUser.Value.value : "0";
             TimeSpan totalTime = TimeSpan.FromMilliseconds(int.Parse(duration));
             double averageDailyMinutes = totalTime.TotalMinutes / _userDashboardData.featureDashboardData[AppSettings.Instance.Features[0].FeatureId.ToString()].summary.attendance.periodOfLearning;
-            TimeSpan averageTime = TimeSpan.FromMinutes(double.IsNaN(averageDailyMinutes) ? 0 : averageDailyMinutes);
+            TimeSpan averageTime = TimeSpan.FromMinutes(double.IsNaN(averageDailyMinutes) || double.IsInfinity(averageDailyMinutes) ? 0 : averageDailyMinutes);
 
             return new InfoForRootDashboard
             {
