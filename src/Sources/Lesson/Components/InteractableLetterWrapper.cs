@@ -75,7 +75,7 @@ namespace Dramevio.PreSchool
         public override void OnPointerUp(PointerEventData eventData)
         {
             base.OnPointerUp(eventData);
-            if (!wasDrag && eventData.position != pointerDownPosition && LetterClicked != null)
+            if (!wasDrag && !eventData.eligibleForClick && eventData.position != pointerDownPosition && LetterClicked != null)
             {
                 LetterClicked(Letter);
             }
