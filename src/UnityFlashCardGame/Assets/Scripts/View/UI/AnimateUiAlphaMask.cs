@@ -36,7 +36,7 @@ namespace Dramevio.PreSchool
         void Update()
         {
             int row = _textureColums - 1 - (_geridPos%_textureColums);
-            int column = _geridPos/_textureRows;
+            int column = _geridPos/_textureColums;
 
             _texUv.z = _texUv.x*row; //x
             _texUv.w = _texUv.y*column; //y
