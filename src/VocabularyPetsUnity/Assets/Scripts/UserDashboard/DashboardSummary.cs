@@ -148,10 +148,10 @@ namespace Dramevio.Common.Dashboard
 			}
 
             var part = _userDashboardData.featureDashboardData[AppSettings.Instance.Features[0].FeatureId.ToString()].ranking.byDuration.values;
-            string totalMsDur = part.FirstOrDefault(d => d.Value.userId == AppSettings.Instance.AuthSettings.UserID).Value.value;
+            string totalMsDur = part.FirstOrDefault(d => d.Value.userId == AppSettings.Instance.AuthSettings.UserID).Value?.value ?? "0";
             TimeSpan ts = TimeSpan.FromMilliseconds(int.Parse(totalMsDur));
             double timeSpanCountInMin = ts.TotalMinutes / _userDashboardData.featureDashboardData[AppSettings.Instance.Features[0].FeatureId.ToString()].summary.attendance.periodOfLearning;
-            TimeSpan averageTimeDaily = TimeSpan.FromMinutes(double.IsNaN(timeSpanCountInMin) ? 0 : timeSpanCountInMin);
+            TimeSpan averageTimeDaily = TimeSpan.FromMinutes(double.IsNaN(timeSpanCountInMin) || double.IsInfinity(timeSpanCountInMin) ? 0 : timeSpanCountInMin);
 
             InfoForRootDashboard outInfo = new InfoForRootDashboard
 			{ 	EarnedPoints = earnedUsers,
