@@ -17,12 +17,13 @@ namespace Dramevio.PreSchool.UI
 
         private int _bottomIndentValue = 35;
         private int _sideIndentValue = 100;
+        private bool _indentApplied;
 
         private void OnEnable()
         {
             if (AppSettings.Instance.ScreenAspect == AppSettings.ScreenAspects.ExtraWide)
             {
-                if (indentPanel != null)
+                if (indentPanel != null && !_indentApplied)
                 {
                     Vector2 offsetMin = indentPanel.offsetMin;
                     offsetMin.x += _sideIndentValue;
@@ -31,6 +32,7 @@ namespace Dramevio.PreSchool.UI
                     Vector2 offsetMax = indentPanel.offsetMax;
                     offsetMax.x -= _sideIndentValue;
                     indentPanel.offsetMax = offsetMax;
+                    _indentApplied = true;
                 }
             }
         }
