@@ -305,7 +305,7 @@ namespace Dramevio.PreSchool
 				Billboard[] copyBillboards = copy.GetComponentsInChildren<Billboard>();
 				foreach (var billboard in copyBillboards)
 				{
-					Destroy(billboard);
+					DestroyImmediate(billboard);
 				}
 				zoomer.SetContents(copy, true);
 				Destroy(copy);

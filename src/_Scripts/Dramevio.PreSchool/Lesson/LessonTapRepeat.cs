@@ -429,7 +429,7 @@ namespace Dramevio.PreSchool
 
                 foreach (Billboard spriteBillboard in spriteBillboardsClones)
                 {
-                    Destroy(spriteBillboard);
+                    DestroyImmediate(spriteBillboard);
                 }
 
                 zoomer.SetContents(contentsClone, true);

@@ -200,7 +200,7 @@ namespace Dramevio.PreSchool
             if (bfs.Length > 0)
             {
                 var conClone = Instantiate(contents);
-                Array.ForEach(conClone.GetComponentsInChildren<Billboard>(), bf => Destroy(bf));
+                Array.ForEach(conClone.GetComponentsInChildren<Billboard>(), bf => DestroyImmediate(bf));
                 zoomer.SetContents(conClone, true);
                 Destroy(conClone);
             }
