@@ -55,8 +55,12 @@ namespace Dramevio.PreSchool
         {
             Options = _gameObject.GetComponent<ObjectAnimationOptions>();
             AnimatorComponent = Options != null && Options.AnimatorComponent != null ? Options.AnimatorComponent : _gameObject.GetComponentInChildren<Animator>();
-            TappableComponent = _gameObject.GetComponent<Tappable>() ?? _gameObject.AddComponent<Tappable>();
-            EffectController = _gameObject.GetComponent<ObjectEffectController>() ?? _gameObject.AddComponent<ObjectEffectController>();
+            TappableComponent = _gameObject.GetComponent<Tappable>();
+            if (TappableComponent == null)
+                TappableComponent = _gameObject.AddComponent<Tappable>();
+            EffectController = _gameObject.GetComponent<ObjectEffectController>();
+            if (EffectController == null)
+                EffectController = _gameObject.AddComponent<ObjectEffectController>();
             DialogAnchor = _gameObject.GetComponentInChildren<DialogBubbleAnchor>();
         }
 
