@@ -1,4 +1,4 @@
-// B5 rules the map rests on: ownership and expiry (-1 forever, past = expired), free topics, topics unlocked in order.
+// B5 rules the map rests on: ownership and expiry (-1 forever, past = expired), free topics, topics unlocked in order, day-split packages.
 using Dramevio.Common.Requests.Remote;
 using Dramevio.Common.Utils;
 using Dramevio.PreSchool.Model;
@@ -36,6 +36,20 @@ public class MapModelRulesTests
 			Assert.True(model.GetTopic("1").IsCompleted);
 			Assert.True(model.GetTopic("2").IsUnlocked);
 			Assert.Equal(1, model.CompletedTopicsCount());
+		}
+	}
+
+	// A package split by days opens one topic per five days from its start; one whose start the progress does not hold yet opens its first.
+	[Fact]
+	public void DaySplitPackageWithoutAStartOpensItsFirstTopic()
+	{
+		using (new GameFixture())
+		{
+			MapModel model = Model();
+			model.ParseOwnedPackages(Json.DeserializeFromString<OwnedPackagesResponse>(
+				"{\"serverTime\":1000,\"ownedPackages\":{\"102\":{\"expires\":-1,\"orderByTopic\":1}}}"));
+
+			Assert.Equal(1, model.GetNumOfTopicThatCanBeUnlocked("102"));
 		}
 	}
 }

@@ -10,7 +10,7 @@ using Xunit;
 
 public class MediaLessonTests
 {
-	static void OpenLesson(GameFixture game, string lessonId, string topicId = "2004")
+	internal static void OpenLesson(GameFixture game, string lessonId, string topicId = "2004")
 	{
 		FunSelectionTests.SignIn(game);
 		UnitySingleton<CoroutinesManager>.Instance.StartCoroutine(AppDataProvider.Load(new List<IReceiver> { new TopicReceiver(new List<string> { topicId }) }, DataLoadingType.Default));
@@ -18,7 +18,7 @@ public class MediaLessonTests
 		NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = lessonId, TopicId = topicId });
 	}
 
-	static void WaitForLessonSelect(GameFixture game, int seconds)
+	internal static void WaitForLessonSelect(GameFixture game, int seconds)
 	{
 		for (int i = 0; i < seconds * 2 && SceneManager.GetActiveScene().name != "lesson_select_scene"; i++)
 			game.Do("wait 0.5");
