@@ -258,7 +258,7 @@ namespace Dramevio.PreSchool.RacingLesson
                 Billboard[] cloneBillboards = clone.GetComponentsInChildren<Billboard>();
                 foreach (Billboard billboard in cloneBillboards)
                 {
-                    Destroy(billboard);
+                    DestroyImmediate(billboard);
                 }
                 zoomer.SetContents(clone, true);
 

@@ -269,7 +269,7 @@ namespace Dramevio.PreSchool
 				GameObject copy = Instantiate(contents);
 				foreach (Billboard billboard in copy.GetComponentsInChildren<Billboard>())
 				{
-					Destroy(billboard);
+					DestroyImmediate(billboard);
 				}
 
 				zoomer.SetContents(copy);

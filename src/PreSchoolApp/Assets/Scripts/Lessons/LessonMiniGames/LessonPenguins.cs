@@ -243,7 +243,7 @@ namespace Dramevio.PreSchool
                 var clone = Instantiate(contents);
                 var cloneBillboards = clone.GetComponentsInChildren<Billboard>();
                 foreach(var billboard in cloneBillboards)
-                    Destroy(billboard);
+                    DestroyImmediate(billboard);
                 zoomer.SetContents(clone);
                 Destroy(clone);
             }
