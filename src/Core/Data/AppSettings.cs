@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Dramevio.Core
 {
-    /// <summary>The app's settings: build constants, the region (SPID), the signed-in user and the user's choices. Kept in PlayerPrefs.</summary>
+    /// <summary>The app's settings: build constants, the region (SPID), the signed-in user and the user's choices. Kept in PlayerPrefs, but for the password, which is kept for the run only.</summary>
     public class AppSettings
     {
         private static AppSettings _instance;
@@ -66,6 +66,7 @@ namespace Dramevio.Core
                 PlayerPrefs.DeleteKey(_PREFIX + "Auth." + property.Name);
             foreach (var property in typeof(UserProfileSettings).GetProperties())
                 PlayerPrefs.DeleteKey(_PREFIX + "Profile." + property.Name);
+            AuthSettings.Password = null;
             Save();
         }
 
@@ -89,7 +90,7 @@ namespace Dramevio.Core
             public string Username { get { return Get<string>("Auth.Username"); } set { Set("Auth.Username", value); } }
             public string DeviceID { get { return Get("Auth.DeviceID", SystemInfo.deviceUniqueIdentifier); } set { Set("Auth.DeviceID", value); } }
             public string SigninID { get { return Get<string>("Auth.SigninID"); } set { Set("Auth.SigninID", value); } }
-            public string Password { get { return Get<string>("Auth.Password"); } set { Set("Auth.Password", value); } }
+            public string Password { get; set; }
             public bool IsAnonUser { get { return Get<bool>("Auth.IsAnonUser"); } set { Set("Auth.IsAnonUser", value); } }
             public LoginSources LoginSource { get { return Get<LoginSources>("Auth.LoginSource"); } set { Set("Auth.LoginSource", value); } }
 

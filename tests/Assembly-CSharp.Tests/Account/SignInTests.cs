@@ -106,6 +106,7 @@ public class SignInTests
 			game.Do("click SubmitButton");
 			game.Do("wait 3");
 			Assert.Equal("demo1108", AppSettings.Instance.UserProfile.UserName);
+			Assert.False(UnityEngine.PlayerPrefs.HasKey("AppSettings.Auth.Password"));
 		}
 	}
 
