@@ -119,12 +119,11 @@ namespace Dramevio.Core
                 }
             }
 
+            State = CompletionState.Completed;
             if (OnComplete != null)
             {
                 OnComplete();
             }
-
-            State = CompletionState.Completed;
         }
     }
 }

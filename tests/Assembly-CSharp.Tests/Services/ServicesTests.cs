@@ -99,6 +99,13 @@ public class ServicesTests
 			MusicPlaylistManager.StartPlaylist(MusicPlaylistManager.LessonSelectorPlaylist);
 			game.Do("wait 2");
 			Assert.StartsWith("lesson_select", music.clip.name);
+
+			// A fade's follow-up chained while the fade completes still starts.
+			bool followedUp = false;
+			AsyncCondition fade = null;
+			fade = AsyncCondition.Await(0.1f, () => fade.After(null, () => followedUp = true));
+			game.Do("wait 0.5");
+			Assert.True(followedUp);
 		}
 	}
 
