@@ -5,7 +5,7 @@ namespace Dramevio.Common.Requests.Auth
 {
     public class RegisterJSPRequest : AppDataRequest<RegisterJSPResponse>
     {
-        private const string _REGISTER_URL_FORMAT = "/service/register.jsp?Username={0}&Password={1}&SPID={2}&rand={3}";
+        private const string _REGISTER_URL_FORMAT = "/service/register.jsp?Username={0}&SPID={1}&rand={2}";
 
         public RegisterJSPRequest(string apiHost, string spid, string username, string password, string email) : base(string.Empty)
         {
@@ -14,7 +14,9 @@ namespace Dramevio.Common.Requests.Auth
             if (!string.IsNullOrEmpty(email))
                 emailStr = "&Email=" + email;
 
-            RequestUrl = string.Format(apiHost + _REGISTER_URL_FORMAT + emailStr, username, password, spid, Random.Range(0, int.MaxValue));
+            RequestUrl = string.Format(apiHost + _REGISTER_URL_FORMAT + emailStr, username, spid, Random.Range(0, int.MaxValue));
+            Context.wwwForm = new WWWForm();
+            Context.wwwForm.AddField("Password", password);
         }
     }
 }
