@@ -21,6 +21,13 @@ public sealed class GameFixture : IDisposable
 		Player = new PlayerHost();
 	}
 
+	// Runs the game `factor` times as fast; a slow frame stays under the music's 1 s fades, as at normal speed.
+	public static void SpeedUp(float factor)
+	{
+		UnityEngine.Time.maximumDeltaTime = 0.8f / factor;
+		UnityEngine.Time.timeScale = factor;
+	}
+
 	// Runs a command as the Player does (see PlayerHost.Execute).
 	public string Do(string commandLine)
 	{

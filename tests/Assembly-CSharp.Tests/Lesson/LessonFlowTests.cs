@@ -18,8 +18,7 @@ public class LessonFlowTests
 			AccountFlow.StartMainMenu(game, "1001");
 			foreach (string step in new[] { "click _playButton", "wait 5", "tap package_101", "wait 3", "tap topic_container_1", "wait 5", "tap lesson_1", "wait 8" })
 				game.Do(step);
-			Time.maximumDeltaTime = 0.2f; // four times as fast, a slow frame stays under the music's 1 s fades, as at normal speed
-			Time.timeScale = 4f;
+			GameFixture.SpeedUp(4f);
 			foreach (string word in new[] { "cat", "dog", "fish" })
 			{
 				game.Do("tap " + word);
@@ -43,8 +42,7 @@ public class LessonFlowTests
 			game.Do("wait 4");
 			NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = "30002", TopicId = "2001" });
 			game.Do("wait 6");
-			Time.maximumDeltaTime = 0.2f; // four times as fast, a slow frame stays under the music's 1 s fades, as at normal speed
-			Time.timeScale = 4f;
+			GameFixture.SpeedUp(4f);
 			string voice = SpeechRecognitionTests.Voice(game);
 			foreach (string word in new[] { "cat", "dog", "fish" })
 			{

@@ -24,8 +24,7 @@ public class LessonTypesTests
 		game.Do("wait 2");
 		NavigationService.Navigate("lesson_scene", new LessonScene.LessonSceneContext { LessonId = lessonId, TopicId = topicId });
 		game.Do("wait 8");
-		Time.maximumDeltaTime = 0.2f; // four times as fast, a slow frame stays under the music's 1 s fades, as at normal speed
-		Time.timeScale = 4f;
+		GameFixture.SpeedUp(4f);
 		return Object.FindObjectOfType<T>();
 	}
 

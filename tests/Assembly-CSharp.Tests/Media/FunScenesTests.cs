@@ -71,8 +71,7 @@ public class FunScenesTests
 				game.Do("wait 0.5");
 			}
 			Assert.Equal(20, coins.particleCount);
-			Time.maximumDeltaTime = 0.09f; // ten times as fast, a slow frame stays under the music's 1 s fades, as at normal speed
-			Time.timeScale = 10f;
+			GameFixture.SpeedUp(10f);
 			GameObject fade = Object.FindObjectOfType<AnimalDanceScene>().transform.Find("FinalFade").gameObject;
 			for (int i = 0; i < 400 && !fade.activeSelf; i++)
 			{
